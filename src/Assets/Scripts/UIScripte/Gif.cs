@@ -1,0 +1,6 @@
+namespace Assets.Scripts.UIScripte
+{
+    class Gif
+    {
+    }
+}
