@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using GalbeVia;
 
 public class Buffer : IBuffer
 {
@@ -29,6 +30,11 @@ public class Buffer : IBuffer
         }
         
         shellEvent.AddSubscribe(delegeteChanged);
+    }
+
+    public void Subscribe(keyEvents key, MethodContainer delegeteChanged)
+    {
+        Subscribe(key, (Delegate)delegeteChanged);
     }
 
     public void UnsubscribeAll(keyEvents key)

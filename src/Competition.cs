@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Assets.Scripts.Internal;
 using Assets.Scripts.UserData;
 using FullSerializer;
 using GalbeVia;

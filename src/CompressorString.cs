@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using GalbeVia;
 using UnityEngine;
-using UnityEngine.Internal;
 using Console = System.Console;
 using Random = System.Random;
 

@@ -8,7 +8,6 @@ using Font = UnityEngine.Font;
 using Image = UnityEngine.UI.Image;
 using Random = System.Random;
 using Text = UnityEngine.UI.Text;
-using UnityEngine.PlayerLoop;
 
 public class ControllerScripts
 {

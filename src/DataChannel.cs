@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using GalbeVia;
 using GalbeVia.Utils;
-using SharpJSON;
 using DefaultNamespace;
 using System.IO;
 using GalbeVia.Net;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Events;
 using UnityEngine;
 using UnityEngine.UI;
 using GalbeVia;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using DefaultNamespace.Game_States.Game_Play.View.Game_Object_Udapters;
 using GalbeVia;
-using GalbeVia.Interfaces;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using GalbeVia;
-using GalbeVia.Interfaces;
-using Torvilor_Bot_UnityClient.MonoBehaviourUnityGame;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
 using UnityEngine.EventSystems;
 /// <summary>
 /// Базовый класс для всех адаптеров моделей

@@ -1,7 +1,6 @@
 using UnityEngine;
 using GalbeVia;
 using System.Collections.Generic;
-using Torvilor_Bot_UI;
 
 public class GResource : GOAdapter
 {

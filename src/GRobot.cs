@@ -2,7 +2,6 @@ using UnityEngine;
 using GalbeVia;
 using DefaultNamespace;
 using System.Collections.Generic;
-using Torvilor_Bot_UI;
 using System;
 
 public class GRobot : GOAdapter

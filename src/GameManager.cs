@@ -1,18 +1,12 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Assets.RobotSimulator;
-using Assets.Scripts.Game_States.Game_Play.Model.Code.Protocol_Buffers;
 using Assets.Scripts.Game_States.Game_Play.View.Controllers.Code;
-using Assets.Scripts.Game_States.Game_Play.View.Controllers.Code.Adapters.RoboAPI.Code.Protocol_Buffers;
 using Assets.Scripts.Game_States.Game_Play.View.Controllers.Code.FileManager;
 using DefaultNamespace.Source;
 using NLog;
 using GalbeVia;
-using GalbeVia.Net.Controller;
-using GalbeVia.Net.Controller.Interface;
 using GalbeVia.Net.Model;
-using GalbeVia.Net.Model.Interface;
 using UnityEngine;
 using Logger = NLog.Logger;
 using Object = UnityEngine.Object;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Assets.Scripts.messages;
 using GalbeVia.Net.Model;
 
 public class IndicatorItem : UIController

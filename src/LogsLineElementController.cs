@@ -1,5 +1,3 @@
-using Core.Executors.Base;
-using Core.Executors.LogsExecution;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using UnityEngine;

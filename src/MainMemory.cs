@@ -1,10 +1,8 @@
-using Assets.Scripts.Game_States.Game_Play.Model.SaveLoad;
 using MemorySystem;
 using GalbeVia;
 using System.Text;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
-using Assets.Scripts.Editor;
 using Assets.Scripts.Game_States.Game_Play.View.Controllers.Code;
 using UnityEngine;
 /// <summary>

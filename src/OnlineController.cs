@@ -1,4 +1,3 @@
-using GalbeVia.Net.Common;
 using UnityEngine;
 using UnityEngine.UI;
 using NLog;

@@ -3,7 +3,6 @@ using System;
 
 using GalbeVia;
 using System.Collections.Generic;
-using SimpleJSON;
 
 /// <summary>
 /// Scout unit driven by commands from its Carriage. Every command it accepts must be listed in the

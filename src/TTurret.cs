@@ -3,7 +3,6 @@ using System;
 
 using GalbeVia;
 using System.Collections.Generic;
-using SimpleJSON;
 
 
 /// <summary>

@@ -1,5 +1,3 @@
-using Core.Executors.Base;
-using Core.Executors.LogsExecution;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using GalbeVia;
 using UnityEngine;
-using VisualBahaviour;
 using DefaultNamespace;
 
 namespace Constructor

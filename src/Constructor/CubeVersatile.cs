@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using GalbeVia;
-using UnityEngine.Rendering;
 
 
 namespace Constructor

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using GalbeVia;
-using VisualBahaviour;
 
 namespace Constructor
 {

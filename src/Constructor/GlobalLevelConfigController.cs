@@ -1,7 +1,6 @@
 using System.Linq;
 using DefaultNamespace.Game_States.Game_Play.View.Environment;
 using UnityEngine;
-using UnityEngine.Rendering;
 using UnityEngine.UI;
 
 namespace Constructor {

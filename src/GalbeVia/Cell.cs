@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Assets.Scripts.Game_States.Game_Play.Model.Memory.Base;
 using Assets.Scripts.Game_States.Game_Play.Model.Memory.Carriage;
-using Assets.Scripts.Game_States.Game_Play.Model.Memory.Command_Cell_Library;
 
 namespace GalbeVia 
 {

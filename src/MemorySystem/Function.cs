@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using static GalbeVia;
+using GalbeVia;
 
 namespace MemorySystem
 {

@@ -8,9 +8,7 @@ using System.Threading;
 using GalbeVia.Net;
 using GalbeVia.Net.Data;
 using GalbeVia.Net.Events;
-using GalbeVia.Net.Events.ClientPackets;
 using GalbeVia.Net.Events.ServerPackets;
-using GalbeVia.Net.Routers;
 using GalbeVia.Utils;
 
 namespace GalbeVia.Net

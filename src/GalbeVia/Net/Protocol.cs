@@ -5,8 +5,6 @@ using System.Text;
 using GalbeVia.Net.Crypto;
 using GalbeVia.Utils;
 using GalbeVia.Net.Events.ServerPackets;
-using GalbeVia.Net.Routers;
-using GalbeVia.Net.Events.ClientPackets;
 
 namespace GalbeVia.Net
 {

@@ -1,6 +1,5 @@
 using NLog;
 using GalbeVia.Net.Data;
-using Snoopy;
 using UnityEngine;
 
 namespace GalbeVia.Net.Events.ServerPackets

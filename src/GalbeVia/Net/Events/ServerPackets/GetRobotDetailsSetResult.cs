@@ -1,6 +1,5 @@
 using NLog;
 using Assets.Scripts.Network.GalbeVia.Net.Model;
-using Snoopy;
 using GalbeVia.Net.Data;
 
 namespace GalbeVia.Net.Events.ServerPackets

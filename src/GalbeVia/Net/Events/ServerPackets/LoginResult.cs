@@ -3,7 +3,6 @@ using GalbeVia.Net.Data;
 using GalbeVia.Net.Model;
 using DefaultNamespace.Source;
 using Assets.Scripts.Network.GalbeVia.Net.Events.ServerPackets;
-using Snoopy;
 
 namespace GalbeVia.Net.Events.ServerPackets
 {

@@ -1,6 +1,5 @@
 using NLog;
 using GalbeVia.Net.Data;
-using GalbeVia.Net.Events.OutcomingPackets;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Assets.Scripts.Insert.SelectionCompetition;
-using Assets.Scripts.Insert.SelectionCompetition.ChooseByTheme;
 using GalbeVia.Net.Model;
 using UnityEngine;
 using UnityEngine.UI;

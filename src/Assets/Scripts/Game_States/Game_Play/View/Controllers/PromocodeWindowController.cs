@@ -1,4 +1,3 @@
-using Assets.Scripts.Game_States.Game_Play.Model.LevelSystem;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,3 @@
-using GNetwork;
-using GNetwork.Entities;
 
 namespace Assets.Scripts.Game_States.Game_Play.View.Controllers.Code
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Assets.Scripts.Game_States.Game_Play.Model.Memory.Base;
-using Assets.Scripts.Game_States.Game_Play.View.Controllers.Memory.Views;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

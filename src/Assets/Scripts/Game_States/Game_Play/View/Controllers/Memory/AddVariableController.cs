@@ -1,4 +1,3 @@
-using Assets.Scripts.Game_States.Game_Play.Model.Memory.Base.Cells;
 using Assets.Scripts.Game_States.Game_Play.View.Controllers.Code;
 using System.Linq;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Assets.Scripts.Game_States.Game_Play.Model.Memory.Base;
-using Assets.Scripts.Game_States.Game_Play.Model.Memory.Base.Interfaces;
 using Assets.Scripts.Game_States.Game_Play.Model.Memory.Base.Variables;
 using MemorySystem;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using JetBrains.Annotations;
-using UnityEngine.Assertions;
 
 namespace Assets.Scripts.Game_States.Game_Play.Model.Memory.Base.Variables
 {

@@ -1,0 +1,27 @@
+namespace Assets.Scripts.Game_States.Game_Play.Model.Memory.Base.Variables
+{
+	/// <summary>
+	/// Целочисленная переменная: итератор цикла for и переменные условий.
+	/// </summary>
+	public class IntegerVariable : Variable<int>
+	{
+		public IntegerVariable(string name, int value) : base(name, value)
+		{
+		}
+
+		public void Increment()
+		{
+			Value++;
+		}
+
+		public static bool operator <=(IntegerVariable a, IntegerVariable b)
+		{
+			return a.Value <= b.Value;
+		}
+
+		public static bool operator >=(IntegerVariable a, IntegerVariable b)
+		{
+			return a.Value >= b.Value;
+		}
+	}
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Обработчик события шины.
+/// </summary>
+public delegate void MethodContainer(object value);

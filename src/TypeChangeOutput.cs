@@ -1,0 +1,9 @@
+/// <summary>
+/// Что элемент интерфейса отправляет на шину.
+/// </summary>
+public enum TypeChangeOutput
+{
+    none,
+    Click,
+    ValueChange
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// Режим игры: откуда берутся соревнования и уровни.
+/// </summary>
+public enum TypeGameMode
+{
+    none,
+    Online,
+    Offline,
+    Championship,
+    Recovered
+}

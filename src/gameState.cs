@@ -1,0 +1,11 @@
+/// <summary>
+/// Состояния игры верхнего уровня.
+/// </summary>
+public enum gameState
+{
+    None = 0,
+    MainMenu,
+    SelectedCompetition,
+    SelectedLevels,
+    GamePlay
+}
