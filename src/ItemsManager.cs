@@ -3,15 +3,19 @@ using GalbeVia.Net.Model;
 using System;
 using System.Collections.Generic;
 
-public class ItemsManager
+namespace Assets.Scripts.Network.GalbeVia.Net.Model
 {
+public class ItemDatabase
+{
+    public static readonly ItemDatabase Instance = new ItemDatabase();
+
     [Serializable]
     public struct JsonPacketDetails
     {
         public Item[] details;
     }
     private static Dictionary<int, Item> items;
-    public static void InitialItems()
+    public void Initialize()
     {
         string detailsJson = Configs.GetParametr<string>("details_JSON");
         // Each call replaces the dictionary; an empty setting leaves it empty, so lookups then
@@ -28,7 +32,7 @@ public class ItemsManager
             }
         }
     }
-    public static Item GetItemInfo(int id)
+    public Item GetItem(int id)
     {
         if (items != null)
         {
@@ -52,4 +56,5 @@ public class ItemsManager
     void Update()
     {
     }
+}
 }

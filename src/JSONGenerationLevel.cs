@@ -28,7 +28,7 @@ public class JSONGenerationLevel : IUdapterGenerLevel
         // compressed form.
         if(taskLevel.IsCompress)
         {
-            json = StringCompressor.DecompressString(json);
+            json = CompressorString.DeCompressString(json);
         }
 
         level = SerializationAPI.Deserialize< TLevel>(json);

@@ -240,7 +240,7 @@ namespace GalbeVia.Net
             }
             if(data != String.Empty)
             {
-                data = StringCompressor.CompressString(data);
+                data = CompressorString.CompressString(data);
                 writer.WriteString("data", data);
             }        
             if (IsConnected())

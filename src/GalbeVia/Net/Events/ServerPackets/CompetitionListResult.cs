@@ -39,7 +39,7 @@ namespace GalbeVia.Net.Events.ServerPackets
                     {
                         data = pv["data"].GetString();
                         if (data != string.Empty)
-                            data = StringCompressor.DecompressString(pv["data"].GetString());
+                            data = CompressorString.DeCompressString(pv["data"].GetString());
                     }
                     List<string> requireRobots = new List<string>();
                     // "requireRobots" is a comma-separated list. A blank or whitespace-only value
