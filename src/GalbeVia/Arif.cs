@@ -39,8 +39,7 @@ namespace GalbeVia
         }
 
         /// <summary>
-        /// '+' and '-' get different priorities, so a '-' on the stack is not popped by a following
-        /// '+'. For example, "5-2+1" becomes "5 2 1 + -", which evaluates to 2.
+        /// '+' and '-' share a priority, as do '*' and '/', so "5-2+1" becomes "5 2 - 1 +".
         /// </summary>
         static private byte GetPriority(char s)
         {
@@ -49,7 +48,7 @@ namespace GalbeVia
                 case '(': return 0;
                 case ')': return 1;
                 case '+': return 2;
-                case '-': return 3;
+                case '-': return 2;
                 case '*': return 4;
                 case '/': return 4;
                 case '^': return 5;
@@ -126,10 +125,10 @@ namespace GalbeVia
                     }
                     else //Если любой другой оператор
                     {
-                        // Pops at most one operator of equal or higher priority. For example,
-                        // "2*3^2" gives "2 3 2 ^ *", which is 18.
-                        if (operStack.Count > 0) //Если в стеке есть элементы
-                            if (GetPriority(input[i]) <= GetPriority(operStack.Peek()))//И приоритет нашего оператора меньше или равен приоритету оператора на вершине стека
+                        // Pops every operator of equal or higher priority. For example,
+                        // "2-3*4+5" gives "2 3 4 * - 5 +", which is -5.
+                        while (operStack.Count > 0 //Пока в стеке есть элементы
+                            && GetPriority(input[i]) <= GetPriority(operStack.Peek()))//И приоритет нашего оператора меньше или равен приоритету оператора на вершине стека
                                 output += operStack.Pop().ToString() + " ";//То добавляем последний оператор из стека в строку с выражением
 
                         operStack.Push(char.Parse(input[i].ToString()));//Если в стеке не было элементов или не было выполнено условие GetPriority(s) >= GetPriority(stack.Peek()), то добавляем операторы в стек
