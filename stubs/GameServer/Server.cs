@@ -205,9 +205,10 @@ namespace GameServer
         // ---------------------------------------------------------------------------------------------------------
         // The answers
 
+        /// <summary>A task counts as solved by a user once a solution with degreeOfSuccess 1 was accepted (result 0).</summary>
         private List<StoredSolve> AcceptedOf(UserEntry u)
         {
-            lock (_lock) return u == null ? new List<StoredSolve>() : _solutions.Where(s => s.Result == 0 && s.Login == u.Name).ToList();
+            lock (_lock) return u == null ? new List<StoredSolve>() : _solutions.Where(s => s.Result == 0 && s.DegreeOfSuccess >= 1 && s.Login == u.Name).ToList();
         }
 
         private MsgWriter LoginAnswer(Client c, string login, string password, string version)

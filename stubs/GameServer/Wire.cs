@@ -169,7 +169,7 @@ namespace GameServer
                 case string s: return "\"" + (s.Length > 24 ? s.Substring(0, 24).Replace("\n", " ") + "…(" + s.Length + ")" : s) + "\"";
                 case byte[] b: return "bytes[" + b.Length + "]";
                 case object[] a: return "[" + a.Length + "]";
-                case Dictionary<string, object> o: return "{" + o.Count + "}";
+                case Dictionary<string, object> o: return "{" + (o.Count <= 6 ? string.Join(" ", o.Select(kv => kv.Key + "=" + Short(kv.Value))) : o.Count.ToString()) + "}";
                 case double d: return d.ToString(System.Globalization.CultureInfo.InvariantCulture);
                 default: return v.ToString();
             }
