@@ -373,7 +373,8 @@ namespace GalbeVia
         {
             while (_events.Count > 0)
             {
-                NetworkEvent e = _events.Dequeue();
+                NetworkEvent e;
+                lock (_events) e = _events.Dequeue();
                 e.Handle(ref _buffer);
             }
         }
@@ -388,14 +389,20 @@ namespace GalbeVia
             _net = null;
             if (DefferedSolvesSender._thisThread != null)
             {
-                DefferedSolvesSender._thisThread.Abort();
+                try
+                {
+                    DefferedSolvesSender._thisThread.Abort();
+                }
+                catch (Exception)
+                {
+                }
                 DefferedSolvesSender._thisThread = null;
             }
         }
 
         public void AddEvent(NetworkEvent e)
         {
-            _events.Enqueue(e);
+            lock (_events) _events.Enqueue(e);
         }
 
         public long GetLastPingSendedTime()

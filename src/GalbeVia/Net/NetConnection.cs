@@ -21,7 +21,7 @@ namespace GalbeVia.Net
         static List<Thread> _threads = new List<Thread>();
         private NetConnection(string ip, int port) : base(ip, port)
         {
-            receiverThread = new Thread(new ThreadStart(Loop));
+            receiverThread = new Thread(new ThreadStart(Loop)) { IsBackground = true };
             receiverThread.Start();
             receiverThread.Name = Guid.NewGuid().ToString();
             _threads.Add(receiverThread);
@@ -103,7 +103,18 @@ namespace GalbeVia.Net
                 return;
             }
 
-            if (!PerformHandshake())
+            bool handshake;
+            try
+            {
+                socket.EndConnect(connectResult);
+                handshake = PerformHandshake();
+            }
+            catch (Exception e)
+            {
+                _log.sbDebug($"{receiverThread.Name}: Connection attempt: {e.Message}");
+                handshake = false;
+            }
+            if (!handshake)
             {
                 _log.sbDebug($"{receiverThread.Name}: Connection attempt: Cannot prefom handshake");
                 NetworkEvent.NotifyNoConnectionToServer();

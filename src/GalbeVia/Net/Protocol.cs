@@ -54,6 +54,7 @@ namespace GalbeVia.Net
         {
             var bytes = new byte[LENGTH_OF_PACKET_LENGTH_BLOCK];
             var countOfBytesReceived = socket.Receive(bytes);
+            if (countOfBytesReceived == 1) socket.Receive(bytes, 1, 1, 0);
             var length = ByteTransformer.BytesToInteger(bytes, LENGTH_OF_PACKET_LENGTH_BLOCK);
             return length;
         }
@@ -65,7 +66,9 @@ namespace GalbeVia.Net
                 int received = 0;
                 while ( received < length)
                 {
-                    received += socket.Receive(body, received, length - received, 0);
+                    var count = socket.Receive(body, received, length - received, 0);
+                    if (count == 0) throw new SocketException((int) SocketError.ConnectionReset);
+                    received += count;
                 }
             }
             catch (Exception e)
