@@ -24,6 +24,13 @@ namespace GalbeVia.Net
         public DefferedSolvesSender(string ip, int port, List<DefferedSolve> solves) : base(ip, port)
         {
             _solves = solves;
+            // До первого подключения (главное меню при запуске) адрес у NetworkManager не задан.
+            if (string.IsNullOrEmpty(ip))
+            {
+                var address = DataChannel.GetServerConnectionData();
+                this.ip = address.Ip;
+                this.port = address.Port;
+            }
             foreach (var solve in solves)
             {
                 NetworkManager.GetInstance().SolvesPool.Remove(solve.GetControl());

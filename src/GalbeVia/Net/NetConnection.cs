@@ -90,22 +90,22 @@ namespace GalbeVia.Net
         {
             _log.sbDebug($"{receiverThread.Name}: Starting loop");
             socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-            var connectResult = socket.BeginConnect(ip, port, null, null);
-            _log.sbDebug($"{receiverThread.Name}: Connection start");
-
-            bool success = connectResult.AsyncWaitHandle.WaitOne(5000, true);
-
-            if (!success)
-            {
-                _log.sbDebug($"{receiverThread.Name}: Connection attempt: timeout");
-                NetworkEvent.NotifyNoConnectionToServer();
-                NetworkManager.GetInstance().Stop();
-                return;
-            }
-
             bool handshake;
             try
             {
+                var connectResult = socket.BeginConnect(ip, port, null, null);
+                _log.sbDebug($"{receiverThread.Name}: Connection start");
+
+                bool success = connectResult.AsyncWaitHandle.WaitOne(5000, true);
+
+                if (!success)
+                {
+                    _log.sbDebug($"{receiverThread.Name}: Connection attempt: timeout");
+                    NetworkEvent.NotifyNoConnectionToServer();
+                    NetworkManager.GetInstance().Stop();
+                    return;
+                }
+
                 socket.EndConnect(connectResult);
                 handshake = PerformHandshake();
             }
