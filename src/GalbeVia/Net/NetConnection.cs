@@ -21,7 +21,7 @@ namespace GalbeVia.Net
         static List<Thread> _threads = new List<Thread>();
         private NetConnection(string ip, int port) : base(ip, port)
         {
-            receiverThread = new Thread(new ThreadStart(Loop));
+            receiverThread = new Thread(new ThreadStart(Loop)) { IsBackground = true };
             receiverThread.Start();
             receiverThread.Name = Guid.NewGuid().ToString();
             _threads.Add(receiverThread);
@@ -90,20 +90,31 @@ namespace GalbeVia.Net
         {
             _log.sbDebug($"{receiverThread.Name}: Starting loop");
             socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-            var connectResult = socket.BeginConnect(ip, port, null, null);
-            _log.sbDebug($"{receiverThread.Name}: Connection start");
-
-            bool success = connectResult.AsyncWaitHandle.WaitOne(5000, true);
-
-            if (!success)
+            bool handshake;
+            try
             {
-                _log.sbDebug($"{receiverThread.Name}: Connection attempt: timeout");
-                NetworkEvent.NotifyNoConnectionToServer();
-                NetworkManager.GetInstance().Stop();
-                return;
-            }
+                var connectResult = socket.BeginConnect(ip, port, null, null);
+                _log.sbDebug($"{receiverThread.Name}: Connection start");
 
-            if (!PerformHandshake())
+                bool success = connectResult.AsyncWaitHandle.WaitOne(5000, true);
+
+                if (!success)
+                {
+                    _log.sbDebug($"{receiverThread.Name}: Connection attempt: timeout");
+                    NetworkEvent.NotifyNoConnectionToServer();
+                    NetworkManager.GetInstance().Stop();
+                    return;
+                }
+
+                socket.EndConnect(connectResult);
+                handshake = PerformHandshake();
+            }
+            catch (Exception e)
+            {
+                _log.sbDebug($"{receiverThread.Name}: Connection attempt: {e.Message}");
+                handshake = false;
+            }
+            if (!handshake)
             {
                 _log.sbDebug($"{receiverThread.Name}: Connection attempt: Cannot prefom handshake");
                 NetworkEvent.NotifyNoConnectionToServer();
