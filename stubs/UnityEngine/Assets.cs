@@ -161,6 +161,14 @@ namespace UnityEngine.U2D
             if (!sprites.TryGetValue(name, out var s)) sprites[name] = s = new Sprite { name = name };
             return s;
         }
+        // The stand-in atlas holds the sprites asked from it by GetSprite so far.
+        public int spriteCount => sprites.Count;
+        public int GetSprites(Sprite[] sprites)
+        {
+            int n = 0;
+            foreach (var s in this.sprites.Values) { if (n >= sprites.Length) break; sprites[n++] = s; }
+            return n;
+        }
     }
 }
 
