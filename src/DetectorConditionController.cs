@@ -44,19 +44,19 @@ public class DetectorConditionController : PanelCondition
 
         //впереди
         butForward = mainController.ui.UIBuilderCur.DrawButton(0.333f, 0.666f, 0.666f, 1, null, Color.grey, Color.grey, "Впереди", panelLeft,
-            FontStyle.Normal, "GamePlay_ConditionsController_SelectedConditions_Detector_Forward", parameterColorText: Color.white);
+            FontStyle.Normal, "GamePlay_ConditionsController_SelectedConditions_Detector_Forward", textColor: Color.white);
 
         //влево
         butLeft = mainController.ui.UIBuilderCur.DrawButton(0, 0.333f, 0.333f, 0.666f, null, Color.grey, Color.grey, "Слева", panelLeft,
-            FontStyle.Normal, "GamePlay_ConditionsController_SelectedConditions_Detector_Left", parameterColorText: Color.white);
+            FontStyle.Normal, "GamePlay_ConditionsController_SelectedConditions_Detector_Left", textColor: Color.white);
 
         //вправо
         butRight = mainController.ui.UIBuilderCur.DrawButton(0.666f, 0.333f, 1, 0.666f, null, Color.grey, Color.grey, "Справа", panelLeft,
-           FontStyle.Normal, "GamePlay_ConditionsController_SelectedConditions_Detector_Right", parameterColorText: Color.white);
+           FontStyle.Normal, "GamePlay_ConditionsController_SelectedConditions_Detector_Right", textColor: Color.white);
 
         //назад
         butBackWard = mainController.ui.UIBuilderCur.DrawButton(0.333f, 0.666f, 0f, 0.333f, null, Color.grey, Color.grey, "Сзади", panelLeft,
-          FontStyle.Normal, "GamePlay_ConditionsController_SelectedConditions_Detector_Backwards", parameterColorText: Color.white);
+          FontStyle.Normal, "GamePlay_ConditionsController_SelectedConditions_Detector_Backwards", textColor: Color.white);
 
         //Панель с правой кнопками
         panelRight = mainController.ui.UIBuilderCur.DrawPanel(0.525f, 0, 1, 0.8f, this.gameObject, "GamePlay_ConditionsController_SelectedConditions_Detector_RightPanel");
@@ -68,11 +68,11 @@ public class DetectorConditionController : PanelCondition
 
         //тип объекта
         butObject = mainController.ui.UIBuilderCur.DrawButton(0.2f, 0.15f, 0.8f, 0.45f, null, Color.grey, Color.grey, "Тип объекта", panelRight,
-           FontStyle.Normal, "GamePlay_ConditionsController_SelectedConditions_Detector_Object", parameterColorText: Color.white);
+           FontStyle.Normal, "GamePlay_ConditionsController_SelectedConditions_Detector_Object", textColor: Color.white);
 
         //расстояние до объекта
         butDistance = mainController.ui.UIBuilderCur.DrawButton(0.2f, 0.55f, 0.8f, 0.85f, null, Color.grey, Color.grey, "Расстояние до объекта", panelRight,
-            FontStyle.Normal, "GamePlay_ConditionsController_SelectedConditions_Detector_Distance", parameterColorText: Color.white);
+            FontStyle.Normal, "GamePlay_ConditionsController_SelectedConditions_Detector_Distance", textColor: Color.white);
 
         // Each button keeps a reference to this panel and passes its own type and value word back
         // into Pressing.

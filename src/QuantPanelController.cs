@@ -34,7 +34,7 @@ public class QuantPanelController : MonoBehaviour
         //Задний фон
         var background = builder.DrawImage(0f, 0f, 1f, 1f, UIBuilder.getSpriteByName("Quants_frame"), gameObject,
         Color.white,
-        false, nameElement: "GamePlay_QuantPanel_Background");
+        false, name: "GamePlay_QuantPanel_Background");
         //Кнопка применения
         var buttonApply = builder.DrawButton(0.55f, //Отступ Х
                                               0.05f, //Отступ Y
@@ -45,13 +45,13 @@ public class QuantPanelController : MonoBehaviour
                                               Color.grey, //Цвет, когда указатель над кнопкой
                                               "Принять", //Текст кнопки
                                               gameObject, FontStyle.Normal,
-                                              nameElement: "GamePlay_QuantPanel_Button_Apply");
+                                              name: "GamePlay_QuantPanel_Button_Apply");
         buttonApply.GetComponent<Button>().onClick.AddListener(delegate { Apply(); });
 
         //Рамка кнопки применения
         builder.DrawImage(0f, 0f, 1f, 1f, UIBuilder.getSpriteByName("Frame_buttons"), buttonApply,
         Color.white,
-        false, nameElement: "GamePlay_QuantPanel_Button_Apply_Frame", true);
+        false, name: "GamePlay_QuantPanel_Button_Apply_Frame", true);
         //Кнопка отмены
         var buttonCancel = builder.DrawButton(0.1f, //Отступ Х
                                               0.05f, //Отступ Y
@@ -61,22 +61,22 @@ public class QuantPanelController : MonoBehaviour
                                               new Color(1f, 1f, 0f, 0.65f), //Цвет нормальный
                                               Color.grey, //Цвет, когда указатель над кнопкой
                                               "Отмена", //Текст кнопки
-                                              gameObject, FontStyle.Normal, nameElement: "GamePlay_QuantPanel_Button_Cancel");
+                                              gameObject, FontStyle.Normal, name: "GamePlay_QuantPanel_Button_Cancel");
         buttonCancel.GetComponent<Button>().onClick.AddListener(delegate { Cancel(); });
 
         //Рамка кнопки отмены
         builder.DrawImage(0f, 0f, 1f, 1f, UIBuilder.getSpriteByName("Frame_buttons"), buttonCancel,
         Color.white,
-        false, nameElement: "GamePlay_QuantPanel_Button_Cancel_Frame", true);
+        false, name: "GamePlay_QuantPanel_Button_Cancel_Frame", true);
         //Заголовок
         builder.DrawText(0f, //Отступ Х
                          0.8f, //Отступ Y
                          1f, //Ширина
                          1f, //Высота                         
                          "Станция синхронизации", //Текст
-                         gameObject, "Untagged", Color.white, FontStyle.Normal, nameElement: "GamePlay_QuantPanel_Title");
+                         gameObject, "Untagged", Color.white, FontStyle.Normal, name: "GamePlay_QuantPanel_Title");
         //Скроллбар
-        scroll = builder.DrawScrollView(0.15f, 0.15f, 0.85f, 0.8f, gameObject, nameElement: "GamePlay_QuantPanel_Scroll");
+        scroll = builder.DrawScrollView(0.15f, 0.15f, 0.85f, 0.8f, gameObject, name: "GamePlay_QuantPanel_Scroll");
         // With the mask and viewport image turned off, rows are not clipped and no extra
         // background shows behind them.
         scroll.GetComponent<ScrollRect>().viewport.GetComponent<Mask>().enabled = false;
@@ -113,15 +113,15 @@ public class QuantPanelController : MonoBehaviour
     }
     private void AddPlayer(string namPlayer, List<int> valueDocStantion)
     {
-        var panelMain = builder.DrawPanel(0f, 0f, 1f, 1f, scroll, nameElement: "GamePlay_QuantPanel_Player_MainPanel");
-        var panel = builder.DrawPanel(0f, 0.1f, 1f, 0.9f, panelMain, nameElement: "GamePlay_QuantPanel_Player_Panel");
+        var panelMain = builder.DrawPanel(0f, 0f, 1f, 1f, scroll, name: "GamePlay_QuantPanel_Player_MainPanel");
+        var panel = builder.DrawPanel(0f, 0.1f, 1f, 0.9f, panelMain, name: "GamePlay_QuantPanel_Player_Panel");
         var background = builder.DrawImage(0f, 0f, 1f, 1f, UIBuilder.getSpriteByName("Quants_pole_frame"), panel,
-                                            Color.white, false, nameElement: "GamePlay_QuantPanel_Player_Background")
+                                            Color.white, false, name: "GamePlay_QuantPanel_Player_Background")
             .GetComponent<Image>();
 
         builder.DrawText(0f, 0f, 0.75f, 1f, namPlayer, //отступ Х //отступ Y  //Ширина //Высота  //Текст
                         panel, "Untagged", Color.white, FontStyle.Normal, //Контейнер,     //Тег //Цвет текста //Жирность текста
-                        nameElement: "GamePlay_QuantPanel_Player_Name", 25);
+                        name: "GamePlay_QuantPanel_Player_Name", 25);
 
         // Joins the numbers with commas and no spaces. For example, [2,4,7] becomes "2,4,7", and
         // an empty list becomes an empty field.
@@ -141,7 +141,7 @@ public class QuantPanelController : MonoBehaviour
                                                 s,
                                                 "Стартовый квант", //Текст
                                                 Color.white, false, //Специальные переключатели
-                                                panel, nameElement: "GamePlay_QuantPanel_Player_InputField", fontSize: 25).GetComponent<InputField>();
+                                                panel, name: "GamePlay_QuantPanel_Player_InputField", fontSize: 25).GetComponent<InputField>();
         inputField.GetComponent<Image>().sprite = UIBuilder.getSpriteByName("cell_Background");
         inputField.contentType = InputField.ContentType.IntegerNumber;
         // The field is stored under the player's name. Save reads the fields back through this
