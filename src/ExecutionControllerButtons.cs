@@ -108,11 +108,7 @@ public class ExecutionControllerButtons : MonoBehaviour
     /// </summary>
     private void SetColorButton(Button button, Color color)
     {
-        var colors = button.colors;
-        colors.normalColor = color;
-        colors.highlightedColor = color;
-        colors.pressedColor = color;
-        button.colors = colors;
+        UIBuilder.SetColorButton(button, color);
     }
 
     /// <summary>
