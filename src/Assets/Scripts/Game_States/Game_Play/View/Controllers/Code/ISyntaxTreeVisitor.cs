@@ -1,0 +1,7 @@
+namespace Assets.Scripts.Game_States.Game_Play.View.Controllers.Code
+{
+    public interface ISyntaxTreeVisitor
+    {
+        void Visit(SyntaxTree syntaxTree);
+    }
+}
