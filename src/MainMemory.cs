@@ -703,11 +703,12 @@ public class MainMemory : MonoBehaviour
     }
 
     /// <summary>
-    /// Strips rich-text tags such as colour markup, so the clipboard gets plain code.
+    /// Strips the colour markup of keywords, so the clipboard gets plain code; a condition with a
+    /// less-than sign before a greater-than sign keeps both.
     /// </summary>
     private string ClearString(string input)
     {
-        return Regex.Replace(input, @"<([^>]*)>", string.Empty);
+        return Regex.Replace(input, @"</?color[^>]*>", string.Empty);
     }
 
     public void ResetMemory()

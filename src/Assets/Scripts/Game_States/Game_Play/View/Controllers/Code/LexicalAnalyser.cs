@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 
 
 namespace Assets.Scripts.Game_States.Game_Play.View.Controllers.Code
@@ -15,8 +16,8 @@ namespace Assets.Scripts.Game_States.Game_Play.View.Controllers.Code
         public static SyntaxTree Parse(string input)
         {
             List<SyntaxTree> functions = new List<SyntaxTree>();
-            // Splitting on 'F' means no other part of the text may contain that letter.
-            string[] stringFunctions = input.Split('F');
+            // Only an 'F' followed by ':' starts a function, so names and conditions may hold 'F'.
+            string[] stringFunctions = Regex.Split(input, "F(?=:)");
             foreach (var item in stringFunctions)
             {
                 if (string.IsNullOrEmpty(item))
@@ -170,8 +171,8 @@ namespace Assets.Scripts.Game_States.Game_Play.View.Controllers.Code
 
             position++;
             
-            // A reference name must end with a space, or reading runs past the end and throws.
-            while(input[position] != ' ')
+            // A reference name ends with a space or with the end of the text.
+            while(position < input.Length && input[position] != ' ')
             {
                 f_name += input[position];
                 position++;

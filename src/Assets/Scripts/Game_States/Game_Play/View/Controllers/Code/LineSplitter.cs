@@ -42,7 +42,7 @@ namespace Assets.Scripts.Game_States.Game_Play.View.Controllers.Code
                     {
                         // Two adjacent operator characters, such as "&&" or ">=", count as one
                         // operator and are copied together.
-                        if (operators.Contains(input[character+1]))
+                        if (character + 1 < input.Length && operators.Contains(input[character+1]))
                         {
                             character++;
                             symbolCounter++;
@@ -54,7 +54,7 @@ namespace Assets.Scripts.Game_States.Game_Play.View.Controllers.Code
                         booleanOperatorsIndexes.Push(character + 1 + iterator);
                     }
 
-                    if (symbolCounter >= MaxStringLength)
+                    if (symbolCounter >= MaxStringLength && booleanOperatorsIndexes.Count > 0)
                     {
                         int indexOfPreviousOperand = booleanOperatorsIndexes.Pop();
                         restructuredString = restructuredString.Insert(indexOfPreviousOperand, "\n");
