@@ -81,7 +81,7 @@ public static class SerializationAPI
                 contract.DefaultCreator = hasDefault
                     ? (Func<object>)(() => Activator.CreateInstance(objectType, true))
                     : () => RuntimeHelpers.GetUninitializedObject(objectType);
-                contract.DefaultCreatorNonPublic = true;
+                contract.DefaultCreatorNonPublic = false;
             }
             return contract;
         }

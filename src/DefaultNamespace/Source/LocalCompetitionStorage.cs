@@ -43,8 +43,25 @@ namespace DefaultNamespace.Source
         {
             if (tempSession == null)
                 return;
+            CachedSession previous;
+            if (Sessions.TryGetValue(tempSession.GetUsername(), out previous))
+                tempSession.KeepProgress(previous);
             Sessions[tempSession.GetUsername()] = tempSession;
             tempSession = null;
+            Save();
+        }
+
+        /// <summary>
+        /// null, если сессии с таким логином нет.
+        /// </summary>
+        public CachedSession GetSession(string login)
+        {
+            CachedSession session;
+            return Sessions.TryGetValue(login, out session) ? session : null;
+        }
+
+        public void Save()
+        {
             SystemFileManager.GetInstance().OverwriteFile(FilePath, SerializationAPI.Serialize(Sessions));
         }
     }
