@@ -433,7 +433,7 @@ public class UIMainMenu : MonoBehaviour, IView {
             UIBuilder.orange, "+SSM", this.mainMenuWindow, FontStyle.Normal, "MainMenu_Button_Garage",
             25, TextAnchor.MiddleCenter, Color.black);
         GarageButton.GetComponent<Button>().onClick.AddListener(
-            () => { MessageController.AddMessage(new SwitchServerMessage("Входящее сообщение о переключении уровня", 5)); });
+            () => { MessageController.AddMessage(new SwitchServerMessage("Входящее сообщение о переключении уровня", 5, -1)); });
 
         var FreezerButton = UIbuilder.DrawButton(0.8f, 0.95f - 0.4f, 0.95f, 0.95f - 0.3f,
             this.getSpriteByName("background_MainMenuButtons"), UIBuilder.orange,
@@ -469,10 +469,9 @@ public class UIMainMenu : MonoBehaviour, IView {
         if (this.ActiveObjects == false) {
             this.SetActive(true);
         }
-        // A pending start level bypasses the menu. The handler is looked up on offlineButton,
-        // which has an OfflineController added in Initial, not an OnlineController.
+        // A pending start level bypasses the menu: the demo button is pressed for the player.
         if (GameManager.loadLevelStartName != string.Empty) {
-            offlineButton.GetComponent<OnlineController>().OnClick();
+            offlineButton.GetComponent<OfflineController>().OnClick();
         }
         mainMenu_ChampionshipWindowPanel.SetActive(false);
         // Deferred solves are checked one second after the menu opens, through Unity Invoke by

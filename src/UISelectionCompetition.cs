@@ -367,7 +367,7 @@ public class UISelectionCompetition : MonoBehaviour, IView
     {
         ScrollViewButtons.Clear(false);
 
-        SelectController buildLevelSelectController = null;
+        Button buildLevelSelectController = null;
 
         foreach (var elementCompetetion in arrayCompetetion)
         {
@@ -446,7 +446,7 @@ public class UISelectionCompetition : MonoBehaviour, IView
 
                 // This is integer arithmetic, so it yields 100 only when every task is solved. For
                 // example, 3 solved of 5 gives 3/5 = 0, and 0 * 100 = 0.
-                var digit = currentValue / elementCompetetion.Value.GetTaskCount() * 100;
+                var digit = currentValue / Mathf.Max(1, elementCompetetion.Value.GetTaskCount()) * 100;
 
                 // A fully solved competition gets green panels and a dark green frame. A partly
                 // solved one gets orange panels and a brown frame.
@@ -477,7 +477,7 @@ public class UISelectionCompetition : MonoBehaviour, IView
                 });
 
                 if (elementCompetetion.Value.GetName() == "BuildLevel")
-                        buildLevelSelectController = buttonCompetition.GetComponent<SelectController>();
+                        buildLevelSelectController = buttonCompetition.GetComponent<Button>();
             }
             else
             {
@@ -522,7 +522,7 @@ public class UISelectionCompetition : MonoBehaviour, IView
         // and the screen hides itself.
         if (GameManager.loadLevelStartName != string.Empty)
         {
-            buildLevelSelectController.OnClick();
+            buildLevelSelectController.onClick.Invoke();
 
             SetActive(false);
         }
