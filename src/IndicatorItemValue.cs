@@ -1,0 +1,9 @@
+/// <summary>
+/// Предметы сервера, счётчики которых показывает игровой экран; (int) - id предмета.
+/// </summary>
+public enum IndicatorItemValue
+{
+    Score,
+    Task,
+    Damage
+}
