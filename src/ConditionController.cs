@@ -202,23 +202,23 @@ public class ConditionController : MonoBehaviour
         ComplexConditionController complexConditionOneController =
             complexConditionOne.AddComponent<ComplexConditionController>();
         complexConditionOneController.Initial(this,
-            spriteForButton: UIBuilder.getSpriteByName("Operand_zalivka"),
-            spriteForButtonHigh: UIBuilder.getSpriteByName("Operand_zalivka"),
-            spriteForButtonPress: UIBuilder.getSpriteByName("Operand_zalivka"),
-            opreandUpLeft: uLeft,
-            opreandUpRight: ulRight,
-            comparingUp: us);
+            UIBuilder.getSpriteByName("Operand_zalivka"),
+            UIBuilder.getSpriteByName("Operand_zalivka"),
+            UIBuilder.getSpriteByName("Operand_zalivka"),
+            uLeft,
+            ulRight,
+            us);
         this.complexConditionControllers.Add(complexConditionOneController);
 
         ComplexConditionController complexConditionTwoController =
             complexConditionTwo.AddComponent<ComplexConditionController>();
         complexConditionTwoController.Initial(this,
-            spriteForButton: UIBuilder.getSpriteByName("Operand_zalivka"),
-            spriteForButtonHigh: UIBuilder.getSpriteByName("Operand_zalivka"),
-            spriteForButtonPress: UIBuilder.getSpriteByName("Operand_zalivka"),
-            opreandUpLeft: Ds,
-            opreandUpRight: dr,
-            comparingUp: ds);
+            UIBuilder.getSpriteByName("Operand_zalivka"),
+            UIBuilder.getSpriteByName("Operand_zalivka"),
+            UIBuilder.getSpriteByName("Operand_zalivka"),
+            Ds,
+            dr,
+            ds);
         this.complexConditionControllers.Add(complexConditionTwoController);
 
         //додаем первое выражение соединения
@@ -233,8 +233,8 @@ public class ConditionController : MonoBehaviour
         ComplexOperator complexOperatorOneController =
             complexOperatorOne.AddComponent<ComplexOperator>();
         complexOperatorOneController.Initial(this,
-            spriteForButton: UIBuilder.getSpriteByName("Operand_zalivka"),
-            spriteForbuttonNegative: s);
+            UIBuilder.getSpriteByName("Operand_zalivka"),
+            s);
         this.complexOperators.Add(complexOperatorOneController);
 
         // The joining marker and the upper arrows are moved to the end of the sibling order so
@@ -746,7 +746,7 @@ public class ConditionController : MonoBehaviour
                 this.ShowPanel(accessPanels[0]);
             }
         }
-        else
+        else if (accessPanels.Count > 1)
         {
             this.SetActiveButtons(true);
             // With several allowed panels, a click on the first allowed button is simulated so

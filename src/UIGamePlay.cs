@@ -898,7 +898,7 @@ public class UIGamePlay : MonoBehaviour, IView
                 BlockObject = (GameObject) Instantiate(Resources.Load("Scout"),
                     new Vector3(CurObject.CurPosition.y, CurObject.CurPosition.z, CurObject.CurPosition.x),
                     Quaternion.Euler(0, rotationY, 0));
-                (CurObject as TScout).GA = BlockObject.GetComponent<GScout>();
+                adapter = (CurObject as TScout).GA = BlockObject.GetComponent<GScout>();
                 break;
 
             case TypeGameObject.tgoSwitch:
@@ -1668,7 +1668,7 @@ public class UIGamePlay : MonoBehaviour, IView
         UIBuilder.AddUpTitle(addNewVariableButton.gameObject, UIBuilder.dictionaryTitles["GamePlay_AddNewVariable_Button"]);
         
         _variableController = variablePanel.AddComponent<Assets.Scripts.Game_States.Game_Play.View.Controllers.Memory.VariableController>();
-        _variableController.Initialize(UIBuilderCur, ref buffer, addNewVariableButton);
+        _variableController.Initialize(UIBuilderCur, ref buffer, addNewVariableButton, null);
 
         draftPanel = UIBuilderCur.DrawImage(0.007540056f, 0.1716499f, 0.476885f, 0.95167f, null, PanelRight,
             transparentColor, true, "GamePlay_DraftPanel");
@@ -2679,7 +2679,7 @@ public class UIGamePlay : MonoBehaviour, IView
         }
         else
         {
-            promocodeWindowController.ShowWindow();
+            promocodeWindowController.ShowWindow(null);
         }
     }
     

@@ -1227,7 +1227,7 @@ public class UIWindowConstructController : MonoBehaviour
 
         // The message panel goes into the vertical content group and not into storage, so Reset
         // does not move it back.
-        content.AddElement(messageWindow, 1f, 0.4f, false);
+        content.AddElement(messageWindow, 1f, 0.4f);
     }
 
     private void AddBonusPanel(string title)

@@ -117,7 +117,7 @@ namespace Assets.Scripts.Game_States.Game_Play.View.Controllers.Conditions.Panel
                 FontStyle.Normal, "GamePlay_ConditionsController_SelectedConditions_TypesObject_var_" + str, 14, TextAnchor.MiddleCenter, Color.white);
                 // The variable name itself is the value sent, typed as an integer.
                 button.AddComponent<ButtonCondition>().Initial(ref mainController.ui.buffer, this, ConditionController.TypeValue._integer, str);
-                _scroll.AddElement(panel, 0.2f);
+                _scroll.AddElement(panel, 0.2f, 1);
             }
         }
         public override void Pressing(ConditionController.TypeValue typeValue, string value)
