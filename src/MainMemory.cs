@@ -2,6 +2,7 @@ using MemorySystem;
 using GalbeVia;
 using System.Text;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Assets.Scripts.Game_States.Game_Play.View.Controllers.Code;
 using UnityEngine;
@@ -234,7 +235,7 @@ public class MainMemory : MonoBehaviour
     }
     public Color GetColor(int colorID)
     {
-        return Colors[colorID];
+        return Colors[GetIDcolor(colorID)];
     }
 
 
@@ -500,7 +501,7 @@ public class MainMemory : MonoBehaviour
         // A new function is offered only while free cells remain. Otherwise the error window
         // opens.
         int func = memory.CurCells;
-        if (func > 0) UI.OpenConstruction(CommandORConstruction.cmdFunction, func);
+        if (func > 0) UI.OpenConstruction(CommandORConstruction._Function, func);
         else UI.ShowConstructionErrorWindow();
     }
 
@@ -638,6 +639,8 @@ public class MainMemory : MonoBehaviour
         {
             PositionCor curPosition = x.Value.GetPositionCarriagePlayer();
             arrayUIMemory[x.Key].ShowPositionCarriage(curPosition);
+            // Каретка даёт id функции, а код нумерует функции по порядку id (0, 1, 2...).
+            curPosition.y = x.Value.CurState.Functions.Keys.Count(id => id < curPosition.y);
             arrayUIMemory[x.Key].panelMenagerController.codeController.ShowPosition(curPosition);
         }
     }

@@ -756,8 +756,7 @@ public class UIMemoryController : MonoBehaviour
 
 
     /// <summary>
-    /// Moves the running-cell highlight; y here is a position in dictionary order, not a function
-    /// id.
+    /// Moves the running-cell highlight; y is the id of the running function.
     /// </summary>
     public void ShowPositionCarriage(PositionCor currentPosition)
     {
@@ -767,17 +766,7 @@ public class UIMemoryController : MonoBehaviour
 
         UIMemoryFunction func = null;
 
-        var i = 0;
-        foreach (var function in functions)
-        {
-            if (i == numberFunc)
-            {
-                func = function.Value;
-                break;
-            }
-
-            i++;
-        }
+        functions.TryGetValue(numberFunc, out func);
 
         var k = 0;
         if (func == null)

@@ -244,14 +244,15 @@ namespace MemorySystem
             {
                 if (curr == 0)
                 {
-                    // Counts only the empty cells after the target at the same level. Distance is
-                    // accumulated, not reset.
+                    // Counts the empty cells right after the target at the same level, up to the
+                    // first taken one. Distance is accumulated, not reset.
                     for (int j = i + 1; j < Cells.Count; j++)
                     {
                         if (Cells[j] is EmptyСell)
                         {
                             Distance++;
                         }
+                        else break;
                     }
                     curr = -1;
                     break;
@@ -305,7 +306,7 @@ namespace MemorySystem
                 {
                     // Opens a slot at i, puts the new cell there, then removes the last cell and
                     // adds back as many empty cells as Destroy reports, so Cells.Count is
-                    // restored. The nested call below uses ChangeCell, not insertion.
+                    // restored.
                     InsertAt(i);
                     SwapCells(i, ref newCell);
                     int count = Destroy(Cells.Count - 1);
@@ -320,7 +321,7 @@ namespace MemorySystem
                 curr--;
                 if (Cells[i] is Construct)
                 {
-                    curr = (Cells[i] as Construct).ChangeCell(curr, newCell);
+                    curr = (Cells[i] as Construct).ChangeInsertCell(curr, newCell);
                     if (curr == -1)
                         break;
                 }

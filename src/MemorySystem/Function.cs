@@ -304,12 +304,12 @@ namespace MemorySystem
         {
             int count = 0;
 
-            if (Cells[cellID].ID == 3)//Арифметика 1 единица
+            if (Cells[cellID] is Construct && Cells[cellID].ID == 3)//Арифметика 1 единица
             {
                 count += Destroy(cellID); //Удаляем 
                 count += Destroy(cellID);
             }
-            else if (Cells[cellID].ID == 4)//Арифметика 2 единица
+            else if (Cells[cellID] is Construct && Cells[cellID].ID == 4)//Арифметика 2 единица
             {
                 cellID -= 1;
                 count += Destroy(cellID); //Удаляем 

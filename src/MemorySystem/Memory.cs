@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using Assets.Scripts.Game_States.Game_Play.Model.Memory.Base;
 using Assets.Scripts.Game_States.Game_Play.Model.Memory.Base.Variables;
 using GalbeVia;
@@ -77,6 +78,8 @@ namespace MemorySystem
 		public void PushState(StateMemory state)
 		{
 			States.Push(state);
+			// Новая правка отменяет возможность вернуть отменённое состояние.
+			NextFlag = false;
 		}
 
 		//изменения клетки на Новую
@@ -234,18 +237,15 @@ namespace MemorySystem
 
 
 			state.GetVariableStorage().RemoveVariable(name);
-			// Collects (function id, cell id) pairs for constructs that use the removed variable,
-			// then deletes those cells after the search so the functions aren't changed while they
-			// are scanned.
-			List<KeyValuePair<int, int>> list = new List<KeyValuePair<int, int>>();
+			// Конструкции с переменной удаляются по номеру ячейки, с конца функции: удаление не
+			// сдвигает номера ещё не проверенных ячеек.
 			foreach (var func in state.Functions)
 			{
-				func.Value.GetConstructsWithVariable(0, name, ref list);
-			}
-
-			foreach (var par in list)
-			{
-				state.DelCell(par.Key, par.Value);
+				int cellID = 0;
+				while (func.Value.GetCell(cellID) != null) cellID++;
+				while (--cellID >= 0)
+					if (func.Value.GetCell(cellID) is Construct construct && Regex.IsMatch(construct.Data, "~" + Regex.Escape(name) + @"(?!\w)"))
+						state.DelCell(func.Key, cellID);
 			}
 
 			PushState(state);
@@ -269,18 +269,23 @@ namespace MemorySystem
 			state.GetVariableStorage().UpdateVariable(oldName, newName, value);
 
 			foreach (var funcKey in state.Functions)
-			{
-				var func = funcKey.Value;
-				foreach (var cell in func.Cells)
-				{
-					if (cell is Construct)
-						((Construct)cell).Data = cell.Data.Replace("~" + oldName, "~" + newName);
-				}
-			}
+				RenameVariable(funcKey.Value.Cells, oldName, newName);
 
 			PushState(state);
 		}
 
+
+		// Переименование во всех конструкциях, вложенные тоже; "~a" не задевает "~ab".
+		private static void RenameVariable(List<ICell> cells, string oldName, string newName)
+		{
+			foreach (var cell in cells)
+			{
+				if (!(cell is Construct construct))
+					continue;
+				construct.Data = Regex.Replace(construct.Data, "~" + Regex.Escape(oldName) + @"(?!\w)", "~" + newName);
+				RenameVariable(construct.Cells, oldName, newName);
+			}
+		}
 
 		//Удаление клетки
 		public void Delete(int fucnID, int cellID)
@@ -309,8 +314,7 @@ namespace MemorySystem
 		//возвращение к предыдущему состоянию из предыдущего
 		public void NextPushState()
 		{
-			// Redo works only right after a pop. Any PushState in between doesn't clear NextFlag,
-			// so a later redo can still push the old NextState on top of newer edits.
+			// Redo works only right after a pop; any PushState in between clears NextFlag.
 			if (NextFlag)
 			{
 				PushState(NextState);
@@ -437,7 +441,10 @@ namespace MemorySystem
 
 				//Уменьшение количество оставшихся клеток и создание функции
 
-				state.AddFunction(stackIDFunction.Pop(), funcLength, isDelete);
+				// Id, уже занятый функцией (начальной, из готовой программы или возвращённой отменой), пропускается.
+				int id;
+				do id = stackIDFunction.Pop(); while (state.Functions.ContainsKey(id));
+				state.AddFunction(id, funcLength, isDelete);
 				PushState(state);
 			}
 		}
@@ -657,7 +664,7 @@ namespace MemorySystem
 					i++;
 				}
 
-				if (oldConstructElse.Size < size)
+				if (oldConstructElse.Size < sizeTwo)
 				{
 					int j = 0;
 					while (oldConstructElse.Size != sizeTwo)
@@ -814,8 +821,7 @@ namespace MemorySystem
 				StateMemory state = new StateMemory();
 				state = CurState.Clone();
 				state.DelFunction(funcID);
-				// The id goes back on the free stack for reuse. Initial function ids don't come
-				// from that stack, but they are pushed back here too.
+				// The id goes back on the free stack for reuse; AddFunction skips ids still in use.
 				stackIDFunction.Push(funcID);
 				PushState(state);
 			}

@@ -37,6 +37,7 @@ namespace MemorySystem
 			curCells -= funcLength;
 			// The colour id is also the dictionary key, so ids must be unique or Add throws.
 			Functions.Add(colorID, func);
+			CountFunctions++;
 		}
 
 
@@ -84,9 +85,7 @@ namespace MemorySystem
 				lists.Add(function.Value);
 			}
 
-			// OrderBy returns a new sequence and lists is left as it is, so output follows the
-			// dictionary's order.
-			lists.OrderBy(x => x.ID);
+			lists = lists.OrderBy(x => x.ID).ToList();
 
 			foreach (var function in lists)
 			{
@@ -108,7 +107,7 @@ namespace MemorySystem
 				lists.Add(function.Value);
 			}
 
-			lists.OrderBy(x => x.ID);
+			lists = lists.OrderBy(x => x.ID).ToList();
 
 			foreach (var function in lists)
 			{
