@@ -101,7 +101,7 @@ public class ComplexConditionController : MonoBehaviour
     }
 
     /// <summary>
-    /// The five object kinds count as plain values, not variables; any other single word is treated
+    /// The six object kinds count as plain values, not variables; any other single word is treated
     /// as a variable name.
     /// </summary>
     private bool IsVariables(string data)
@@ -111,6 +111,7 @@ public class ComplexConditionController : MonoBehaviour
         {
             case "Мина":
             case "Барьер":
+            case "Телепорт":
             case "Переключатель":
             case "Паразит":
             case "Кристаллы":
@@ -247,8 +248,8 @@ public class ComplexConditionController : MonoBehaviour
     public void Show(string oneCondition, string _operator, string twoCondition)
     {
         ConditionController.TypeValue _typeValue = ConditionController.TypeValue.none;
-        // Splits into at most three parts, so "Bot.Сканер.расстояние_до" gives owner, device and
-        // field, and further dots stay in the third part.
+        // Splits into at most three parts, so "Bot.Сканер.Слева.объект" gives owner, device and
+        // "Слева.объект": further dots stay in the third part.
         string[] oneConditionArray = oneCondition.Split("." .ToArray(), 3);
         string[] twoConditionArray = twoCondition.Split("." .ToArray(), 3);
         int oneConditionLength = oneConditionArray.Length;
@@ -270,6 +271,7 @@ public class ComplexConditionController : MonoBehaviour
                 {
                     case "Мина":
                     case "Барьер":
+                    case "Телепорт":
                     case "Переключатель":
                     case "Паразит":
                     case "Кристаллы":
@@ -286,13 +288,13 @@ public class ComplexConditionController : MonoBehaviour
             // would throw.
             if (oneConditionArray[1] == ("Сканер"))
             {
-                if (oneConditionArray[2] == ("объект"))
+                if (oneConditionArray[2].EndsWith(".объект"))
                 {
                     _typeValue = ConditionController.TypeValue._enumTypeObject;
                     selectedPlayer = true;
                 }
 
-                if (oneConditionArray[2] == ("расстояние_до"))
+                if (oneConditionArray[2].EndsWith(".расстояние_до"))
                 {
                     _typeValue = ConditionController.TypeValue._integer;
                     selectedPlayer = true;

@@ -55,7 +55,7 @@ public class DetectorConditionController : PanelCondition
            FontStyle.Normal, "GamePlay_ConditionsController_SelectedConditions_Detector_Right", parameterColorText: Color.white);
 
         //назад
-        butBackWard = mainController.ui.UIBuilderCur.DrawButton(0.333f, 0.666f, 0f, 0.333f, null, Color.grey, Color.grey, "Сзади", panelLeft,
+        butBackWard = mainController.ui.UIBuilderCur.DrawButton(0.333f, 0f, 0.666f, 0.333f, null, Color.grey, Color.grey, "Сзади", panelLeft,
           FontStyle.Normal, "GamePlay_ConditionsController_SelectedConditions_Detector_Backwards", parameterColorText: Color.white);
 
         //Панель с правой кнопками
@@ -97,7 +97,7 @@ public class DetectorConditionController : PanelCondition
         butLeft.GetComponent<Button>().onClick.AddListener(() =>
         {
             // The stored text goes verbatim into the result built in Pressing.
-            currentDirection = "Cлева";
+            currentDirection = "Слева";
             ActivePanelRight();
             ResetSelected();
             UIBuilder.SetColorButton(butLeft.GetComponent<Button>(), Color.white);

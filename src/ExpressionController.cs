@@ -75,9 +75,10 @@ public class ExpressionController : UIController, ISelectedExpression
         // Встроенный блок для бэкспейса
         if (!this.isOperator && this.value.typeValue == ConditionController.TypeValue._integer && this.value.typeValue == newValue.typeValue)
         {
-            // Typing digits appends only while both the stored and incoming values parse as
-            // integers, so a field holding a variable name is replaced instead of extended.
-            if (int.TryParse(value.value, out outNumber) && int.TryParse(newValue.value, out outNumber))
+            // Typing digits appends only while the stored value parses as an integer and the
+            // incoming one is a digit or Del (empty), so a field holding a variable name is replaced
+            // instead of extended.
+            if (int.TryParse(value.value, out outNumber) && (newValue.value == string.Empty || int.TryParse(newValue.value, out outNumber)))
             {
                 this.textInfoGO.SetActive(false);
 
@@ -108,7 +109,7 @@ public class ExpressionController : UIController, ISelectedExpression
         {
             // знаки сравнения всегда вставляются для сравнения, оставляем тип как есть
 
-            if (newValue.typePanel == ConditionController.TypePanels.OperatorsCut || newValue.typePanel == ConditionController.TypePanels.OperatorsComplex)
+            if (newValue.typePanel == ConditionController.TypePanels.OperatorsCut || newValue.typePanel == ConditionController.TypePanels.complexOperators)
             {
                 // A comparison operator keeps its own type only when the panel is integer;
                 // otherwise it takes the panel's current type so the expression stays one type.

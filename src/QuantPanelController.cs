@@ -202,7 +202,8 @@ public class QuantPanelController : MonoBehaviour
     }
     /// <summary>
     /// Relies on Show having run first, because cancelResult is only filled there. The lists are
-    /// copied again so the snapshot stays intact for another cancel.
+    /// copied again so the snapshot stays intact for another cancel; the fields are rebuilt from
+    /// them, since GetResult reads the fields (Refresh also hides the panel).
     /// </summary>
     private void Cancel()
     {
@@ -211,7 +212,7 @@ public class QuantPanelController : MonoBehaviour
         {
             result.Add(a.Key, new List<int>(a.Value));
         }
-        gameObject.SetActive(false);
+        Refresh();
     }
     /// <summary>
     /// Показать панель

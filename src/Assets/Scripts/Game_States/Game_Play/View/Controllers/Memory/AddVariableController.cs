@@ -204,7 +204,9 @@ namespace Assets.Scripts.Game_States.Game_Play.View.Controllers.Memory
 
         private void SetButtonInteractible(bool isInteractible)
         {
-            _addButton.interactable = isInteractible;
+            // Имя проверяется и здесь: ввод значения не открывает кнопку при негодном имени.
+            string name = _nameInput.text;
+            _addButton.interactable = isInteractible && name.Length > 0 && name.Length <= 4 && !IsForbidden(name) && CheckName(name);
         }
         #endregion
     }

@@ -146,8 +146,8 @@ namespace Assets.Scripts.Game_States.Game_Play.View.Controllers.Memory
             if (s.Length == 0)
             {
                 _valueInput.text = "0";
-                // An empty value is replaced with "0" and Save is enabled without checking the
-                // name. The re-entrant call from setting the text has the same effect.
+                // An empty value is replaced with "0" and Save is enabled if the name is valid.
+                // The re-entrant call from setting the text has the same effect.
                 SetButtonInteractible(true);
             }
 
@@ -219,7 +219,9 @@ namespace Assets.Scripts.Game_States.Game_Play.View.Controllers.Memory
 
         private void SetButtonInteractible(bool isInteractible)
         {
-            _saveButton.interactable = isInteractible;
+            // Имя проверяется и здесь: ввод значения не открывает кнопку при негодном имени.
+            string name = _nameInput.text;
+            _saveButton.interactable = isInteractible && name.Length > 0 && name.Length <= 4 && !IsForbidden(name) && CheckName(name);
         }
 
         private void SetRemoveButtonInteractible(bool isInteractible)

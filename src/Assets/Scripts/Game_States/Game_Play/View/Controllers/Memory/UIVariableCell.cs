@@ -39,10 +39,12 @@ namespace Assets.Scripts.Game_States.Game_Play.View.Controllers.Memory
         {
             _variable = variable;
 
-            // Keeps the first controller given; later ones are ignored.
+            // Keeps the first controller given; later ones are ignored. The click listener is added
+            // once, with it.
             if (_controller == null)
             {
                 _controller = controller;
+                _button.onClick.AddListener(() => _controller.CallVariableEditWindow(_variable));
             }
             
             Refresh();
@@ -52,9 +54,6 @@ namespace Assets.Scripts.Game_States.Game_Play.View.Controllers.Memory
         {
             _nameText.text = _variable.Name;
             _valueText.text = _variable.Value.ToString();
-            // Each Refresh adds another listener, so after several refreshes one click opens the
-            // editor once per listener.
-            _button.onClick.AddListener(() => _controller.CallVariableEditWindow(_variable));
         }
     }
 }
