@@ -2,6 +2,7 @@ using GalbeVia;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using UnityEngine;
+using IDelegate = System.Delegate;
 
 
 /// <summary>

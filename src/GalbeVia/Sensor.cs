@@ -4,6 +4,17 @@ using UnityEngine;
 
 namespace GalbeVia
 {
+    /// <summary>
+    /// Датчик робота: Update снимает показания для объекта с ключом Temp, ShowResult отдаёт их
+    /// условиям программы (ключ - слово после имени датчика).
+    /// </summary>
+    public interface Sensor
+    {
+        void Update(ref Dictionary<string, TGameObject> ArrayObject, ref TMap Map, string Temp = "");
+
+        Dictionary<string, string> ShowResult();
+    }
+
     public class SAtribute : Sensor
     {
         private readonly string nameAtribute;
