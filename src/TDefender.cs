@@ -398,7 +398,7 @@ public class TDefender : TPlayer
 	/// <returns></returns>
 	public override bool Do(ref TMap Map, ref Dictionary<string, TGameObject> ArrayObject, ref IBuffer buffer, int currentQuant)
 	{
-		// Runs one command per quant. Returning true means the program ended with cmdStop.
+		// Runs one command per quant. Returning true means the program ended (cmdNone).
 		var spentCharge = 0;
 		var charge = int.Parse(Properties["Charge"]);
         var _Shield = int.Parse(Properties["Shield"]);
@@ -412,7 +412,7 @@ public class TDefender : TPlayer
 			Notify(DefenderKeyEvents.on_Start);
 		}
 		var cmd = TransPlayer.GetCommand(ArrayObject);
-		if (cmd == Commands.cmdStop)
+		if (cmd == Commands.cmdNone)
 		{
 			Notify(DefenderKeyEvents.on_Completed);
 			return true;

@@ -391,8 +391,8 @@ public class THuman:TPlayer
         }
 
         Commands c = this.TransPlayer.GetCommand(ArrayObject);
-		//если команда оператором последовательностей last_cs
-		if (c == Commands.cmdHalt) {
+		//программа кончилась
+		if (c == Commands.cmdNone) {
 			Notify (HumanKeyEvents.on_Completed);
 			return true;
 		}
@@ -745,7 +745,11 @@ public class THuman:TPlayer
 												status = "Препятствие";
 											}
 										}
-									
+										else
+										{
+											isWarning = true;
+											status = "Препятствие";
+										}
 								}
 								else
 								{
@@ -816,8 +820,7 @@ public class THuman:TPlayer
             if (Countdown == 0)
                 this.active = false;
 	
-			// Always false here; true comes only from the halt command above, which marks the
-			// program as finished.
+			// Always false here; true comes only from the end of the program above.
 			return false;
         }
 

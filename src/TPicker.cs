@@ -484,12 +484,11 @@ public class TPicker : TPlayer
         {
             case Commands.cmdMoveForward:
                 // Energy is taken before the move is checked, so a blocked step still costs
-                // energy. Only the base cost goes into curSpendEnergy for forward, while the other
-                // commands also count the cargo surcharge.
+                // energy.
                 if (Charge >= EnergyCosts[com] + CurrentСharge * CostOneResorce)
                 {
                     Charge -= EnergyCosts[com] + CurrentСharge * CostOneResorce;
-                    curSpendEnergy += EnergyCosts[com];
+                    curSpendEnergy += EnergyCosts[com] + CurrentСharge * CostOneResorce;
                     Properties["Charge"] = Charge.ToString();
                     if (!Map.GoPosition(CurPosition, ToMoveForward(), out newCube))
                     {

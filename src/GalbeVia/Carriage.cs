@@ -59,9 +59,10 @@ namespace GalbeVia
 
 		public void InitialMaxFunction(int Lenght, List<int> MaxNumberFunctions)
 		{
-			// The condition is i > Lenght, so for any non-negative length the body never runs.
-			for (int i = 0; i > Lenght; i++)
-				(ArrayCell[i] as CellFunction).MaxCell = MaxNumberFunctions[i];
+			// The i-th function cell of the program (if it has one) gets the i-th size.
+			List<CellFunction> functions = ArrayCell == null ? new List<CellFunction>() : ArrayCell.OfType<CellFunction>().ToList();
+			for (int i = 0; i < Lenght && i < functions.Count; i++)
+				functions[i].MaxCell = MaxNumberFunctions[i];
 		}
 
 		public List<int> GetMaxNumberFunctions()

@@ -20,9 +20,9 @@ namespace GalbeVia
 				if (IsDelimeter(GetDoubleOperation(input, i)))
 					continue;
 				string current = GetDoubleOperation(input, i);
-				// Number tokens are gathered until a space or operator. For example, "x>=5"
-				// becomes "x 5 >= ".
-				if (double.TryParse(current, out double _))
+				// Number tokens, with their minus sign, are gathered until a space or operator. For
+				// example, "x>=-5" becomes "x -5 >= ".
+				if (double.TryParse(current, out double _) || current == "-")
 				{
 					while (!IsDelimeter(GetDoubleOperation(input, i)) && !IsOperator(GetDoubleOperation(input, i)) && !char.IsLetter(current[0]))
 					{
@@ -81,8 +81,8 @@ namespace GalbeVia
 							d = "||";
 							i++;
 						}
-						// At most one stacked operator is popped for each incoming operator.
-						if (stack.Count > 0 && GetPriority(d) <= GetPriority(stack.Peek()))
+						// Stacked operators of the same or a higher priority are popped first.
+						while (stack.Count > 0 && GetPriority(d) <= GetPriority(stack.Peek()))
 						{
 							text = text + stack.Pop() + " ";
 						}
@@ -153,7 +153,7 @@ namespace GalbeVia
 				case ")":
 					return 1;
 				case "!":
-					return 2;
+					return 9;
 				case ">":
 					return 3;
 				case "==":
@@ -167,9 +167,9 @@ namespace GalbeVia
 				case ">=":
 					return 8;
 				case "&&":
-					return 9;
+					return 2;
 				case "||":
-					return 10;
+					return 1;
 				default:
 					return 11;
 			}
@@ -184,7 +184,7 @@ namespace GalbeVia
 			Stack<double> stack = new Stack<double>();
 			for (int i = 0; i < input.Length; i++)
 			{
-				if (char.IsDigit(input[i]))
+				if (char.IsDigit(input[i]) || input[i] == '-')
 				{
 					string text = string.Empty;
 					while (!IsDelimeter(GetDoubleOperation(input, i)) && !IsOperator(GetDoubleOperation(input, i)))

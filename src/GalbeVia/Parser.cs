@@ -235,6 +235,10 @@ namespace GalbeVia
                         int im = int.Parse(sm);
                         _Materials = (Materials)im;
                     }
+                    for (int i = _Z; i < _Z + _Depth; i++)
+                        for (int j = _Y; j < _Y + _High; j++)
+                            for (int k = _X; k < _X + _Width; k++)
+                                CurMap.ToCoordinateCube(k, j, i).CurrentRelief = _Reliefs;
                     break;
                 case "Del":
                     for (int i = _Z; i < _Z + _Depth; i++)

@@ -17,7 +17,8 @@ namespace GalbeVia
 		public int minZ;
 
 		/// <summary>
-		/// Границы по клеткам карты (после загрузки из JSON).
+		/// Границы по клеткам карты (после загрузки из JSON) и ещё один слой над верхней клеткой: на
+		/// верхних кубах стоят роботы, как в текстовых уровнях (GenerLevelParse).
 		/// </summary>
 		public void Initial()
 		{
@@ -32,7 +33,7 @@ namespace GalbeVia
 				if (p.z < minZ) minZ = p.z;
 				if (p.x + 1 > maxX) maxX = p.x + 1;
 				if (p.y + 1 > maxY) maxY = p.y + 1;
-				if (p.z + 1 > maxZ) maxZ = p.z + 1;
+				if (p.z + 2 > maxZ) maxZ = p.z + 2;
 			}
 		}
 
