@@ -365,7 +365,8 @@ public class TLevel
             viewLevel = new ViewLevel();
         viewLevel.victoryCondition = victoryConditions;
         
-        //начальный вид игрока
+        //начальный вид игрока; сохранённые с уровнем начальные программы переходят в новый вид
+        Dictionary<string, ViewPlayer> savedStates = viewLevel.playersState ?? new Dictionary<string, ViewPlayer>();
         viewLevel.playersState=new Dictionary<string, ViewPlayer>();
         foreach(KeyValuePair<string,TGameObject> ent in arrayObject)
         {
@@ -380,6 +381,8 @@ public class TLevel
                 {
                     controlsPlayers.Add(ent.Key);
                     ViewPlayer viewPlayer = new ViewPlayer();
+                    if (savedStates.ContainsKey(ent.Key))
+                        viewPlayer.beginStateMemory = savedStates[ent.Key].beginStateMemory;
                     viewPlayer.id = ent.Key;
                     viewPlayer.property = player.Properties;
                     viewPlayer.name = viewPlayer.property["Name"];

@@ -281,4 +281,26 @@ public class WorldTests
         Assert.Equal(new Position(2, 0, 1), run.Player("Human").CurPosition);
         Assert.True(run.level.victoryConditions[0].GetResult().IsWin);
     }
+
+    [Fact]
+    public void JsonLevelKeepsTheSavedStartProgram()
+    {
+        THuman human = new THuman
+        {
+            isControl = true,
+            StartPosition = new Position(0, 0, 1),
+            StartProperties = LevelRun.Properties("Name", "Human", "Charge", "10", "MaxCharge", "10", "Direction", "2",
+                "AccessCommands", "1,2,3", "CommandEnergyCosts", "1=1,2=1,3=1", "AccessMemoryCells", "5")
+        };
+        TLevel made = LevelRun.Made(3, 1, new List<IVictoryCondition>(), human);
+        MemorySystem.Memory saved = new MemorySystem.Memory(5);
+        saved.AddFunctionInitial(3, true);
+        foreach (int function in saved.GetState().Functions.Keys)
+            saved.ChangeCellCommand(function, 0, "1", false);
+        made.viewLevel = new ViewLevel { playersState = new Dictionary<string, ViewPlayer> { { "Human", new ViewPlayer { beginStateMemory = saved.GetState() } } } };
+
+        LevelRun run = new LevelRun(made);
+
+        Assert.Equal(saved.Show(), run.Player("Human").Memory.Show());
+    }
 }
