@@ -33,6 +33,12 @@ public class TScout : TPlayer {
     }
 
     /// <summary>
+    /// Для работы с JSON
+    /// </summary>
+    public TScout() : this(null, null, null) {
+    }
+
+    /// <summary>
     /// Fills in defaults before the property set is copied. A missing "HP" becomes "100", and a
     /// missing "MaxHP" copies HP. For example, HP "60" with no MaxHP gives MaxHP "60".
     /// </summary>
@@ -52,6 +58,8 @@ public class TScout : TPlayer {
         // change the caller's copy too. Properties is a separate copy that play may change freely.
         StartProperties = PropertiesString;
         Properties = new Dictionary<string, string>(StartProperties);
+        CurPosition = StartPosition;
+        InitialMemory();
 
         // "AccessCommands" is required and is a comma list of Commands values, such as "0,3,5". A
         // missing key, an empty string or a non-number throws here.
@@ -98,7 +106,9 @@ public class TScout : TPlayer {
         Properties = new Dictionary<string, string>(StartProperties);
         CurPosition = new Position(StartPosition);
         TransPlayer.ResetPosition(true);
-        GA.GResetLevel(StartPosition, (Directions)int.Parse(Properties["Direction"]));
+        // The figure is made after the first reset of a level.
+        if (GA != null)
+            GA.GResetLevel(StartPosition, (Directions)int.Parse(Properties["Direction"]));
         active = false;
         SpentChargeAll = 0;
     }

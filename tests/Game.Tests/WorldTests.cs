@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using GalbeVia;
+using UnityEngine;
 using Xunit;
 
 /// <summary>
@@ -302,5 +303,29 @@ public class WorldTests
         LevelRun run = new LevelRun(made);
 
         Assert.Equal(saved.Show(), run.Player("Human").Memory.Show());
+    }
+
+    [Fact]
+    public void ScoutFromAJsonLevelFliesWithoutGround()
+    {
+        TScout scout = new TScout
+        {
+            isControl = true,
+            StartPosition = new Position(0, 0, 1),
+            StartProperties = LevelRun.Properties("Name", "Scout", "Charge", "10", "MaxCharge", "10", "Direction", "2",
+                "AccessCommands", "1,15", "CommandEnergyCosts", "1=1,15=1", "Program", "1(15,1)")
+        };
+        TLevel made = LevelRun.Made(3, 1, new List<IVictoryCondition>(), scout);
+        made.map.Map.Add(new Position(2, 0, 1), new TCube(new Position(2, 0, 1), Reliefs.rlfCube, string.Empty, Directions.dirNull, string.Empty));
+        LevelRun run = new LevelRun(made);
+        GameObject figure = new GameObject("Scout");
+        figure.AddComponent<Animator>();
+        run.Player("Scout").GA = figure.AddComponent<GScout>();
+        run.Start();
+
+        run.Steps(2);
+
+        Assert.Equal(new Position(1, 0, 2), run.Player("Scout").CurPosition);
+        Assert.Equal("8", run.Player("Scout").Properties["Charge"]);
     }
 }
