@@ -520,7 +520,7 @@ namespace Constructor
             THuman gameOject = GetObject() as THuman;
             gameOject.Name = gameOject.Name + "Clone";
             
-            Human newHuman =  Human.Initial(parent, GetPosition, gameOject);
+            Astronaut newHuman =  Astronaut.Initial(parent, GetPosition, gameOject);
             return newHuman;
         }
     }

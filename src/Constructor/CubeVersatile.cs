@@ -189,10 +189,8 @@ namespace Constructor
             array.Add(itemDictionary);
             Mater_OnChangeX_m(itemDictionary.IndexValue);
 
-            // The index comes from CurDir as is, while Direct_OnChange adds 1. A saved dirNorth
-            // therefore comes back one step further along unless dirNorth is 0. This list has five
-            // entries against the four in InitialDictionary.
-            itemDictionary = new ElementDictionary() { key = "Direction", typeElement = MainControllerConstructor.TypeElement.DropDown, values = new List<string> { "none", "Север", "Восток", "Юг", "Запад" }, IndexValue = (int)model.CurDir, keyCode = KeyCode.Alpha7 };
+            // Direct_OnChange adds 1 to the index, so the saved CurDir comes back as CurDir - 1.
+            itemDictionary = new ElementDictionary() { key = "Direction", typeElement = MainControllerConstructor.TypeElement.DropDown, values = new List<string> { "0", "90", "180", "270" }, IndexValue = (int)model.CurDir - 1, keyCode = KeyCode.Alpha7 };
             itemDictionary.OnChange += Direct_OnChange;
             array.Add(itemDictionary);
             Direct_OnChange(itemDictionary.IndexValue);

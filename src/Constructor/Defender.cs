@@ -315,6 +315,9 @@ namespace Constructor
                     case "RequiredCells":
                         result.Add(item.key, item.Value);
                         break;
+                    case "InPrecence":
+                        result.Add(item.key, item.IsOn == false ? "0" : "1");
+                        break;
                     default:
                         break;
                     }

@@ -510,7 +510,7 @@ namespace Constructor
             {
                 key = "RequiredCells",
                 typeElement = MainControllerConstructor.TypeElement.InputField,
-                Value = "20",
+                Value = model.StartProperties.ContainsKey("RequiredCells") ? model.StartProperties["RequiredCells"] : "20",
                 keyCode = KeyCode.Alpha6,
             });
             // This is the inverse of GetObject: integer cell (3, 0, 2) becomes centre (3.5, 0.5,

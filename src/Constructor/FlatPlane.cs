@@ -271,9 +271,7 @@ namespace Constructor
             };
             scaX.OnChange += ScaleX_OnChange;
             array.Add(scaX);
-            // Scale entries are zero-based indexes into "1".."5", so one is added to get the
-            // actual scale factor 1..5.
-            ScaleX_OnChange(scaX.IndexValue + 1);
+            ScaleX_OnChange(scaX.IndexValue);
 
             var scaY = new ElementDictionary
             {
@@ -285,7 +283,7 @@ namespace Constructor
             };
             scaY.OnChange += ScaleY_OnChange;
             array.Add(scaY);
-            ScaleY_OnChange(scaY.IndexValue + 1);
+            ScaleY_OnChange(scaY.IndexValue);
 
             var offset = new ElementDictionary
             {
@@ -406,14 +404,16 @@ namespace Constructor
             transform.eulerAngles = new Vector3(directionYOld * 90, directionXOld * 90, vecAddY);
 
         }
+        // Scale entries are zero-based indexes into "1".."5", so one is added to get the
+        // actual scale factor 1..5.
         private void ScaleX_OnChange(object value)
         {
-            GetView().SetScaleX((int)value);
+            GetView().SetScaleX((int)value + 1);
         }
 
         private void ScaleY_OnChange(object value)
         {
-            GetView().SetScaleY((int)value);
+            GetView().SetScaleY((int)value + 1);
         }
         private void Offset_OnChange(object value)
         {
@@ -504,7 +504,7 @@ namespace Constructor
         {
             // Cloning goes through the saved map form, so a clone carries only what GetObjectMap
             // records: position, rotation, material, primitive name and colour.
-            var result = Primitive.Initial(parent, GetPosition, primitiveName, GetObjectMap());
+            var result = FlatPlane.Initial(parent, GetPosition, primitiveName, GetObjectMap());
             return result;
         }
     }

@@ -464,7 +464,7 @@ namespace Constructor
             {
                 key = "RequiredCells",
                 typeElement = MainControllerConstructor.TypeElement.InputField,
-                Value = model.StartProperties["AccessMemoryCells"],
+                Value = model.StartProperties.ContainsKey("RequiredCells") ? model.StartProperties["RequiredCells"] : model.StartProperties["AccessMemoryCells"],
                 keyCode = KeyCode.Alpha5
             });
 

@@ -157,6 +157,7 @@ namespace Constructor
             {
                 id = 0,
                 arrayObject = new Dictionary<string, TGameObject>(),
+                victoryConditions = new List<IVictoryCondition>(),
                 nameLevel = "map"
             };
             using (var reader = new StreamReader(file.OpenRead()))
@@ -358,7 +359,7 @@ namespace Constructor
                                     GetObjects(levelIndex).Add(position, EnergyBot.Initial(instance.gameObject, position, item.Value as TEnergyBot));
                                     break;
                                 case TypeGameObject.tgoScout:
-                                    break;
+                                    continue;
                                 case TypeGameObject.tgoTurret:
                                     GetObjects(levelIndex).Add(position, Turret.Initial(instance.gameObject, position, item.Value as TTurret));
                                     break;
@@ -366,9 +367,10 @@ namespace Constructor
                                     GetObjects(levelIndex).Add(position, Parasite.Initial(instance.gameObject, position, item.Value as TLamp));
                                     break;
                                 case TypeGameObject.tgoTrap:
+                                    GetObjects(levelIndex).Add(position, Trap.Initial(instance.gameObject, position, item.Value as TTrap));
                                     break;
                                 case TypeGameObject.tgoNone:
-                                    break;
+                                    continue;
                                 case TypeGameObject.tgoWarrior:
                                     GetObjects(levelIndex).Add(position, Warrior.Initial(instance.gameObject, position, item.Value as TWarrior));
                                     break;
@@ -482,7 +484,7 @@ namespace Constructor
                         GetObjects(item.Value.levelConstructObject).Add(position, EnergyBot.Initial(instance.gameObject, position, item.Value as TEnergyBot));
                         break;
                     case TypeGameObject.tgoScout:
-                        break;
+                        continue;
                     case TypeGameObject.tgoTurret:
                         GetObjects(item.Value.levelConstructObject).Add(position, Turret.Initial(instance.gameObject, position, item.Value as TTurret));
                         break;
@@ -493,7 +495,7 @@ namespace Constructor
                         GetObjects(item.Value.levelConstructObject).Add(position, Trap.Initial(instance.gameObject, position, item.Value as TTrap));
                         break;
                     case TypeGameObject.tgoNone:
-                        break;
+                        continue;
                     case TypeGameObject.tgoRepairer:
                         GetObjects(item.Value.levelConstructObject).Add(position, Repairer.Initial(instance.gameObject, position, item.Value as TRepairer));
                         break;
@@ -549,9 +551,9 @@ namespace Constructor
         /// <param name="targetPositionObject">Панель позиции.</param>
         public static void SetCurrentPosition(TriggerPanelController targetPositionObject)
         {
-            if (targetPositionObject != null)
+            if (MainControllerConstructor.targetPositionObject != null)
             {
-                targetPositionObject.Close();
+                MainControllerConstructor.targetPositionObject.Close();
             }
             MainControllerConstructor.targetPositionObject = targetPositionObject;
             switch (currentType)
@@ -805,11 +807,12 @@ namespace Constructor
                 isStaticCameraLevel = preLoadLevel.viewLevel.isStaticCamera == 1;
                 tgStaticCamera.isOn = isStaticCameraLevel;
 
-                optionsLevel = preLoadLevel.optionsLevel;
+                parametrsLevelController.optionsLevel = optionsLevel = preLoadLevel.optionsLevel;
                 preLoadLevel = null;
             }
             else
             {
+                IdLevel = -1;
                 helpSlidesController.Initial(null);
             }
             buttonDelete.SetActive(false);
@@ -925,6 +928,7 @@ namespace Constructor
             {
                 foreach (var item in allGroup[indexDelete])
                 {
+                    ElementScrollHierachy.DeleteSelectedObject(item.Value);
                     item.Value.DestroyConstructObject();
                 }
                 allGroup.Remove(indexDelete);
@@ -1266,7 +1270,6 @@ namespace Constructor
                 if (IdLevel != -1)
                 {
                     level.id = IdLevel;
-                    IdLevel = -1;
                 }
                 else
                 {
@@ -1334,7 +1337,7 @@ namespace Constructor
                         }
                         else
                         {
-                            if (item.Value is Human)
+                            if (item.Value is Human || item.Value is Astronaut)
                             {
                                 if (item.Value.IsInPrecence() && item.Value.IsControl())
                                 {
@@ -1528,10 +1531,6 @@ namespace Constructor
                         }
                         whereVictoryCondition_Enabled = true;
                     }
-                    else
-                    {
-                        whereVictoryCondition_Enabled = false;
-                    }
                 }
 
                 if (whereTargetFinish_Enabled)
@@ -1569,7 +1568,6 @@ namespace Constructor
 
                 level.viewLevel.accessTools = getAccessToolsParams();
 
-                level.optionsLevel = optionsLevel;
                 foreach (var item in level.tegs)
                 {
                     print("teg: " + item);
@@ -1668,6 +1666,7 @@ namespace Constructor
         {
             if (go != null)
             {
+                ElementScrollHierachy.DeleteSelectedObject(go);
                 if (GetObjects(-1).ContainsKey(go.GetPosition))
                 {
                     GetObjects(-1)[go.GetPosition].DestroyConstructObject();

@@ -356,7 +356,7 @@ namespace Constructor
             //-------------------
             array.Add(new ElementDictionary() { key = "CurrentCapacity", typeElement = MainControllerConstructor.TypeElement.InputField, Value = model.StartProperties["CurrentCapacity"], keyCode = KeyCode.Alpha5 });
             //-------------------
-            array.Add(new ElementDictionary() { key = "RequiredCells", typeElement = MainControllerConstructor.TypeElement.InputField, Value = "20", keyCode = KeyCode.Alpha5 });
+            array.Add(new ElementDictionary() { key = "RequiredCells", typeElement = MainControllerConstructor.TypeElement.InputField, Value = model.StartProperties.ContainsKey("RequiredCells") ? model.StartProperties["RequiredCells"] : "20", keyCode = KeyCode.Alpha5 });
             //-------------------
 
             SetPosition(new Vector3(model.StartPosition.x + 0.5f, model.StartPosition.y + 0.5f, model.StartPosition.z + 0.5f));

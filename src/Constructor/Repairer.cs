@@ -525,7 +525,7 @@ namespace Constructor
       {
         key = "RequiredCells",
         typeElement = MainControllerConstructor.TypeElement.InputField,
-        Value = model.StartProperties["AccessMemoryCells"],
+        Value = model.StartProperties.ContainsKey("RequiredCells") ? model.StartProperties["RequiredCells"] : model.StartProperties["AccessMemoryCells"],
         keyCode = KeyCode.Alpha5
       });
       array.Add(new ConstructObject.ElementDictionary

@@ -80,8 +80,7 @@ namespace Constructor
 
         public void Initial(TTrap model)
         {
-            // Loaded traps get the parasite type here while new ones use trap.
-            typeObject = MainControllerConstructor.TypeObject.parasite;
+            typeObject = MainControllerConstructor.TypeObject.trap;
             nameObject = model.Name;
             if (model.StartProperties.ContainsKey("StartVisible"))
             {

@@ -87,7 +87,7 @@ namespace Constructor
             // this local position, and SetPosition places the wall.
             wall.transform.localPosition = new Vector3(StartPosition.y, StartPosition.z, StartPosition.x);
             wall.name = "Wall: Z:" + StartPosition.z + "; Y:" + StartPosition.y + "; X: " + StartPosition.x;
-            wall.transform.SetParent(wall.transform);
+            wall.transform.SetParent(parent.transform);
             wall.transform.localPosition = new Vector3(0, 0, 0);
             Wall wallInstance = wall.AddComponent<Wall>();
             wallInstance.mainObject = wall;

@@ -363,6 +363,7 @@ namespace Constructor
             el = new ElementDictionary() { key = "IsEnemies", typeElement = MainControllerConstructor.TypeElement.Toggle, IsOn = model.isEnemies, keyToggle = "0", nameToggle = "IsEnemies" };
             el.OnChange += IsEnemies_OnChange;
             array.Add(el);
+            IsEnemies_OnChange(model.isEnemies);
             // The handlers are attached and then invoked by hand, so the object's state follows
             // the loaded values and not just the toggles.
             IsControlElement.OnChange += InControl_OnChange;
@@ -392,7 +393,7 @@ namespace Constructor
             array.Add(new ElementDictionary() { key = "HP", typeElement = MainControllerConstructor.TypeElement.InputField, Value = model.StartProperties["HP"], keyCode = KeyCode.Alpha3 });
             array.Add(new ElementDictionary() { key = "Charge", typeElement = MainControllerConstructor.TypeElement.InputField, Value = model.StartProperties["Charge"], keyCode = KeyCode.Alpha4 });
             array.Add(new ElementDictionary() { key = "AccessMemoryCells", typeElement = MainControllerConstructor.TypeElement.InputField, Value = model.StartProperties["AccessMemoryCells"], keyCode = KeyCode.Alpha5 });
-            array.Add(new ElementDictionary() { key = "RequiredCells", typeElement = MainControllerConstructor.TypeElement.InputField, Value = model.StartProperties["AccessMemoryCells"], keyCode = KeyCode.Alpha5 });
+            array.Add(new ElementDictionary() { key = "RequiredCells", typeElement = MainControllerConstructor.TypeElement.InputField, Value = model.StartProperties.ContainsKey("RequiredCells") ? model.StartProperties["RequiredCells"] : model.StartProperties["AccessMemoryCells"], keyCode = KeyCode.Alpha5 });
             array.Add(new ElementDictionary() { key = "PowerAttack", typeElement = MainControllerConstructor.TypeElement.InputField, Value = model.StartProperties["PowerAttack"], keyCode = KeyCode.Alpha7 });
             array.Add(new ElementDictionary() { key = "Ammo", typeElement = MainControllerConstructor.TypeElement.InputField, Value = model.StartProperties["Ammo"], keyCode = KeyCode.Alpha8 });
             array.Add(new ElementDictionary() { key = "MaxAmmo", typeElement = MainControllerConstructor.TypeElement.InputField, Value = model.StartProperties["MaxAmmo"], keyCode = KeyCode.Alpha9 });

@@ -15,6 +15,8 @@ namespace GalbeVia
 		public Directions CurDir;
 		public string primitiveName = string.Empty;
 		public int levelConstructObject;
+		// Текстуры граней куба без общего материала (CurMaterial пуст)
+		public string matX_m, matX_p, matY_m, matY_p, matZ_m, matZ_p;
 
 		public TCube()
 		{
