@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using GalbeVia;
 
 /// <summary>
 /// Maps sector ids to relief groups and toggles their visibility and tops, plus the start

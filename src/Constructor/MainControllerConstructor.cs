@@ -157,7 +157,6 @@ namespace Constructor
             {
                 id = 0,
                 arrayObject = new Dictionary<string, TGameObject>(),
-                victoryConditions = new List<IVictoryCondition>(),
                 nameLevel = "map"
             };
             using (var reader = new StreamReader(file.OpenRead()))

@@ -10,14 +10,15 @@ namespace DefaultNamespace
         public UVMapper uvMapper;
 
         /// <summary>
-        /// null (неизвестное имя материала) оставляет прежнюю текстуру.
+        /// null (неизвестное имя материала) оставляет прежнюю текстуру; скрытой грани текстура тоже
+        /// назначается.
         /// </summary>
         public void ApplyUVMap(UVMapper mapper)
         {
             if (mapper == null)
                 return;
             uvMapper = mapper;
-            GetComponentInChildren<Renderer>().material.mainTexture = mapper.texture;
+            GetComponentInChildren<Renderer>(true).material.mainTexture = mapper.texture;
         }
     }
 }
