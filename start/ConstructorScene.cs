@@ -30,7 +30,7 @@ static class ConstructorScene
         var infoText = Ui("InfoText", canvas).AddComponent<Text>();
         var nameLevel = Field("NameLevel", canvas);
         var accessTools = Field("AccessTools", canvas);
-        var accessToolsList = Ui("AccessToolsList", canvas).AddComponent<Dropdown>();
+        var accessToolsList = DropList("AccessToolsList", canvas);
         var staticCamera = Ui("StaticCamera", canvas).AddComponent<Toggle>();
 
         var editModes = Ui("EditMode", canvas).AddComponent<ToggleGroup>();
@@ -46,7 +46,7 @@ static class ConstructorScene
         var objectsButton = Ui("ObjectsButton", typeSelectPanel).AddComponent<Toggle>();
         reliefButton.isOn = true;
         reliefButton.group = objectsButton.group = addKinds;
-        var typeObject = Ui("TypeObject", typeSelectPanel).AddComponent<Dropdown>();
+        var typeObject = DropList("TypeObject", typeSelectPanel);
 
         var propertyPanel = Ui("PropertyPanel", canvas);
         var propertyScroll = Scroll("PropertyScroll", propertyPanel);
@@ -56,7 +56,7 @@ static class ConstructorScene
 
         // Start групп должен пройти раньше Start главного контроллера (GroupController.instance)
         var groups = Ui("Groups", canvas).AddComponent<GroupController>();
-        groups.ddGroup = Ui("GroupList", groups.gameObject).AddComponent<Dropdown>();
+        groups.ddGroup = DropList("GroupList", groups.gameObject);
         groups.tgModify = Ui("ModifyGroup", groups.gameObject).AddComponent<Toggle>();
         var selectedGroups = Field("SelectedGroups", groups.gameObject);
 
@@ -68,26 +68,26 @@ static class ConstructorScene
         SetField(helpSlides, "addButton", Ui("NewSlide", helpSlides.gameObject).AddComponent<Button>());
         SetField(helpSlides, "deleteButton", Ui("DeleteSlide", helpSlides.gameObject).AddComponent<Button>());
         SetField(helpSlides, "saveButton", Ui("CloseSlides", helpSlides.gameObject).AddComponent<Button>());
-        SetField(helpSlides, "rotateDropdown", Ui("RotateList", helpSlides.gameObject).AddComponent<Dropdown>());
-        SetField(helpSlides, "typeSlideDropdown", Ui("TypeSlideList", helpSlides.gameObject).AddComponent<Dropdown>());
-        SetField(helpSlides, "nextSlide", Ui("NextSlideList", helpSlides.gameObject).AddComponent<Dropdown>());
-        SetField(helpSlides, "targetObject", Ui("TargetObjectList", helpSlides.gameObject).AddComponent<Dropdown>());
+        SetField(helpSlides, "rotateDropdown", DropList("RotateList", helpSlides.gameObject));
+        SetField(helpSlides, "typeSlideDropdown", DropList("TypeSlideList", helpSlides.gameObject));
+        SetField(helpSlides, "nextSlide", DropList("NextSlideList", helpSlides.gameObject));
+        SetField(helpSlides, "targetObject", DropList("TargetObjectList", helpSlides.gameObject));
         SetField(helpSlides, "titleTargetObject", Ui("TargetObjectTitle", helpSlides.gameObject).AddComponent<Text>());
         SetField(helpSlides, "dialogText", Field("SlideText", helpSlides.gameObject));
         SetField(helpSlides, "dialogTextMobile", Field("SlideTextMobile", helpSlides.gameObject));
         helpSlides.eventSlides = Field("EventSlides", helpSlides.gameObject);
-        helpSlides.DDButtonMouseClick = Ui("MouseButtonList", helpSlides.gameObject).AddComponent<Dropdown>();
+        helpSlides.DDButtonMouseClick = DropList("MouseButtonList", helpSlides.gameObject);
         helpSlides.gameObject.SetActive(false);
 
         var levelParameters = Ui("LevelParameters", canvas).AddComponent<ParametrsLevelController>();
-        levelParameters.ddTypeTransition = Ui("TypeTransitionList", levelParameters.gameObject).AddComponent<Dropdown>();
+        levelParameters.ddTypeTransition = DropList("TypeTransitionList", levelParameters.gameObject);
         levelParameters.ddTypeTransition.AddOptions(new System.Collections.Generic.List<string> { "nextListId", "byPosition" });
         levelParameters.ifNextLevel = Field("NextLevel", levelParameters.gameObject);
         levelParameters.ifExitPoint = Field("ExitPoint", levelParameters.gameObject);
 
         var environment = Ui("GlobalLevelConfig", canvas).AddComponent<GlobalLevelConfigController>();
         environment.Environments = new Environment[0];
-        environment.EnvTypeDropdown = Ui("EnvironmentList", environment.gameObject).AddComponent<Dropdown>();
+        environment.EnvTypeDropdown = DropList("EnvironmentList", environment.gameObject);
         environment.useTerrainToggle = Ui("UseTerrain", environment.gameObject).AddComponent<Toggle>();
         environment.useSkyboxToggle = Ui("UseSkybox", environment.gameObject).AddComponent<Toggle>();
 
@@ -147,6 +147,13 @@ static class ConstructorScene
         var field = Ui(name, parent).AddComponent<InputField>();
         field.textComponent = Ui("Text", field.gameObject).AddComponent<Text>();
         return field;
+    }
+
+    private static Dropdown DropList(string name, GameObject parent)
+    {
+        var list = Ui(name, parent).AddComponent<Dropdown>();
+        list.captionText = Ui("Label", list.gameObject).AddComponent<Text>();
+        return list;
     }
 
     private static ScrollRect Scroll(string name, GameObject parent)
