@@ -102,13 +102,15 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
+        // As Unity does, the object itself is always searched and the search skips children that are
+        // deactivated themselves (the game finds a button's text while the whole window is hidden).
         public Component GetComponentInChildren(Type type, bool includeInactive = false)
         {
-            if (!includeInactive && !activeInHierarchy) return null;
             var c = GetComponent(type);
             if (c != null) return c;
             foreach (var ch in tr.children.ToArray())
             {
+                if (!includeInactive && !ch.go.activeSelf) continue;
                 var r = ch.go.GetComponentInChildren(type, includeInactive);
                 if (r != null) return r;
             }
@@ -129,9 +131,9 @@ namespace UnityEngine
         }
         void CollectInChildren<T>(Type type, bool includeInactive, List<T> list)
         {
-            if (!includeInactive && !activeInHierarchy) return;
             foreach (var c in comps) if (!c.destroyed && type.IsInstanceOfType(c)) list.Add((T)(object)c);
-            foreach (var ch in tr.children.ToArray()) ch.go.CollectInChildren(type, includeInactive, list);
+            foreach (var ch in tr.children.ToArray())
+                if (includeInactive || ch.go.activeSelf) ch.go.CollectInChildren(type, includeInactive, list);
         }
         public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T), false);
         public T GetComponentInParent<T>(bool includeInactive) => (T)(object)GetComponentInParent(typeof(T), includeInactive);

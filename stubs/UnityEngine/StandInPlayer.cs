@@ -8,7 +8,8 @@
 // by the step (Time.fixedDeltaTime; game time scaled by timeScale). Time.time is the frame's start.
 //
 // Console commands (one a line; blank lines and lines starting with # are skipped):
-//   click NAME            pointer down, up and click on the active object of that name (Button ->
+//   click NAME            pointer down, up and click on the active object of that name, or else on the
+//                         newest active object whose Text shows NAME (Button ->
 //                         onClick if interactable, Toggle -> flips isOn, EventTrigger entries,
 //                         any IPointer*Handler), dispatched like Unity: the nearest object up the
 //                         parents that handles the event gets it; an object with a Collider also
@@ -208,6 +209,11 @@ namespace UnityEngine.StandIn
         public static GameObject FindActive(string name) =>
             GameObject.live.Where(g => !g.destroyed && g.activeInHierarchy && g.name == name).OrderByDescending(g => g.id).FirstOrDefault();
 
+        // The newest active object showing this text (a click on a label reaches the card or button under it).
+        static GameObject FindByText(string text) =>
+            GameObject.live.Where(g => !g.destroyed && g.activeInHierarchy && g.comps.OfType<UI.Text>().Any(t => t.text == text))
+                .OrderByDescending(g => g.id).FirstOrDefault();
+
         static GameObject Target(string name, TextWriter output)
         {
             var go = FindActive(name);
@@ -220,7 +226,7 @@ namespace UnityEngine.StandIn
         public static bool Click(string name) => Click(name, null);
         static bool Click(string name, TextWriter output)
         {
-            var go = Target(name, output);
+            var go = FindActive(name) ?? FindByText(name) ?? Target(name, output);
             if (go == null) return false;
             var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, clickCount = 1, position = Input.mousePosition };
             bool any = Dispatch<IPointerDownHandler>(go, h => h.OnPointerDown(data));
