@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using Xunit;
 
@@ -7,7 +9,8 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// A fresh stand-in player with its own empty data folder, as a new install of the game would have.
+/// A fresh stand-in player with its own empty data folder, as a new install of the game would have, and the game
+/// started from the host example's scenes.
 /// </summary>
 public static class TestHost
 {
@@ -18,5 +21,45 @@ public static class TestHost
         StandInPlayer.SetDataPath(path);
         StandInPlayer.Reset();
         return path;
+    }
+
+    /// <summary>
+    /// Starts the game as the host does (FirstScene, which loads mainScene) and runs frames until the main menu is
+    /// shown. Frames are not paced in real time unless pace is given (network tests need it).
+    /// </summary>
+    public static string StartGame(float pace = 0)
+    {
+        string path = NewDataPath();
+        StandInPlayer.Pace = pace;
+        Scenes.Register();
+        SceneManager.LoadScene("FirstScene");
+        Assert.True(RunUntil(() => GameManager.CurrentGameState == gameState.MainMenu && !FirstSceneLoad.instance.gameObject.activeSelf, 10),
+            "the main menu was not reached");
+        return path;
+    }
+
+    /// <summary>
+    /// Runs frames until the condition holds or the game time runs out.
+    /// </summary>
+    public static bool RunUntil(Func<bool> condition, float seconds)
+    {
+        for (int i = 0; i * Time.fixedDeltaTime < seconds; i++)
+        {
+            if (condition())
+                return true;
+            StandInPlayer.Frame();
+        }
+        return condition();
+    }
+
+    /// <summary>
+    /// Console commands as the host reads them, one a line; returns what they printed.
+    /// </summary>
+    public static string Run(params string[] lines)
+    {
+        var output = new StringWriter();
+        foreach (string line in lines)
+            StandInPlayer.Execute(line, output);
+        return output.ToString();
     }
 }
