@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using GalbeVia;
+using GalbeVia.Net.Data;
 using UnityEngine.StandIn;
 using Xunit;
 
@@ -86,5 +87,27 @@ public class DataLayerTests
 
         Assert.True(compressed.Length < level.Length);
         Assert.Equal(level, CompressorString.DeCompressString(compressed));
+    }
+
+    [Fact]
+    public void DeferredSolveIsStoredReadBackAndRemoved()
+    {
+        TestHost.NewDataPath();
+        Configs.LoadsConfigs();
+        byte[] control = { 1, 2, 3, 4 };
+        UserData.AddSolveToStorage(control, new DefferedSolve(control, "pupil", 103, "Robot>1(1,1,1)", 3, 3, 1, 1700000000, 1.0));
+        UserData.AddSolveToStorage(new byte[] { 9 }, new DefferedSolve(new byte[] { 9 }, "pupil", 104, "Robot>1(1)", 1, 1, 1, 1700000001, 0.5));
+        StandInPlayer.ReloadPlayerPrefs();
+
+        var stored = UserData.ReadDefferedSolvesFromStorage();
+        UserData.RemoveSolveFromStorage(control);
+
+        Assert.Equal(2, stored.Count);
+        DefferedSolve solve = stored[System.Convert.ToBase64String(control)];
+        Assert.Equal("Robot>1(1,1,1)", solve.GetSolve());
+        Assert.Equal(control, solve.GetControl());
+        Assert.Equal(1700000000, solve.GetSolveTime());
+        var left = UserData.ReadDefferedSolvesFromStorage();
+        Assert.Equal(104, Assert.Single(left).Value.GetTaskId());
     }
 }
