@@ -565,7 +565,7 @@ public class ConditionController : MonoBehaviour
             x2: 0.881f,
             y2: 0.7063766f,
             sprite: UIBuilder.getSpriteByName("Zalivka_dlya_bolshikh_knopok"),
-            spriteHigh: new Color(197f, 0.5568628f, 0.34117648f),
+            spriteHigh: new Color(0.77254903f, 0.5568628f, 0.34117648f),
             spritePress: Color.grey,
             text: "Очистить",
             parent: this.gameObject,

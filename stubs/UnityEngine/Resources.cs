@@ -39,7 +39,8 @@
 //  numbers, strings, booleans; enums by name ("Sliced", "A, B") or number; Vector2/3/4 as [x, y, ...]
 //  or {"x":..}; Quaternion as [x, y, z] Euler angles or [x, y, z, w]; Color as [r, g, b(, a)] (0..1),
 //  "#RRGGBB(AA)" or a name ("white"); Color32 as [r, g, b, a] (0..255); Rect as [x, y, w, h]; arrays
-//  and List<T> as JSON arrays; [Serializable] classes and structs as objects; null.
+//  and List<T> as JSON arrays; [Serializable] classes and structs as objects; null; a UnityEvent as
+//  { "calls": [ { "target": "Path:Type", "methodName": "Name" } ] } (persistent listeners).
 //  A reference to a UnityEngine.Object is a string: first looked up inside the prefab as a path from
 //  the root ("Child/GrandChild"; "" or "." is the root) with an optional ":TypeName" for one of that
 //  object's components (without it, a Component-typed field takes that object's component of the

@@ -19,6 +19,7 @@
 //   key KEYCODE           the key is down and held from now until the end of the next frame.
 //   send NAME METHOD [ARG]  calls METHOD on every behaviour of that object that has it; ARG is given
 //                         as a string or converted to the parameter's type (int, float, bool, enum).
+//                         NAME may hold spaces (the most leading words that name an active object).
 //   wait SECONDS          runs frames for that much game time (unscaled), paced in real time.
 //   show                  prints "NAME: text" for every active Text under a Canvas and
 //                         "NAME [input]: text" for every active InputField (in hierarchy order;
@@ -186,9 +187,12 @@ namespace UnityEngine.StandIn
                         break;
                     case "send":
                     {
-                        var parts = rest.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+                        var parts = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                         if (parts.Length < 2) { output.WriteLine("usage: send NAME METHOD [ARG]"); break; }
-                        Send(parts[0], parts[1], parts.Length > 2 ? parts[2] : null, output);
+                        // A name may hold spaces ("Cell 0_1"): the most words that name an active object.
+                        int n = parts.Length - 1;
+                        while (n > 1 && FindActive(string.Join(" ", parts, 0, n)) == null) n--;
+                        Send(string.Join(" ", parts, 0, n), parts[n], n + 1 < parts.Length ? string.Join(" ", parts, n + 1, parts.Length - n - 1) : null, output);
                         break;
                     }
                     case "wait":

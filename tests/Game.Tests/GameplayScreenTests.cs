@@ -12,8 +12,10 @@ using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
 
-// The gameplay screen as UIGamePlay builds it (Initial, then the memory panels of a level's robots)
-// for one robot "Bot" with 10 memory cells, Main taking 4; edits go through clicks on its cells.
+// Slips on the gameplay screen's paths, on the screen as UIGamePlay builds it (Initial, then the
+// memory panels of a level's robots) for one robot "Bot" with 10 memory cells, Main taking 4; the
+// game is started first for the shell's state (data channel, state buffer). The jobs themselves
+// are in GameplayJobsTests.
 public class GameplayScreenTests
 {
     private readonly UIGamePlay ui;
@@ -21,6 +23,7 @@ public class GameplayScreenTests
 
     public GameplayScreenTests()
     {
+        TestHost.StartGame();
         StandInPlayer.Reset();
         new GameObject("Canvas").AddComponent<Canvas>();
         var camera = new GameObject("Main Camera") { tag = "MainCamera" };
@@ -30,7 +33,6 @@ public class GameplayScreenTests
         builder.Initial();
         Configs.LoadsConfigs();
         Language.InitializeDefaultLanguage();
-        typeof(GameManager).GetProperty("DataChannel").SetValue(null, new DataChannel());
         IBuffer buffer = new Buffer();
         ui = new GameObject("UIGamePlay").AddComponent<UIGamePlay>();
         ui.Initial(ref builder, ref buffer);
@@ -71,48 +73,6 @@ public class GameplayScreenTests
         StandInPlayer.Frame();
         UIMemoryCell cell = ui.mainMemory.UI.GetCell(funcID, cellID) ?? ui.mainMemory.UI.GetCellConstruct(funcID, cellID);
         cell.OnClick();
-    }
-
-    [Fact]
-    public void CommandFromThePaletteReplacesOrIsInsertedIntoTheClickedCell()
-    {
-        Choose("Command_cmdMoveForward");
-        ClickCell(0, 0);
-        Choose("Command_cmdTurnLeft");
-        ClickCell(0, 1);
-        Assert.Equal(";0(1,2);", memory.Show());
-
-        Choose("GamePlay_SelectedCellInsertModeWindow_Insert_Panel");
-        ClickCell(0, 0);
-
-        Assert.Equal(";0(2,1,2);", memory.Show());
-    }
-
-    [Fact]
-    public void DeleteModeEmptiesTheCellAndClearModeTheFunction()
-    {
-        Choose("Command_cmdMoveForward");
-        ClickCell(0, 0);
-        ClickCell(0, 1);
-
-        Choose("GamePlay_SelectedMemoryMode_Delete_Panel");
-        ClickCell(0, 0);
-        Assert.Equal(";0(1);", memory.Show());
-
-        Choose("GamePlay_SelectedMemoryMode_Clear_Panel");
-        ClickCell(0, -1);
-        Assert.Equal(";0();", memory.Show());
-    }
-
-    [Fact]
-    public void UndoButtonTakesBackTheLastEdit()
-    {
-        Choose("Command_cmdMoveForward");
-        ClickCell(0, 0);
-
-        Find<Button>("GamePlay_Memory_ButtonPrevState").onClick.Invoke();
-
-        Assert.Equal(";0();", memory.Show());
     }
 
     [Fact]

@@ -8,7 +8,7 @@ namespace DefaultNamespace.Source
     /// <summary>
     /// Демо-версия (оффлайн): встроенные соревнования из Resources. Demo/Competitions - список
     /// Competition в JSON SerializationAPI (закрытые, status не 1, в демо-версии предлагают
-    /// зарегистрироваться), текст уровня задания с id N - Demo/Levels/N. Уровни, сохранённые
+    /// зарегистрироваться), текст уровня задания с id N - Demo/Levels/N (или JSON уровня, TLevel). Уровни, сохранённые
     /// конструктором в Levels/BuildLevel, добавляются соревнованием "BuildLevel": его открывает
     /// список соревнований, когда конструктор запускает уровень (GameManager.loadLevelStartName).
     /// Прогресс демо-версии живёт до выхода из игры.
@@ -34,11 +34,18 @@ namespace DefaultNamespace.Source
         protected override List<Task> LoadTasks(Competition competition)
         {
             List<Task> tasks = base.LoadTasks(competition);
-            foreach (Task task in tasks)
+            for (int i = 0; i < tasks.Count; i++)
             {
-                TextAsset level = Resources.Load<TextAsset>("Demo/Levels/" + task.GetId());
-                if (level != null)
-                    task.SetMap(LevelText(level.text));
+                TextAsset level = Resources.Load<TextAsset>("Demo/Levels/" + tasks[i].GetId());
+                // Уровень в JSON (подсказки, инструменты уровня) - задание с jsonMap; оно заводится
+                // один раз, так что прогресс сохраняется, как у текстовых.
+                if (level != null && level.text.TrimStart().StartsWith("{"))
+                {
+                    if (!tasks[i].IsJsonMap())
+                        tasks[i] = NewTask(tasks[i].GetId(), tasks[i].GetName(), level.text);
+                }
+                else if (level != null)
+                    tasks[i].SetMap(LevelText(level.text));
             }
             return tasks;
         }
