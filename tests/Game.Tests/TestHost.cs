@@ -31,6 +31,9 @@ public static class TestHost
     {
         string path = NewDataPath();
         StandInPlayer.Pace = pace;
+        // The game's statics outlive a scene: a new start begins with none of them.
+        GameManager.currentGameState = gameState.None;
+        FirstSceneLoad.instance = null;
         Scenes.Register();
         SceneManager.LoadScene("FirstScene");
         Assert.True(RunUntil(() => GameManager.CurrentGameState == gameState.MainMenu && !FirstSceneLoad.instance.gameObject.activeSelf, 10),
