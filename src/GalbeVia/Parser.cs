@@ -131,7 +131,7 @@ namespace GalbeVia
 
                             MemorySystem.Memory mem = new MemorySystem.Memory(CountCell);
                             mem.carriage = _PL.TransPlayer;
-                            mem.AddFunction(1, true);
+                            mem.AddFunctionInitial(1, true);
 
                             arrayMemory.Add(_cmnc[0], mem);
 
