@@ -10,13 +10,14 @@
 // Console commands (one a line; blank lines and lines starting with # are skipped):
 //   click NAME            pointer down, up and click on the active object of that name, or else on the
 //                         newest active object whose Text shows NAME (Button ->
-//                         onClick if interactable, Toggle -> flips isOn, EventTrigger entries,
+//                         onClick if interactable, Toggle -> flips isOn, Dropdown -> shows its
+//                         items (click an item's text to choose it), EventTrigger entries,
 //                         any IPointer*Handler), dispatched like Unity: the nearest object up the
 //                         parents that handles the event gets it; an object with a Collider also
 //                         gets OnMouseDown/OnMouseUp/OnMouseUpAsButton.
 //   type NAME TEXT        InputField: focus, set text (rest of the line, may be empty; onValueChanged),
 //                         then onEndEdit.
-//   key KEYCODE           the key is down and held from now until the end of the next frame.
+//   key KEYCODE...        the keys are down together and held from now until the end of the next frame.
 //   send NAME METHOD [ARG]  calls METHOD on every behaviour of that object that has it; ARG is given
 //                         as a string or converted to the parameter's type (int, float, bool, enum).
 //   wait SECONDS          runs frames for that much game time (unscaled), paced in real time.
@@ -181,8 +182,9 @@ namespace UnityEngine.StandIn
                         break;
                     }
                     case "key":
-                        if (Enum.TryParse(rest.Trim(), true, out KeyCode k) && Enum.IsDefined(typeof(KeyCode), k)) PressKey(k);
-                        else output.WriteLine("unknown key: " + rest.Trim());
+                        foreach (string name in rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+                            if (Enum.TryParse(name, true, out KeyCode k) && Enum.IsDefined(typeof(KeyCode), k)) PressKey(k);
+                            else output.WriteLine("unknown key: " + name);
                         break;
                     case "send":
                     {

@@ -426,9 +426,29 @@ namespace UnityEngine.UI
             if (m_CaptionText != null)
                 m_CaptionText.text = m_Options.Count > 0 ? m_Options[Mathf.Clamp(m_Value, 0, m_Options.Count - 1)].text ?? "" : "";
         }
-        public void Show() { }
-        public void Hide() { }
-        public virtual void OnPointerClick(PointerEventData eventData) { }
+        // As Unity's: a click shows "Dropdown List" under the dropdown with an "Item i: text" Toggle and its
+        // "Item Label" Text for each option; choosing an item sets value and hides the list.
+        GameObject m_List;
+        public void Show()
+        {
+            if (m_List != null || !IsActive() || !IsInteractable()) return;
+            m_List = new GameObject("Dropdown List", typeof(RectTransform));
+            m_List.transform.SetParent(transform, false);
+            for (int i = 0; i < m_Options.Count; i++)
+            {
+                int index = i;
+                var item = new GameObject("Item " + i + ": " + m_Options[i].text, typeof(RectTransform));
+                item.transform.SetParent(m_List.transform, false);
+                var label = new GameObject("Item Label", typeof(RectTransform));
+                label.transform.SetParent(item.transform, false);
+                label.AddComponent<Text>().text = m_Options[i].text;
+                var toggle = item.AddComponent<Toggle>();
+                toggle.isOn = i == m_Value;
+                toggle.onValueChanged.AddListener(on => { value = index; Hide(); });
+            }
+        }
+        public void Hide() { if (m_List != null) Destroy(m_List); m_List = null; }
+        public virtual void OnPointerClick(PointerEventData eventData) => Show();
     }
 
     [RequireComponent(typeof(RectTransform))]
