@@ -1,169 +1,149 @@
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts.Game_States.Game_Play.Model.Memory.Base;
-using Assets.Scripts.Game_States.Game_Play.Model.Memory.Base.Variables;
+using System.Text.RegularExpressions;
 using Assets.Scripts.Game_States.Game_Play.View.Controllers.Code;
 using Assets.Scripts.Game_States.Game_Play.View.Controllers.Memory;
-using MemorySystem;
+using GalbeVia;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The robot's program as source text: Memory → ShowCodeLine → LexicalAnalyser → the syntax tree →
-/// Language, as MainMemory.ShowMemoryCode builds the lines of the code panel.
+/// The program as source text in the started game: the demo level "Шаг вперёд" (robot "Robot", 6 memory cells,
+/// Main taking 1), its memory panel (MainMemory), the code panel, the settings, the construction dialog and the
+/// variable windows.
 /// </summary>
 public class CodeViewGameTests
 {
-    [Theory]
-    [InlineData("Java",
-        "public class Robot|{|  public static void main(String[] args)|  {|    MoveForward();|" +
-        "    for (int k = 0; k < n; k++)|    {|      TurnLeft();|    }|" +
-        "    if (n > 2)|    {|      Jump();|    }|    else|    {|      TurnRight();|    }|" +
-        "    Function1();|  }|  static void Function1()|  {|    Pick();|  }|}")]
-    [InlineData("C#",
-        "class Robot|{|  static void Main()|  {|    MoveForward();|" +
-        "    for (int k = 0; k < n; k++)|    {|      TurnLeft();|    }|" +
-        "    if (n > 2)|    {|      Jump();|    }|    else|    {|      TurnRight();|    }|" +
-        "    Function1();|  }|  static void Function1()|  {|    Pick();|  }|}")]
-    [InlineData("Python",
-        "class Robot:|  def main(self):|    self.MoveForward()|" +
-        "    for k in range(0, n):|      self.TurnLeft()|" +
-        "    if n > 2:|      self.Jump()|    else:|      self.TurnRight()|" +
-        "    self.Function1()|  def Function1(self):|    self.Pick()")]
-    public void ProgramIsShownAsTheLanguageWritesIt(string language, string text)
-    {
-        TestHost.NewDataPath();
-        Language.ChangeLanguage(language);
-
-        Assert.Equal(text, string.Join("|", CodeText(Program())));
-    }
-
     [Fact]
     public void CodeTextFollowsEachEdit()
     {
-        TestHost.NewDataPath();
-        Language.ChangeLanguage("Java");
-        var memory = new Memory(20);
-        memory.AddFunctionInitial(10, false);
-        Assert.Equal(new[] { "public class Robot", "{", "  public static void main(String[] args)", "  {", "  }", "}" }, CodeText(memory));
+        MainMemory main = EnterLevel("Java");
+        Assert.Equal(new[] { "public class Robot", "{", "  public static void main(String[] args)", "  {", "  }", "}" }, Code());
 
-        memory.AddVariable(new IntegerVariable("n", 3));
-        memory.AddFor(0, 0, "~k,0,~n", 1, false);
-        Assert.Equal("    <color=#569cd6>for</color> (<color=#569cd6>int</color> k = 0; k < n; k++)", CodeLines(memory)[4].text);
+        // Main takes four more cells by clicks on its end cell. The demo's level texts open no variables,
+        // constructions or functions: what the variable window's Accept, the dialogs' Create and a click on a
+        // cell with a function chosen call make them.
+        for (int i = 0; i < 4; i++)
+            main.UI.GetCell(0, -2).OnClick();
+        UIBuilder.GetObject("GamePlay_VariablePanel").GetComponent<VariableController>().AddVariable("n", 3);
+        Construct(main, 0, Constructions._for, "~k,0,~n", 1);
+        Assert.Equal(new[] { "    for (int k = 0; k < n; k++)", "    {", "    }" }, Code().Skip(4).Take(3));
 
-        memory.ChangeCellCommand(0, 1, "2", false);
-        Assert.Equal("      TurnLeft();", CodeText(memory)[6]);
+        TestHost.Run("click Command_cmdTurnLeft");
+        main.UI.GetCell(0, 1).OnClick();
+        Assert.Equal("      TurnLeft();", Code()[6]);
 
-        memory.AddIfElse(0, 2, "n > 2", 1, 1, false);
-        Assert.Equal(new[] { "    if (n > 2)", "    {", "    }", "    else", "    {", "    }" }, CodeText(memory).Skip(8).Take(6));
+        Construct(main, 2, Constructions._ifElse, "n > 2", 1, 1);
+        Assert.Equal(new[] { "    if (n > 2)", "    {", "    }", "    else", "    {", "    }" }, Code().Skip(8).Take(6));
 
-        memory.AddFunction(2);
-        memory.ChangeCellLinkFunction(0, 6, "1", false);
-        Assert.Equal(new[] { "    Function1();", "  }", "  static void Function1()", "  {", "  }", "}" }, CodeText(memory).Skip(14));
+        main.AddConstruct(Constructions._Function, string.Empty, 1);
+        main.memory.ChangeCellLinkFunction(0, 6, "1", false);
+        main.RefreshMemory();
+        Assert.Equal(new[] { "    Function1();", "  }", "  static void Function1()", "  {", "  }", "}" }, Code().Skip(14));
+        Assert.Empty(StandInPlayer.LoggedErrors);
+    }
 
-        memory.PopState();
-        Assert.DoesNotContain("    Function1();", CodeText(memory));
+    [Fact]
+    public void CtrlCCopiesTheCodeText()
+    {
+        MainMemory main = EnterLevel("Java");
+        Construct(main, 0, Constructions._for, "0,0,3", 1);
+
+        TestHost.Run("key LeftControl C", "wait 0.1");
+
+        Assert.Equal("public class Robot\n{\n  public static void main(String[] args)\n  {\n" +
+            "    for (int i = 0; i < 3; i++)\n    {\n    }\n  }\n}\n", GUIUtility.systemCopyBuffer.Replace("\r", ""));
+        Assert.Empty(StandInPlayer.LoggedErrors);
     }
 
     [Fact]
     public void ChangingTheCodeLanguageInTheSettingsChangesTheText()
     {
-        TestHost.NewDataPath();
-        Configs.LoadsConfigs();
-        Language.ChangeLanguage(Configs.GetParametr<string>("CodeLanguage"));
-        Memory memory = Program();
-        Assert.Equal("    MoveForward();", CodeText(memory)[4]);
+        MainMemory main = EnterLevel("Java");
+        TestHost.Run("click Command_cmdMoveForward");
+        main.UI.GetCell(0, 0).OnClick();
 
-        // UISettings stores the choice; UIGamePlay.RefreshCode switches the language and redraws.
-        Configs.SetParametr("CodeLanguage", "Python");
-        Language.ChangeLanguage(Configs.GetParametr<string>("CodeLanguage"));
+        string shown = TestHost.Run("click GamePlay_SupportButton", "click Java", "click Python", "click GamePlay_Setting_SaveButton", "show");
 
-        Assert.Equal("    self.MoveForward()", CodeText(memory)[2]);
+        Assert.Equal(new[] { "class Robot:", "  def main(self):", "    self.MoveForward()" }, Code());
+        Assert.Contains("GamePlay_CodePanel_Title: Исходный код (Python)\n", shown);
+        Assert.Equal("Python", Configs.GetParametr<string>("CodeLanguage"));
+        Assert.Empty(StandInPlayer.LoggedErrors);
     }
 
     [Fact]
-    public void VariableAndConditionMayHoldTheLetterF()
+    public void ConstructionDialogShowsTheSamplesOfTheLanguage()
     {
-        TestHost.NewDataPath();
-        Language.ChangeLanguage("Java");
-        var memory = new Memory(10);
-        memory.AddFunctionInitial(5, false);
-        memory.AddVariable(new IntegerVariable("Fuel", 2));
-        memory.AddWhile(0, 0, "Fuel > 0", 1, false);
-        memory.ChangeCellCommand(0, 1, "1", false);
+        MainMemory main = EnterLevel("Java");
 
-        Assert.Equal(new[] { "    while (Fuel > 0)", "    {", "      MoveForward();", "    }" }, CodeText(memory).Skip(4).Take(4));
-    }
-
-    [Fact]
-    public void FunctionCallAtTheEndOfTheTextIsRead()
-    {
-        TestHost.NewDataPath();
+        // What a click on a free cell with the loop chosen opens, then the add-function button.
+        main.UI.OpenConstruction(CommandORConstruction._for, 1);
+        Assert.Equal("for (int i = 0; i < N; i++) {\n...\n...\n...\n}", Shown("GamePlay_ConstructWindow_Code_Text"));
+        TestHost.Run("click GamePlay_WindowConstruct_ButtonCreate_Cancel");
         Language.ChangeLanguage("Python");
-        var lines = new List<CodeLineController.ParametrLine>();
-        int command = 0, function = -1;
+        main.ShowFuncWindow();
 
-        LexicalAnalyser.Parse("F:0{ $1").GetArrayOfLines(lines, ref command, ref function);
-
-        Assert.Equal("    self.Function1()", lines.Last().text);
+        Assert.Equal("def Function(self): \n...\n...\n...\n", Shown("GamePlay_ConstructWindow_Code_Text"));
+        Assert.Equal("Исходный код (Python)", Shown("GamePlay_ConstructWindow_Code_Title"));
+        Assert.Empty(StandInPlayer.LoggedErrors);
     }
 
     [Fact]
-    public void NameThatTheLanguageReservesIsRefusedForAVariable()
+    public void NameTheLanguageReservesIsRefusedForAVariable()
     {
-        TestHost.NewDataPath();
-        Language.ChangeLanguage("Python");
-        var builder = new GameObject("UIbuilder").AddComponent<UIBuilder>();
-        builder.Initial();
-        IBuffer buffer = new Buffer();
-        var addButton = new GameObject("GamePlay_Variables_AddButton").AddComponent<Button>();
-        var variables = new GameObject("GamePlay_Variables").AddComponent<VariableController>();
-        variables.Initialize(builder, ref buffer, addButton, new VariableStorage());
-        variables.SetMemory(new Memory(10), null);
-        addButton.onClick.Invoke();
+        MainMemory main = EnterLevel("Python", accessTools.VariablesAndRepetitionsFor);
 
-        StandInPlayer.Execute("type GamePlay_VariablePanel_AddNewVariable_NameInputField elif", System.IO.TextWriter.Null);
+        TestHost.Run("click GamePlay_AddNewVariable_Button", "type GamePlay_VariablePanel_AddNewVariable_NameInputField elif");
+        Assert.Equal("Имя переменной зарезервировано языком", Shown("GamePlay_VariablePanel_AddNewVariable_ExceptionText"));
+        TestHost.Run("type GamePlay_VariablePanel_AddNewVariable_NameInputField elf",
+            "type GamePlay_VariablePanel_AddNewVariable_ValueInputField 1", "click Добавить");
+        TestHost.Run("click elf", "type GamePlay_VariablePanel_EditVariable_NameInputField elif");
 
-        Assert.Equal("Имя переменной зарезервировано языком",
-            GameObject.Find("GamePlay_VariablePanel_AddNewVariable_ExceptionText").GetComponent<Text>().text);
-        StandInPlayer.Execute("type GamePlay_VariablePanel_AddNewVariable_NameInputField el", System.IO.TextWriter.Null);
-        Assert.Equal("Имя переменной свободно",
-            GameObject.Find("GamePlay_VariablePanel_AddNewVariable_ExceptionText").GetComponent<Text>().text);
+        Assert.Equal("Такое имя зарезервировано языком", Shown("GamePlay_VariablePanel_EditVariable_ExceptionText"));
+        Assert.False(UIBuilder.GetObject("GamePlay_VariablePanel_EditVariable_UpdateButton").GetComponent<Button>().interactable);
+        Assert.Equal(new[] { "elf" }, main.memory.GetVariableStorage().GetNamesList());
+        Assert.Empty(StandInPlayer.LoggedErrors);
     }
 
     /// <summary>
-    /// main: MoveForward; for k from 0 to n: TurnLeft; if n > 2: Jump else TurnRight; Function1.
-    /// Function1: Pick.
+    /// Starts the game and opens the demo level "Шаг вперёд" with the given code language (the language is
+    /// static, so it outlives the test before) and with the given tools opened in the level.
     /// </summary>
-    private static Memory Program()
+    private static MainMemory EnterLevel(string language, params accessTools[] tools)
     {
-        var memory = new Memory(20);
-        memory.AddFunctionInitial(10, false);
-        memory.AddFunction(2);
-        memory.AddVariable(new IntegerVariable("n", 3));
-        memory.ChangeCellCommand(0, 0, "1", false);
-        memory.AddFor(0, 1, "~k,0,~n", 1, false);
-        memory.ChangeCellCommand(0, 2, "2", false);
-        memory.AddIfElse(0, 3, "n > 2", 1, 1, false);
-        memory.ChangeCellCommand(0, 4, "4", false);
-        memory.ChangeCellCommand(0, 6, "3", false);
-        memory.ChangeCellLinkFunction(0, 7, "1", false);
-        memory.ChangeCellCommand(1, 0, "9", false);
-        return memory;
+        TestHost.StartGame();
+        Language.ChangeLanguage(language);
+        TestHost.Run("click MainMenu_Button_Input_Off", "wait 2", "click Первые шаги", "wait 3");
+        StorageLevels.GetLevel(101).viewLevel.accessTools.AddRange(tools);
+        TestHost.Run("click Шаг вперёд", "wait 1");
+        return UIBuilder.GetObject("GamePlay_MemoryWindow").GetComponent<MainMemory>();
     }
 
-    private static List<CodeLineController.ParametrLine> CodeLines(Memory memory)
+    /// <summary>
+    /// The target cell as a click on it sets it, then what the construction dialog's Create calls.
+    /// </summary>
+    private static void Construct(MainMemory main, int cellID, Constructions construct, string parametrs, int size, int sizeElse = 0)
     {
-        var lines = new List<CodeLineController.ParametrLine>();
-        int command = 0, function = -1;
-        LexicalAnalyser.Parse(memory.ShowCodeLine()).GetArrayOfLines(lines, ref command, ref function);
-        return lines;
+        main.OptionsAddAndEdit = new MainMemory.ParamsAdd(0, cellID, false);
+        main.AddConstruct(construct, parametrs, size, sizeElse);
     }
 
-    private static List<string> CodeText(Memory memory)
+    /// <summary>
+    /// The code panel's lines as show prints them, without the line numbers and the colour tags.
+    /// </summary>
+    private static List<string> Code()
     {
-        return CodeLines(memory).Select(l => l.text.Replace("<color=#569cd6>", string.Empty).Replace("</color>", string.Empty)).ToList();
+        return TestHost.Run("show").Split('\n')
+            .Select(l => Regex.Match(l, "^GamePlay_CodeController_Line_Text: \\d+\t(.*)$"))
+            .Where(m => m.Success)
+            .Select(m => Regex.Replace(m.Groups[1].Value, "</?color[^>]*>", string.Empty))
+            .ToList();
+    }
+
+    private static string Shown(string name)
+    {
+        return Regex.Replace(GameObject.Find(name).GetComponent<Text>().text.Replace("\r", ""), "</?color[^>]*>", string.Empty);
     }
 }

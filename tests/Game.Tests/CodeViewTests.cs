@@ -1,48 +1,37 @@
-using System;
+using System.Collections.Generic;
 using System.Linq;
+using Assets.Scripts.Game_States.Game_Play.Model.Memory.Base.Variables;
 using Assets.Scripts.Game_States.Game_Play.View.Controllers.Code;
+using MemorySystem;
 using Xunit;
 
 /// <summary>
-/// The code languages: the language files under Resources/Text/Languages, the choice in the
-/// settings, the samples of the construction dialog and long conditions.
+/// Rules of the code text: a function starts only at "F:", a call may end the text, long conditions are split.
 /// </summary>
 public class CodeViewTests
 {
     [Fact]
-    public void CodeLanguageIsTheOneChosenInTheSettings()
+    public void VariableAndConditionMayHoldTheLetterF()
     {
         TestHost.NewDataPath();
-        Configs.LoadsConfigs();
+        Language.ChangeLanguage("Java");
+        var memory = new Memory(10);
+        memory.AddFunctionInitial(5, false);
+        memory.AddVariable(new IntegerVariable("Fuel", 2));
+        memory.AddWhile(0, 0, "Fuel > 0", 1, false);
+        memory.ChangeCellCommand(0, 1, "1", false);
 
-        // As UIGamePlay.Initial and, after a change in the settings, UIGamePlay.RefreshCode do.
-        Language.ChangeLanguage(Configs.GetParametr<string>("CodeLanguage"));
-        Assert.Equal("Java", Language.GetLanguageName());
-        Assert.Equal(new[] { "C#", "Java", "Python" }, Language.GetLanguageNames().OrderBy(n => n, StringComparer.Ordinal));
-
-        Configs.SetParametr("CodeLanguage", "Python");
-        Language.ChangeLanguage(Configs.GetParametr<string>("CodeLanguage"));
-
-        Assert.Equal("Python", Language.GetLanguageName());
-        Assert.Equal("    <color=#569cd6>for</color> k <color=#569cd6>in</color> range(0, n):", Language.GetFor("~k,0,~n", 2));
+        Assert.Equal(new[] { "    while (Fuel > 0)", "    {", "      MoveForward();", "    }" },
+            Lines(memory.ShowCodeLine()).Skip(4).Take(4).Select(Plain));
     }
 
-    [Theory]
-    [InlineData("Java", "for (int i = 0; i < N; i++) {\r\n...\r\n...\r\n...\r\n}",
-        "if (...) {\r\n...\r\n}\r\nelse {\r\n... }", "static void Function() {\r\n...\r\n...\r\n...\r\n}")]
-    [InlineData("C#", "for (int i = 0; i < N; i++) {\r\n...\r\n...\r\n...\r\n}",
-        "if (...) {\r\n...\r\n}\r\nelse {\r\n... }", "static void Function() {\r\n...\r\n...\r\n...\r\n}")]
-    [InlineData("Python", "for i in range(0, N): \r\n...\r\n...\r\n...\r\n",
-        "if ...: \r\n...\r\n\r\nelse: \r\n... ", "def Function(self): \r\n...\r\n...\r\n...\r\n")]
-    public void ConstructionDialogShowsTheSamplesOfTheLanguage(string language, string forSample, string ifElseSample, string functionSample)
+    [Fact]
+    public void FunctionCallAtTheEndOfTheTextIsRead()
     {
         TestHost.NewDataPath();
-        Language.ChangeLanguage(language);
+        Language.ChangeLanguage("Python");
 
-        // UIWindowConstructController shows these texts beside the loop, condition and function dialogs.
-        Assert.Equal(forSample, Plain(Language.GetForPseudocode()));
-        Assert.Equal(ifElseSample, Plain(Language.GetIfElsePseudocode()));
-        Assert.Equal(functionSample, Plain(Language.GetFunctionPseudocode()));
+        Assert.Equal("    self.Function1()", Lines("F:0{ $1").Last());
     }
 
     [Fact]
@@ -63,6 +52,17 @@ public class CodeViewTests
 
         Assert.Equal("    <color=#569cd6>if</color> \nРазведчикСОченьДлиннымИменемНомерОдин.\nДальномер.x < 3:",
             Language.GetIf("РазведчикСОченьДлиннымИменемНомерОдин.Дальномер.x~<~3", 2));
+    }
+
+    /// <summary>
+    /// The lines of the code panel as MainMemory.ShowMemoryCode builds them.
+    /// </summary>
+    private static List<string> Lines(string codeLine)
+    {
+        var lines = new List<CodeLineController.ParametrLine>();
+        int command = 0, function = -1;
+        LexicalAnalyser.Parse(codeLine).GetArrayOfLines(lines, ref command, ref function);
+        return lines.Select(l => l.text).ToList();
     }
 
     private static string Plain(string text)

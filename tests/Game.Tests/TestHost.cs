@@ -33,7 +33,9 @@ public static class TestHost
         StandInPlayer.Pace = pace;
         Scenes.Register();
         SceneManager.LoadScene("FirstScene");
-        Assert.True(RunUntil(() => GameManager.CurrentGameState == gameState.MainMenu && !FirstSceneLoad.instance.gameObject.activeSelf, 10),
+        // The state and FirstSceneLoad.instance are static: until this start's FirstScene is built they hold the
+        // test before's (its instance destroyed, so == null).
+        Assert.True(RunUntil(() => GameManager.CurrentGameState == gameState.MainMenu && FirstSceneLoad.instance != null && !FirstSceneLoad.instance.gameObject.activeSelf, 10),
             "the main menu was not reached");
         return path;
     }
