@@ -36,7 +36,7 @@ public static class TestHost
         FirstSceneLoad.instance = null;
         Scenes.Register();
         SceneManager.LoadScene("FirstScene");
-        Assert.True(RunUntil(() => GameManager.CurrentGameState == gameState.MainMenu && !FirstSceneLoad.instance.gameObject.activeSelf, 10),
+        Assert.True(RunUntil(() => GameManager.CurrentGameState == gameState.MainMenu && FirstSceneLoad.instance != null && !FirstSceneLoad.instance.gameObject.activeSelf, 10),
             "the main menu was not reached");
         return path;
     }
