@@ -201,7 +201,8 @@ namespace UnityEngine
     }
 
     // Key state: a key pressed (by the driver's `key` command) is down and held from then until the
-    // end of the next frame, and up during the frame after. Mouse buttons are KeyCode.Mouse0...
+    // end of the next frame, still held for the commands run right after that frame (a click with
+    // the key held), and up during the frame after. Mouse buttons are KeyCode.Mouse0...
     public static class Input
     {
         static readonly Dictionary<KeyCode, int> pressedAt = new Dictionary<KeyCode, int>();
@@ -211,19 +212,19 @@ namespace UnityEngine
         internal static void Press(KeyCode k) { lock (pressedAt) pressedAt[k] = Time.framesEnded; }
         internal static void Clear() { lock (pressedAt) pressedAt.Clear(); axes.Clear(); touches.Clear(); mousePosition = Vector3.zero; }
 
-        static int Phase(KeyCode k) // 0 none, 1 down+held, 2 up
+        static int Phase(KeyCode k) // 0 none, 1 down+held, 2 up, 3 held (between frames)
         {
             lock (pressedAt)
             {
                 if (!pressedAt.TryGetValue(k, out int f)) return 0;
                 int n = Time.framesEnded - f;
                 if (n <= 0) return 1;
-                if (n == 1) return 2;
+                if (n == 1) return Time.frames == Time.framesEnded ? 3 : 2;
                 pressedAt.Remove(k);
                 return 0;
             }
         }
-        public static bool GetKey(KeyCode key) => Phase(key) == 1;
+        public static bool GetKey(KeyCode key) => Phase(key) % 2 == 1;
         public static bool GetKeyDown(KeyCode key) => Phase(key) == 1;
         public static bool GetKeyUp(KeyCode key) => Phase(key) == 2;
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);

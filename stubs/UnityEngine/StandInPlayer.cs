@@ -25,7 +25,8 @@
 //                         line breaks shown as \n). An InputField's own text component is not
 //                         printed apart; its placeholder only while the field is empty.
 //   quit                  ends Run.
-// When several active objects share NAME, the most recently created one is used.
+// When several active objects share NAME, the most recently created one is used; NAME#K picks the
+// K-th of them in creation order (from 1), for rows built alike.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -206,8 +207,13 @@ namespace UnityEngine.StandIn
         }
 
         // The active object of that name; the most recently created wins.
-        public static GameObject FindActive(string name) =>
-            GameObject.live.Where(g => !g.destroyed && g.activeInHierarchy && g.name == name).OrderByDescending(g => g.id).FirstOrDefault();
+        public static GameObject FindActive(string name)
+        {
+            int hash = name.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out int k) && k > 0)
+                return GameObject.live.Where(g => !g.destroyed && g.activeInHierarchy && g.name == name.Substring(0, hash)).OrderBy(g => g.id).Skip(k - 1).FirstOrDefault();
+            return GameObject.live.Where(g => !g.destroyed && g.activeInHierarchy && g.name == name).OrderByDescending(g => g.id).FirstOrDefault();
+        }
 
         // The newest active object showing this text (a click on a label reaches the card or button under it).
         static GameObject FindByText(string text) =>

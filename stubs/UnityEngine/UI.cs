@@ -426,9 +426,40 @@ namespace UnityEngine.UI
             if (m_CaptionText != null)
                 m_CaptionText.text = m_Options.Count > 0 ? m_Options[Mathf.Clamp(m_Value, 0, m_Options.Count - 1)].text ?? "" : "";
         }
-        public void Show() { }
-        public void Hide() { }
-        public virtual void OnPointerClick(PointerEventData eventData) { }
+        // As Unity: a copy of the template named "Dropdown List" beside it, an item per option copied
+        // from the template's Toggle ("Item i: text", its label showing the text); choosing one sets
+        // value and hides the list.
+        GameObject m_List;
+        public void Show()
+        {
+            if (m_List != null || m_Template == null || !IsActive() || !IsInteractable()) return;
+            m_List = Object.Instantiate(m_Template.gameObject, m_Template.parent);
+            m_List.name = "Dropdown List";
+            m_List.SetActive(true);
+            var itemTemplate = m_List.GetComponentInChildren<Toggle>(true);
+            for (int i = 0; i < m_Options.Count; i++)
+            {
+                var item = Object.Instantiate(itemTemplate.gameObject, itemTemplate.transform.parent);
+                item.name = "Item " + i + ": " + m_Options[i].text;
+                item.SetActive(true);
+                var label = item.GetComponentsInChildren<Text>(true).FirstOrDefault(t => m_ItemText == null || t.name == m_ItemText.name);
+                if (label != null) label.text = m_Options[i].text;
+                var toggle = item.GetComponent<Toggle>();
+                toggle.isOn = i == m_Value;
+                int index = i;
+                toggle.onValueChanged.AddListener(on => { if (!on) toggle.isOn = true; value = index; Hide(); });
+            }
+            itemTemplate.gameObject.SetActive(false);
+        }
+        public void Hide()
+        {
+            if (m_List != null) Object.Destroy(m_List);
+            m_List = null;
+        }
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (eventData.button == PointerEventData.InputButton.Left) Show();
+        }
     }
 
     [RequireComponent(typeof(RectTransform))]

@@ -30,12 +30,22 @@ public static class TestHost
     public static string StartGame(float pace = 0)
     {
         string path = NewDataPath();
+        StartGameIn(path, pace);
+        return path;
+    }
+
+    /// <summary>
+    /// The same start on a data folder that a test has prepared, or that the game used before (its next start).
+    /// </summary>
+    public static void StartGameIn(string path, float pace = 0)
+    {
+        StandInPlayer.SetDataPath(path);
+        StandInPlayer.Reset();
         StandInPlayer.Pace = pace;
         Scenes.Register();
         SceneManager.LoadScene("FirstScene");
         Assert.True(RunUntil(() => GameManager.CurrentGameState == gameState.MainMenu && !FirstSceneLoad.instance.gameObject.activeSelf, 10),
             "the main menu was not reached");
-        return path;
     }
 
     /// <summary>
