@@ -349,7 +349,7 @@ public class UISettings : MonoBehaviour
 
     private void InitialGamePlay()
     {
-        AddElement(panelsSetting.gameplay, "speedAnimation", "Скорость анимации:", new List<object>() { 1, 2, 3, 4, 5 }, ElementSettings.TypeValue._int);
+        AddElement(panelsSetting.gameplay, "speedAnimation", "Скорость анимации:", new List<object>() { 0, 1, 2, 3, 4 }, ElementSettings.TypeValue._int);
         List<object> alphabets = new List<object> { };
         // Dropdown indices follow the order of this list, so currentValue for CodeLanguage is a
         // position in it.

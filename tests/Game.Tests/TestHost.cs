@@ -44,12 +44,14 @@ public static class TestHost
         StandInPlayer.Pace = pace;
         Scenes.Register();
         SceneManager.LoadScene("FirstScene");
-        Assert.True(RunUntil(() => GameManager.CurrentGameState == gameState.MainMenu && !FirstSceneLoad.instance.gameObject.activeSelf, 10),
-            "the main menu was not reached");
+        // The loading screen of this start: a former start's is destroyed (== null) until the new scene is built.
+        Assert.True(RunUntil(() => GameManager.CurrentGameState == gameState.MainMenu && FirstSceneLoad.instance != null
+            && !FirstSceneLoad.instance.gameObject.activeSelf, 10), "the main menu was not reached");
     }
 
     /// <summary>
-    /// Runs frames until the condition holds or the game time runs out.
+    /// Runs frames (paced in real time when StandInPlayer.Pace is set) until the condition holds or the game time runs
+    /// out.
     /// </summary>
     public static bool RunUntil(Func<bool> condition, float seconds)
     {
@@ -57,7 +59,7 @@ public static class TestHost
         {
             if (condition())
                 return true;
-            StandInPlayer.Frame();
+            StandInPlayer.Frames(1);
         }
         return condition();
     }

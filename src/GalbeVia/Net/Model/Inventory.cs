@@ -58,13 +58,13 @@ namespace GalbeVia.Net.Model
         }
 
         /// <summary>
-        /// Деталь из инвентаря или null, если её нет.
+        /// Деталь из инвентаря; если её нет - та же деталь в количестве 0 (счётчик игрового экрана
+        /// показывает 0).
         /// </summary>
         public Item GetItem(int itemId)
         {
             Item item;
-            items.TryGetValue(itemId, out item);
-            return item;
+            return items.TryGetValue(itemId, out item) ? item : new Item(itemId, 0, string.Empty, string.Empty, string.Empty);
         }
 
         public bool Contains(int itemId)
