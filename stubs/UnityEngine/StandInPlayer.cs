@@ -27,7 +27,8 @@
 //                         line breaks shown as \n). An InputField's own text component is not
 //                         printed apart; its placeholder only while the field is empty.
 //   quit                  ends Run.
-// When several active objects share NAME, the most recently created one is used.
+// When several active objects share NAME, the most recently created one is used; NAME#K picks the
+// K-th of them in creation order (from 1), for rows built alike.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -212,8 +213,13 @@ namespace UnityEngine.StandIn
         }
 
         // The active object of that name; the most recently created wins.
-        public static GameObject FindActive(string name) =>
-            GameObject.live.Where(g => !g.destroyed && g.activeInHierarchy && g.name == name).OrderByDescending(g => g.id).FirstOrDefault();
+        public static GameObject FindActive(string name)
+        {
+            int hash = name.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out int k) && k > 0)
+                return GameObject.live.Where(g => !g.destroyed && g.activeInHierarchy && g.name == name.Substring(0, hash)).OrderBy(g => g.id).Skip(k - 1).FirstOrDefault();
+            return GameObject.live.Where(g => !g.destroyed && g.activeInHierarchy && g.name == name).OrderByDescending(g => g.id).FirstOrDefault();
+        }
 
         // The newest active object showing this text (a click on a label reaches the card or button under it).
         static GameObject FindByText(string text) =>
@@ -235,11 +241,17 @@ namespace UnityEngine.StandIn
             var go = FindActive(name) ?? FindByText(name) ?? Target(name, output);
             if (go == null) return false;
             var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, clickCount = 1, position = Input.mousePosition };
-            bool any = Dispatch<IPointerDownHandler>(go, h => h.OnPointerDown(data));
-            any |= Dispatch<IPointerUpHandler>(go, h => h.OnPointerUp(data));
-            any |= Dispatch<IPointerClickHandler>(go, h => h.OnPointerClick(data));
-            if (go.GetComponent<Collider>() != null)
-                foreach (var m in new[] { "OnMouseDown", "OnMouseUp", "OnMouseUpAsButton" }) any |= Life.SendMessage(go, m, null, false);
+            Input.BeginClick();
+            bool any;
+            try
+            {
+                any = Dispatch<IPointerDownHandler>(go, h => h.OnPointerDown(data));
+                any |= Dispatch<IPointerUpHandler>(go, h => h.OnPointerUp(data));
+                any |= Dispatch<IPointerClickHandler>(go, h => h.OnPointerClick(data));
+                if (go.GetComponent<Collider>() != null)
+                    foreach (var m in new[] { "OnMouseDown", "OnMouseUp", "OnMouseUpAsButton" }) any |= Life.SendMessage(go, m, null, false);
+            }
+            finally { Input.EndClick(); }
             if (!any) output?.WriteLine("nothing to click on: " + name);
             return any;
         }

@@ -30,19 +30,28 @@ public static class TestHost
     public static string StartGame(float pace = 0)
     {
         string path = NewDataPath();
-        StandInPlayer.Pace = pace;
-        // The game's statics outlive a scene: a new start begins with none of them.
-        GameManager.currentGameState = gameState.None;
-        FirstSceneLoad.instance = null;
-        Scenes.Register();
-        SceneManager.LoadScene("FirstScene");
-        Assert.True(RunUntil(() => GameManager.CurrentGameState == gameState.MainMenu && FirstSceneLoad.instance != null && !FirstSceneLoad.instance.gameObject.activeSelf, 10),
-            "the main menu was not reached");
+        StartGameIn(path, pace);
         return path;
     }
 
     /// <summary>
-    /// Runs frames until the condition holds or the game time runs out.
+    /// The same start on a data folder that a test has prepared, or that the game used before (its next start).
+    /// </summary>
+    public static void StartGameIn(string path, float pace = 0)
+    {
+        StandInPlayer.SetDataPath(path);
+        StandInPlayer.Reset();
+        StandInPlayer.Pace = pace;
+        Scenes.Register();
+        SceneManager.LoadScene("FirstScene");
+        // The loading screen of this start: a former start's is destroyed (== null) until the new scene is built.
+        Assert.True(RunUntil(() => GameManager.CurrentGameState == gameState.MainMenu && FirstSceneLoad.instance != null
+            && !FirstSceneLoad.instance.gameObject.activeSelf, 10), "the main menu was not reached");
+    }
+
+    /// <summary>
+    /// Runs frames (paced in real time when StandInPlayer.Pace is set) until the condition holds or the game time runs
+    /// out.
     /// </summary>
     public static bool RunUntil(Func<bool> condition, float seconds)
     {
@@ -50,7 +59,7 @@ public static class TestHost
         {
             if (condition())
                 return true;
-            StandInPlayer.Frame();
+            StandInPlayer.Frames(1);
         }
         return condition();
     }
