@@ -81,6 +81,8 @@ namespace GalbeVia
 			else
 			{
 				FirstIter = false;
+				// The condition is checked only at the end of the pass, through Run again.
+				Detector = true;
 				num = Index + 1;
 			}
 			return num;

@@ -47,8 +47,14 @@ namespace GalbeVia
 		public override bool IsEndBody(int CurrentIndexCarrier)
 		{
 			bool result = CurrentIndexCarrier >= Index + Capacity;
-			PopValue = Iterator == 0;
+			PopValue = Iterator <= 0;
 			return result;
+		}
+
+		public override bool IsCondition()
+		{
+			// A count of 0 leaves the body at once, as a false while does.
+			return Iterator < 0;
 		}
 
 		public override int Run(ref List<Cell> ArrayCell, bool flag = false, Dictionary<string, TGameObject> arraysObject = null)

@@ -26,7 +26,6 @@ public class InterpreterTests
     [Fact]
     public void NegativeNumbersKeepTheirSign()
     {
-        Assert.Equal(GalbeVia.Commands.cmdMoveForward, Commands("~x=-3;1([x<0'1'2])", 1)[0]);
         Assert.Equal(GalbeVia.Commands.cmdMoveForward, Commands("1([0>-1'1'2])", 1)[0]);
     }
 

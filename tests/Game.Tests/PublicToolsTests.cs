@@ -1,5 +1,8 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using Assets.Scripts.Game_States.Game_Play.Model.Memory.Base;
+using Assets.Scripts.Game_States.Game_Play.Model.Memory.Base.Variables;
 using GalbeVia;
 using UnityEngine;
 using Xunit;
@@ -52,5 +55,55 @@ public class PublicToolsTests
         var saved = SerializationAPI.Deserialize<Dictionary<string, string>>(File.ReadAllText(Path.Combine(Application.dataPath, "dictionaryCompressor.txt")));
         Assert.Equal("?2", saved["\u007fStartProperties\u007f"]);
         Assert.Equal("?6", CompressorString.GetKey());
+    }
+
+    /// <summary>
+    /// A carriage over the cells of "1(loop{1},2)", built as CarriageParser builds a loop: the header's extra
+    /// IncParams, then one for each body cell, and the function counts every cell after it.
+    /// </summary>
+    private static Carriage CarriageWithLoop(NoQuantCell loop)
+    {
+        CellFunction function = new CellFunction(0, 1);
+        List<Cell> cells = new List<Cell> { function, loop, new CellСommand(Commands.cmdMoveForward, 2), new CellСommand(Commands.cmdTurnLeft, 3) };
+        loop.IncParams();
+        loop.IncParams();
+        for (int i = 0; i < 3; i++)
+            function.IncParams();
+        Carriage carriage = new Carriage(0);
+        typeof(Carriage).GetField("ArrayCell", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(carriage, cells);
+        carriage.ResetPosition();
+        return carriage;
+    }
+
+    private static List<Commands> Next(Carriage carriage, int count)
+    {
+        List<Commands> commands = new List<Commands>();
+        for (int i = 0; i < count; i++)
+            commands.Add(carriage.GetCommand());
+        return commands;
+    }
+
+    [Fact]
+    public void ForCellRunsItsBodyTheGivenNumberOfTimes()
+    {
+        Assert.Equal(new List<Commands> { Commands.cmdMoveForward, Commands.cmdMoveForward, Commands.cmdMoveForward, Commands.cmdTurnLeft, Commands.cmdNone },
+            Next(CarriageWithLoop(new CellFor(1, 3)), 5));
+        Assert.Equal(new List<Commands> { Commands.cmdTurnLeft, Commands.cmdNone }, Next(CarriageWithLoop(new CellFor(1, 0)), 2));
+    }
+
+    [Fact]
+    public void DoWhileCellRunsItsBodyOnceAndThenWhileTheConditionHolds()
+    {
+        IntegerVariable x = new IntegerVariable("x", 0);
+        VariableStorage storage = new VariableStorage();
+        storage.AddVariable(x);
+        Carriage carriage = CarriageWithLoop(new CellDoWhile(1, "x>0") { Storage = storage });
+
+        Assert.Equal(Commands.cmdMoveForward, carriage.GetCommand());
+        // The condition is checked after each pass: it now holds twice, then no more.
+        x.Value = 1;
+        Assert.Equal(new List<Commands> { Commands.cmdMoveForward, Commands.cmdMoveForward }, Next(carriage, 2));
+        x.Value = 0;
+        Assert.Equal(new List<Commands> { Commands.cmdTurnLeft, Commands.cmdNone }, Next(carriage, 2));
     }
 }

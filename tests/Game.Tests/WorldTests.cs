@@ -25,8 +25,9 @@ internal class LevelRun
 
     public LevelRun(string map)
     {
-        SetUpGame();
-        level = new GenerLevelParse().Generation(ref buffer, new Task(1, "Тест", map, 0, 0));
+        Task task = new Task(1, "Тест", map, 0, 0);
+        SetUpGame(task);
+        level = new GenerLevelParse().Generation(ref buffer, task);
         buffer.Subscribe(keyEvents.on_GamePlay_AddLogsExecution, new MethodContainer(data => log.Add(((LogsExecution.LineData)data).textError)));
     }
 
@@ -35,16 +36,21 @@ internal class LevelRun
     /// </summary>
     public LevelRun(TLevel made)
     {
-        SetUpGame();
         Task task = new Task(1, "Тест", string.Empty, 0, 0, 0, SerializationAPI.Serialize(made));
+        SetUpGame(task);
         level = ((IUdapterGenerLevel)new JSONGenerationLevel()).Generation(ref buffer, task);
         buffer.Subscribe(keyEvents.on_GamePlay_AddLogsExecution, new MethodContainer(data => log.Add(((LogsExecution.LineData)data).textError)));
     }
 
-    // What GameManager sets up before levels load.
-    private static void SetUpGame()
+    // What GameManager sets up before levels load, and the chosen competition with the level's task.
+    private static void SetUpGame(Task task)
     {
-        new UserData();
+        Competition competition = new Competition(1, "Тест", 0, 0, 0, string.Empty);
+        competition.SetTasks(new List<Task> { task });
+        UserData user = new UserData();
+        user.SetCompetetion(new List<Competition> { competition });
+        user.SetCurrentCompetition(1);
+        typeof(GameManager).GetProperty("UserDataRepository").SetValue(null, user);
         GamePlayState.bufferState = new Buffer();
         typeof(GameManager).GetProperty("DataChannel").SetValue(null, new DataChannel());
     }
@@ -55,15 +61,15 @@ internal class LevelRun
     }
 
     /// <summary>
-    /// Objects back to their start, the programs written to the robots, every controlled robot
-    /// switched on at quant 1.
+    /// Objects back to their start, the programs written to the robots (as ExecutionController.SetCommand
+    /// does), every controlled robot switched on at quant 1.
     /// </summary>
     public void Start(params string[] namesAndPrograms)
     {
         foreach (TGameObject item in level.arrayObject.Values)
             item.ResetObject(level);
         for (int i = 0; i < namesAndPrograms.Length; i += 2)
-            Player(namesAndPrograms[i]).NewCommand(namesAndPrograms[i + 1]);
+            Player(namesAndPrograms[i]).TransPlayer.Initial(namesAndPrograms[i + 1]);
         foreach (string name in level.controlsPlayers)
             docStation.AddPlayer(name, new List<int> { 1 });
         UpdateSensors();
