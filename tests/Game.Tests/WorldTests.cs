@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using GalbeVia;
 using UnityEngine;
+using UnityEngine.StandIn;
 using Xunit;
 
 /// <summary>
@@ -333,5 +334,31 @@ public class WorldTests
 
         Assert.Equal(new Position(1, 0, 2), run.Player("Scout").CurPosition);
         Assert.Equal("8", run.Player("Scout").Properties["Charge"]);
+    }
+
+    [Fact]
+    public void DemoLevelIsWonByAProgramRunStepByStep()
+    {
+        TestHost.StartGame();
+        TestHost.Run("click MainMenu_Button_Input_Off", "wait 2", "click Первые шаги", "wait 3", "click Шаг вперёд", "wait 3");
+        UIMemoryController memory = GameObject.Find("UIGamePlay").GetComponent<UIGamePlay>().mainMemory.UI;
+
+        // The robot looks north, three cells before its goal: three steps forward, put in by clicks on the
+        // cells of function 1 (-2 is the cell that adds one).
+        UIBuilder.GetObject("Command_cmdMoveForward").GetComponent<UIController>().OnClick();
+        foreach (int cell in new[] { 0, -2, 1, -2, 2 })
+        {
+            StandInPlayer.PressKey(KeyCode.Mouse0);
+            StandInPlayer.Frame();
+            memory.GetCell(1, cell).OnClick();
+        }
+        TestHost.Run("click GamePlay_StartButtonByStep", "click GamePlay_StartButtonByStep");
+        Assert.Equal(new Position(0, 1, 1), ExecutionController.currentLevel.arrayObject["Robot"].CurPosition);
+        string shown = TestHost.Run("click GamePlay_StartButtonByStep", "wait 1", "show");
+
+        Assert.Equal(new Position(0, 0, 1), ExecutionController.currentLevel.arrayObject["Robot"].CurPosition);
+        Assert.Equal(1.0, GameManager.UserDataRepository.GetCurrentTask().GetDegreeOfSuccess());
+        Assert.Contains("GamePlay_ResultWindow_Title: Победа!", shown);
+        Assert.Empty(StandInPlayer.LoggedErrors);
     }
 }
