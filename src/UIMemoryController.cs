@@ -202,8 +202,8 @@ public class UIMemoryController : MonoBehaviour
         func.gridGroup.constraintCount = (int)countCellsColumn;
         func.gridGroup.cellSize = new Vector2(widthCell, heightCell);
         func.gridGroup.cellSize = new Vector2(widthCell,  heightCell);
-        func.SetCountCells(countCellsView);
         func.id = id;
+        func.SetCountCells(countCellsView);
         functions.Add(id, func);
     }
 

@@ -45,6 +45,9 @@
 //  object's components (without it, a Component-typed field takes that object's component of the
 //  field's type); if no such object, it is a resource path loaded as the field's type
 //  ("Sprites/Arrow", "Prefabs/Cell"). "res:Path" forces a resource path.
+//  A UnityEvent (Button's onClick, an EventTrigger entry's callback) takes its persistent calls as
+//  an array: [ { "target": "Child:TypeName", "method": "PublicMethod" } ], e.g. the entries of an
+//  EventTrigger: "triggers": [ { "eventID": "PointerClick", "callback": [ { "target": ".:Cell", "method": "OnClick" } ] } ].
 //
 // ---- ScriptableObject asset format (<path>.asset.json) ----
 // { "$type": "DefaultNamespace.BuildSettings", "name": "Build", "serverUrl": "127.0.0.1", "level": 3 }
