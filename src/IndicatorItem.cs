@@ -22,7 +22,11 @@ public class IndicatorItem : UIController
             if (GameManager.DataChannel.CurrentTypeGameMode == TypeGameMode.Online)
             {
                 Item item = GalbeVia.Net.Model.Inventory.GetInstance().GetItem(this.idTargetItem);
-                on_UpdateIndicator(item);
+                // Детали нет в инвентаре - счётчик показывает 0.
+                if (item == null)
+                    this.indicatorGO.GetComponent<Text>().text = "0";
+                else
+                    on_UpdateIndicator(item);
             }
             else
             {

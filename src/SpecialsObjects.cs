@@ -58,9 +58,8 @@ public class TSWitch : TGameObject
 			{
 				string Act;
 				Actions Action = Actions.actNone;
-				// The indexer throws when Action is missing, so the null check never guards a
-				// missing key; an unknown value leaves actNone.
-				if ((Act = Properties["Action"]) != null)
+				// A missing or unknown Action leaves actNone.
+				if (Properties.TryGetValue("Action", out Act))
 				{
 				    if (Act == "TurnOn")
 				    {
@@ -134,7 +133,7 @@ public class TSWitch : TGameObject
 							string Act;
 							Actions Action = Actions.actNone;
 
-							if ((Act = Properties["Action"]) != null)
+							if (Properties.TryGetValue("Action", out Act))
 							{
 								if (Act == "TurnOn")
 								{
@@ -170,7 +169,7 @@ public class TSWitch : TGameObject
 					{
 						string Act;
 						Actions Action = Actions.actNone;
-						if ((Act = Properties["Action"]) != null)
+						if (Properties.TryGetValue("Action", out Act))
 						{
 							if (Act == "TurnOn")
 							{

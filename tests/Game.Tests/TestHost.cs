@@ -33,6 +33,8 @@ public static class TestHost
         StandInPlayer.Pace = pace;
         Scenes.Register();
         SceneManager.LoadScene("FirstScene");
+        // The scene is built in the next frame; until then the statics still show an earlier test's game.
+        StandInPlayer.Frame();
         Assert.True(RunUntil(() => GameManager.CurrentGameState == gameState.MainMenu && !FirstSceneLoad.instance.gameObject.activeSelf, 10),
             "the main menu was not reached");
         return path;

@@ -8,7 +8,7 @@ namespace DefaultNamespace.Source
     /// <summary>
     /// Демо-версия (оффлайн): встроенные соревнования из Resources. Demo/Competitions - список
     /// Competition в JSON SerializationAPI (закрытые, status не 1, в демо-версии предлагают
-    /// зарегистрироваться), текст уровня задания с id N - Demo/Levels/N. Уровни, сохранённые
+    /// зарегистрироваться), текст уровня задания с id N (или его JSON) - Demo/Levels/N. Уровни, сохранённые
     /// конструктором в Levels/BuildLevel, добавляются соревнованием "BuildLevel": его открывает
     /// список соревнований, когда конструктор запускает уровень (GameManager.loadLevelStartName).
     /// Прогресс демо-версии живёт до выхода из игры.
@@ -34,11 +34,20 @@ namespace DefaultNamespace.Source
         protected override List<Task> LoadTasks(Competition competition)
         {
             List<Task> tasks = base.LoadTasks(competition);
-            foreach (Task task in tasks)
+            for (int i = 0; i < tasks.Count; i++)
             {
-                TextAsset level = Resources.Load<TextAsset>("Demo/Levels/" + task.GetId());
-                if (level != null)
-                    task.SetMap(LevelText(level.text));
+                TextAsset level = Resources.Load<TextAsset>("Demo/Levels/" + tasks[i].GetId());
+                if (level == null || tasks[i].IsJsonMap())
+                    continue;
+                if (!level.text.TrimStart().StartsWith("{"))
+                {
+                    tasks[i].SetMap(LevelText(level.text));
+                    continue;
+                }
+                // Уровень в JSON задание хранит в jsonMap, а его задаёт только конструктор Task.
+                Task task = NewTask(tasks[i].GetId(), tasks[i].GetName(), level.text);
+                task.active = tasks[i].active;
+                tasks[i] = task;
             }
             return tasks;
         }
