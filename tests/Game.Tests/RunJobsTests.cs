@@ -191,4 +191,109 @@ public class RunJobsTests : IDisposable
         Assert.Contains("GamePlay_ResultWindow_Title: Победа!", shown);
         Assert.Empty(StandInPlayer.LoggedErrors);
     }
+
+    [Fact]
+    public void ExecutionLogHasALinePerCommandAndAClickOnALineShowsItsCell()
+    {
+        OpenDemoLevel("Первые шаги", "Шаг вперёд");
+        EnterProgram(1, "cmdMoveForward", "cmdMoveForward", "cmdMoveForward");
+        Steps(3);
+
+        Do("click GamePlay_LogsExecution_Line_Background");
+
+        Transform lines = StandInPlayer.FindActive("GamePlay_LogsExecution_Line_Panel").transform.parent;
+        Assert.Equal(3, lines.childCount);
+        Color warning = new Color(1f, 126 / 255f, 0f);
+        Assert.Equal(warning, Cell("Cell 1_3").getCellImage.color);
+        // The newest line is on top; the bottom one is the first quant's.
+        Transform first = lines.GetChild(2);
+        Assert.Equal("1", first.Find("GamePlay_LogsExecution_Line_NumberQuant").GetComponent<Text>().text);
+        first.Find("GamePlay_LogsExecution_Line_Background").GetComponent<EventTrigger>().OnPointerClick(new PointerEventData(null));
+        Assert.Equal(warning, Cell("Cell 1_1").getCellImage.color);
+        Assert.NotEqual(warning, Cell("Cell 1_3").getCellImage.color);
+    }
+
+    [Fact]
+    public void OfflineTheResultIsKeptInTheTask()
+    {
+        OpenDemoLevel("Первые шаги", "Шаг вперёд");
+        EnterProgram(1, "cmdMoveForward");
+        Steps(2);
+        Assert.Contains("GamePlay_ResultWindow_Title: Поражение", Show());
+        Do("click Cell 1_2", "click Cell 1_3", "click Command_cmdMoveForward", "click Cell 1_2", "click Cell 1_3");
+        Steps(3);
+        Assert.Contains("GamePlay_ResultWindow_Title: Победа!", Show());
+
+        Do("click К выбору уровней", "wait 1");
+
+        Assert.Equal(1, GameManager.UserDataRepository.GetCurrentCompetition().GetTaskById(101).GetDegreeOfSuccess());
+        Assert.Contains("SelectionLevel_Level_Name: Шаг вперёд\nSelectionLevel_Level_State: Решено\n", Show());
+    }
+
+    /// <summary>
+    /// Paced frames until the condition holds: the server stand-in answers on its own thread in real time.
+    /// </summary>
+    private static bool WaitFor(Func<bool> condition, float seconds = 10)
+    {
+        for (float waited = 0; waited < seconds && !condition(); waited += 0.1f)
+            StandInPlayer.RunFor(0.1f);
+        return condition();
+    }
+
+    [Fact]
+    public void OnlineALostRunSendsAnAttemptAndAWonRunItsSolutionWhoseAnswerOpensTheVictory()
+    {
+        server = new GameServer.Server { Log = null };
+        server.Start(0);
+        // TestHost.StartGame, with the server's address in the fresh data folder before the main menu reads it.
+        File.WriteAllText(Path.Combine(TestHost.NewDataPath(), "IPConfig.cfg"), "127.0.0.1:" + server.Port);
+        StandInPlayer.Pace = 1;
+        Scenes.Register();
+        UnityEngine.SceneManagement.SceneManager.LoadScene("FirstScene");
+        StandInPlayer.Frame();
+        Assert.True(TestHost.RunUntil(() => GameManager.CurrentGameState == gameState.MainMenu && !FirstSceneLoad.instance.gameObject.activeSelf, 10));
+        Do("type MainMenu_LoginInputField pupil", "type MainMenu_PasswordInputField pupil123", "click MainMenu_Button_Input");
+        Assert.True(WaitFor(() => GameManager.CurrentGameState == gameState.SelectedCompetition));
+        Do("wait 0.2", "click Первые шаги");
+        Assert.True(WaitFor(() => GameManager.CurrentGameState == gameState.SelectedLevels));
+        Do("wait 0.2", "click Дойти до цели");
+        Assert.True(WaitFor(() => StandInPlayer.FindActive("Cell 1_1") != null));
+
+        EnterProgram(1, "cmdMoveForward");
+        Steps(2);
+        Assert.True(WaitFor(() => server.Attempts.Count == 1));
+        Assert.Equal("Robot>;1(1);", server.Attempts[0].Solve);
+        Assert.Contains("GamePlay_ResultWindow_Title: Поражение", Show());
+
+        Do("click Cell 1_2", "click Cell 1_3", "click Command_cmdMoveForward", "click Cell 1_2", "click Cell 1_3");
+        Steps(3);
+        Assert.True(WaitFor(() => Show().Contains("GamePlay_ResultWindow_Title: Победа!")));
+        Assert.Equal("Robot>;1(1,1,1);", server.Solutions.Single().Solve);
+        Assert.Equal(103, server.Solutions.Single().TaskId);
+        Assert.True(GameManager.UserDataRepository.GetCurrentCompetition().GetTaskById(103).GetSolved());
+    }
+
+    [Fact]
+    public void NextLevelOfAChampionshipCarriesTheRobotsStateAlong()
+    {
+        OpenDemoLevel("Чемпионат", "Выход из ангара");
+        // A level in JSON: its main function has id 0.
+        EnterProgram(0, "cmdMoveForward", "cmdMoveForward", "cmdMoveForward");
+        Steps(3);
+
+        Do("click Следующий уровень", "wait 1");
+
+        string shown = Show();
+        Assert.Contains("GamePlay_TitleLevelText: 502: Коридор", shown);
+        // The exit point keeps the charge left (20 - 3) and moves the start to the level's start position 1.
+        Assert.Contains("GamePlay_ScrollSelectedPlayers_Line_Charge_Value:  17/\\n20", shown);
+        Assert.Equal(new Position(2, 0, 1), Model("Robot").CurPosition);
+        Assert.Contains("\"Charge\":\"17\"", Configs.GetParametr<string>("jsonLocalDataProbe"));
+
+        // The competition chosen again builds its levels anew, with the championship's saved state.
+        Do("click GamePlay_PanelLeft_ChooseLevelButton", "wait 1", "click Назад", "wait 1", "click Чемпионат", "wait 1", "click Коридор", "wait 1");
+        Assert.Contains("GamePlay_ScrollSelectedPlayers_Line_Charge_Value:  17/\\n20", Show());
+        Assert.Equal(new Position(2, 0, 1), Model("Robot").CurPosition);
+        Assert.Empty(StandInPlayer.LoggedErrors);
+    }
 }
