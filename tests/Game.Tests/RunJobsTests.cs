@@ -193,6 +193,28 @@ public class RunJobsTests : IDisposable
     }
 
     [Fact]
+    public void ALoopsConditionReadsTheRangeFinderAsEachQuantLeavesIt()
+    {
+        OpenDemoLevel("Роботы и механизмы", "Дальномер");
+        // while (Локальный_Дальномер.Впереди > 0) { MoveForward } through the construction window and its condition editor.
+        Do("click Construct__while", "click Cell 1_1", "click ?", "click Дальномеры", "click Впереди",
+            "click GamePlay_ConditionsController_SelectedConditions_OperatorsFull_Button_Greater",
+            "click GamePlay_ConditionsController_SelectedConditions_NumbersPanel_Button_0",
+            "click GamePlay_ConditionsController_Button_Apply", "click GamePlay_WindowConstruct_ButtonCreate_Create");
+        // The function's plus cell adds two cells after the loop.
+        Do("click Cell 1_4", "click Cell 1_5", "click Command_cmdMoveForward", "click Cell 1_2", "click Cell 1_5",
+            "click Command_cmdTurnRight", "click Cell 1_4");
+
+        Steps(4);
+        Assert.Equal(new Position(0, 0, 1), Model("Robot").CurPosition);
+        Assert.Contains("GamePlay_ScrollSelectedPlayers_Line_Forward: 0", Show());
+        Steps(2);
+
+        Assert.Equal(new Position(1, 0, 1), Model("Robot").CurPosition);
+        Assert.Contains("GamePlay_ResultWindow_Title: Победа!", Show());
+    }
+
+    [Fact]
     public void ExecutionLogHasALinePerCommandAndAClickOnALineShowsItsCell()
     {
         OpenDemoLevel("Первые шаги", "Шаг вперёд");
