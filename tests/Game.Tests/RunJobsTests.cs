@@ -94,7 +94,7 @@ public class RunJobsTests : IDisposable
 
         Steps(1);
         Assert.Equal(new Position(0, 2, 1), Model("Robot").CurPosition);
-        // После шага кнопка запуска продолжает прогон: квант сразу, следующий через 2 с.
+        // After a step the start button continues the run: a quant at once, the next one 2 s later.
         Do("click GamePlay_StartButton", "wait 0.5");
         Assert.Equal(new Position(0, 1, 1), Model("Robot").CurPosition);
         Do("click GamePlay_StartButton", "wait 3");
