@@ -3,8 +3,8 @@
 // [SerializeField] fields of any visibility, up the class chain (for the stand-in's own components:
 // all their state fields). Lists, arrays and [Serializable] plain classes are deep-copied (a null
 // one becomes empty/new, a null string "", as Unity's serializer does); UnityEvents come out with no
-// runtime listeners and their persistent calls; references to GameObjects/Components inside the copied hierarchy are remapped
-// onto the copy, other references are kept.
+// runtime listeners and with their persistent calls; references to GameObjects/Components inside the
+// copied hierarchy (persistent call targets too) are remapped onto the copy, other references are kept.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -84,6 +84,7 @@ public class RunJobsTests : IDisposable
         Assert.Contains("GamePlay_QuantsViewPanel_Text: 0", shown);
         Assert.False(ExecutionController.IsBeginExecution);
         Assert.Equal(new Position(0, 3, 1), Model("Robot").CurPosition);
+        Assert.Empty(StandInPlayer.LoggedErrors);
     }
 
     [Fact]
@@ -132,6 +133,7 @@ public class RunJobsTests : IDisposable
         Do("click GamePlay_StartButton", "wait 0.1");
         Assert.Equal(new Position(0, 0, 1), Model("Robot").CurPosition);
         Assert.Contains("GamePlay_ResultWindow_Title: Победа!", Show());
+        Assert.Empty(StandInPlayer.LoggedErrors);
     }
 
     [Fact]
@@ -212,6 +214,7 @@ public class RunJobsTests : IDisposable
 
         Assert.Equal(new Position(1, 0, 1), Model("Robot").CurPosition);
         Assert.Contains("GamePlay_ResultWindow_Title: Победа!", Show());
+        Assert.Empty(StandInPlayer.LoggedErrors);
     }
 
     [Fact]
@@ -233,6 +236,7 @@ public class RunJobsTests : IDisposable
         first.Find("GamePlay_LogsExecution_Line_Background").GetComponent<EventTrigger>().OnPointerClick(new PointerEventData(null));
         Assert.Equal(warning, Cell("Cell 1_1").getCellImage.color);
         Assert.NotEqual(warning, Cell("Cell 1_3").getCellImage.color);
+        Assert.Empty(StandInPlayer.LoggedErrors);
     }
 
     [Fact]
@@ -250,6 +254,7 @@ public class RunJobsTests : IDisposable
 
         Assert.Equal(1, GameManager.UserDataRepository.GetCurrentCompetition().GetTaskById(101).GetDegreeOfSuccess());
         Assert.Contains("SelectionLevel_Level_Name: Шаг вперёд\nSelectionLevel_Level_State: Решено\n", Show());
+        Assert.Empty(StandInPlayer.LoggedErrors);
     }
 
     /// <summary>
@@ -293,6 +298,7 @@ public class RunJobsTests : IDisposable
         Assert.Equal("Robot>;1(1,1,1);", server.Solutions.Single().Solve);
         Assert.Equal(103, server.Solutions.Single().TaskId);
         Assert.True(GameManager.UserDataRepository.GetCurrentCompetition().GetTaskById(103).GetSolved());
+        Assert.Empty(StandInPlayer.LoggedErrors);
     }
 
     [Fact]

@@ -8,8 +8,8 @@ namespace DefaultNamespace.Source
     /// <summary>
     /// Демо-версия (оффлайн): встроенные соревнования из Resources. Demo/Competitions - список
     /// Competition в JSON SerializationAPI (закрытые, status не 1, в демо-версии предлагают
-    /// зарегистрироваться), текст уровня задания с id N (или его JSON) - Demo/Levels/N. Уровни, сохранённые
-    /// конструктором в Levels/BuildLevel, добавляются соревнованием "BuildLevel": его открывает
+    /// зарегистрироваться), текст уровня задания с id N (или его JSON) - Demo/Levels/N. Уровни,
+    /// сохранённые конструктором в Levels/BuildLevel, добавляются соревнованием "BuildLevel": его открывает
     /// список соревнований, когда конструктор запускает уровень (GameManager.loadLevelStartName).
     /// Прогресс демо-версии живёт до выхода из игры.
     /// </summary>
