@@ -157,8 +157,8 @@ public class MenuJobsTests : IDisposable
         Assert.True(Shows(Card("0 / 8", "Лабиринты")));
         Assert.IsType<ResourceFileManager>(GameManager.DataChannel.source);
         var competitions = GameManager.UserDataRepository.competitions.Values;
-        Assert.Equal(new[] { "Первые шаги", "Лабиринты", "Сбор кристаллов" }, competitions.Select(c => c.GetName()));
-        Assert.Equal(new[] { 1, 0, 0 }, competitions.Select(c => c.GetStatus() == 1 ? 1 : 0));
+        Assert.Equal(new[] { "Первые шаги", "Лабиринты", "Сбор кристаллов", "Роботы и механизмы", "Чемпионат" }, competitions.Select(c => c.GetName()));
+        Assert.Equal(new[] { 1, 0, 0, 1, 1 }, competitions.Select(c => c.GetStatus() == 1 ? 1 : 0));
         Assert.DoesNotContain("Для открытия остальных соревнований", Show());
 
         TestHost.Run("click SelectionCompetetion_ScrollView_Element_Frame#2");

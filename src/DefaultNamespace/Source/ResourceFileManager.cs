@@ -8,8 +8,8 @@ namespace DefaultNamespace.Source
     /// <summary>
     /// Демо-версия (оффлайн): встроенные соревнования из Resources. Demo/Competitions - список
     /// Competition в JSON SerializationAPI (закрытые, status не 1, в демо-версии предлагают
-    /// зарегистрироваться), текст уровня задания с id N - Demo/Levels/N (или JSON уровня, TLevel). Уровни, сохранённые
-    /// конструктором в Levels/BuildLevel, добавляются соревнованием "BuildLevel": его открывает
+    /// зарегистрироваться), текст уровня задания с id N (или его JSON) - Demo/Levels/N. Уровни,
+    /// сохранённые конструктором в Levels/BuildLevel, добавляются соревнованием "BuildLevel": его открывает
     /// список соревнований, когда конструктор запускает уровень (GameManager.loadLevelStartName).
     /// Прогресс демо-версии живёт до выхода из игры.
     /// </summary>
@@ -37,15 +37,17 @@ namespace DefaultNamespace.Source
             for (int i = 0; i < tasks.Count; i++)
             {
                 TextAsset level = Resources.Load<TextAsset>("Demo/Levels/" + tasks[i].GetId());
-                // Уровень в JSON (подсказки, инструменты уровня) - задание с jsonMap; оно заводится
-                // один раз, так что прогресс сохраняется, как у текстовых.
-                if (level != null && level.text.TrimStart().StartsWith("{"))
+                if (level == null || tasks[i].IsJsonMap())
+                    continue;
+                if (!level.text.TrimStart().StartsWith("{"))
                 {
-                    if (!tasks[i].IsJsonMap())
-                        tasks[i] = NewTask(tasks[i].GetId(), tasks[i].GetName(), level.text);
-                }
-                else if (level != null)
                     tasks[i].SetMap(LevelText(level.text));
+                    continue;
+                }
+                // Уровень в JSON задание хранит в jsonMap, а его задаёт только конструктор Task.
+                Task task = NewTask(tasks[i].GetId(), tasks[i].GetName(), level.text);
+                task.active = tasks[i].active;
+                tasks[i] = task;
             }
             return tasks;
         }
