@@ -2,9 +2,9 @@
 // what Unity serializes: public instance fields that are not [NonSerialized]/readonly and
 // [SerializeField] fields of any visibility, up the class chain (for the stand-in's own components:
 // all their state fields). Lists, arrays and [Serializable] plain classes are deep-copied (a null
-// one becomes empty/new, a null string "", as Unity's serializer does); UnityEvents come out with no
-// runtime listeners; references to GameObjects/Components inside the copied hierarchy are remapped
-// onto the copy, other references are kept.
+// one becomes empty/new, a null string "", as Unity's serializer does); UnityEvents come out with their
+// persistent calls and no runtime listeners; references to GameObjects/Components inside the copied
+// hierarchy (persistent call targets too) are remapped onto the copy, other references are kept.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -136,7 +136,13 @@ namespace UnityEngine
         internal static object CopyValue(object v, Type type, Dictionary<object, object> map, int depth)
         {
             if (typeof(UnityEventBase).IsAssignableFrom(type))
-                return v == null ? (type.IsAbstract ? null : Activator.CreateInstance(type, true)) : Activator.CreateInstance(v.GetType(), true);
+            {
+                if (v == null) return type.IsAbstract ? null : Activator.CreateInstance(type, true);
+                var ev = (UnityEventBase)Activator.CreateInstance(v.GetType(), true);
+                foreach (var call in ((UnityEventBase)v).persistentCalls)
+                    ev.persistentCalls.Add(new UnityEventBase.PersistentCall { target = (Object)CopyValue(call.target, typeof(Object), map, depth), method = call.method });
+                return ev;
+            }
             if (typeof(Object).IsAssignableFrom(type))
                 return v != null && map.TryGetValue(v, out var m) ? m : v;
             if (type == typeof(string)) return v ?? "";

@@ -1,5 +1,5 @@
-// Stand-in for Unity (UnityEngine): Object — names, Unity's null semantics for destroyed objects,
-// Instantiate, Destroy, DontDestroyOnLoad; ScriptableObject.
+// Stand-in for Unity (UnityEngine): Object — names, Unity's null semantics for destroyed objects and
+// components made with `new`, Instantiate, Destroy, DontDestroyOnLoad; ScriptableObject.
 using System;
 using System.Collections.Generic;
 
@@ -29,7 +29,8 @@ namespace UnityEngine
             return o;
         }
 
-        internal static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
+        // Unity's null: no object, a destroyed one, or a component made with `new` (it has no game object).
+        internal static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed || o is Component c && c.go == null;
 
         public static bool operator ==(Object x, Object y)
         {

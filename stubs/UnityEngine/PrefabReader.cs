@@ -148,7 +148,15 @@ namespace UnityEngine
             if (type == typeof(Color)) return ParseColor(e);
             if (type == typeof(Color32) && e.ValueKind == JsonValueKind.Array)
             { var v = e.EnumerateArray().Select(x => (byte)x.GetInt32()).ToArray(); return new Color32(v[0], v[1], v[2], v.Length > 3 ? v[3] : (byte)255); }
-            if (typeof(UnityEventBase).IsAssignableFrom(type)) return type.IsAbstract ? null : Activator.CreateInstance(type, true);
+            if (typeof(UnityEventBase).IsAssignableFrom(type))
+            {
+                if (type.IsAbstract) return null;
+                var ev = (UnityEventBase)Activator.CreateInstance(type, true);
+                foreach (var call in e.EnumerateArray())
+                    ev.persistentCalls.Add(new UnityEventBase.PersistentCall
+                    { target = Reference(call.GetProperty("target").GetString(), typeof(Object), root, file), method = call.GetProperty("method").GetString() });
+                return ev;
+            }
             if (typeof(Object).IsAssignableFrom(type)) return Reference(e.GetString(), type, root, file);
             if (type.IsArray)
             {

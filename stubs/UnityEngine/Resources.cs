@@ -45,6 +45,12 @@
 //  object's components (without it, a Component-typed field takes that object's component of the
 //  field's type); if no such object, it is a resource path loaded as the field's type
 //  ("Sprites/Arrow", "Prefabs/Cell"). "res:Path" forces a resource path.
+//  A UnityEvent (Button "onClick", Toggle/InputField/Dropdown "onValueChanged", "onEndEdit", an
+//  EventTrigger entry's "callback") is a list of persistent calls, as the inspector wires them:
+//  [{ "target": "Path[:TypeName]", "method": "OnClick" }, ...]; the target is a reference as above, a
+//  method with one parameter gets the event's argument, else one without parameters is called. They
+//  run before runtime listeners and are kept by Instantiate (targets inside the copy remapped). E.g.
+//  { "$type": "EventTrigger", "triggers": [{ "eventID": "PointerDown", "callback": [{ "target": ".:Row", "method": "OnPress" }] }] }
 //
 // ---- ScriptableObject asset format (<path>.asset.json) ----
 // { "$type": "DefaultNamespace.BuildSettings", "name": "Build", "serverUrl": "127.0.0.1", "level": 3 }

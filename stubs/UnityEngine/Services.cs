@@ -1,6 +1,8 @@
-// Stand-in for Unity (UnityEngine): the static services — Application, Time, Screen, SystemInfo,
-// PlayerPrefs (a JSON file under persistentDataPath), GUIUtility.systemCopyBuffer, Debug (console
-// output; errors and exceptions recorded), Input (state set by the console driver), KeyCode.
+// Stand-in for Unity (UnityEngine): the static services — Application (dataPath = persistentDataPath:
+// a writable folder, Data/ under the working directory unless set, seeded from the build's Data/),
+// Time, Screen, SystemInfo, PlayerPrefs (a JSON file under persistentDataPath),
+// GUIUtility.systemCopyBuffer, Debug (console output; errors and exceptions recorded), Input (state
+// set by the console driver), KeyCode.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -20,11 +22,27 @@ namespace UnityEngine
     {
         internal static string dataDir;   // null: Data/ under the working directory
         internal static bool quitRequested;
+        static string seeded;
 
+        // The data folder starts with what the build ships in Data/ next to the program (as a player's
+        // data folder holds the files shipped with it): the files it lacks are copied in once.
         internal static string DataDir()
         {
             var d = dataDir ?? Path.Combine(Directory.GetCurrentDirectory(), "Data");
             Directory.CreateDirectory(d);
+            lock (typeof(Application))
+            {
+                if (seeded == d) return d;
+                var shipped = Path.Combine(AppContext.BaseDirectory, "Data");
+                if (Directory.Exists(shipped) && Path.GetFullPath(shipped) != Path.GetFullPath(d))
+                    foreach (var f in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))
+                    {
+                        var to = Path.Combine(d, Path.GetRelativePath(shipped, f));
+                        Directory.CreateDirectory(Path.GetDirectoryName(to));
+                        if (!File.Exists(to)) File.Copy(f, to);
+                    }
+                seeded = d;
+            }
             return d;
         }
         public static string dataPath => DataDir();

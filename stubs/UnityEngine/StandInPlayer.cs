@@ -16,7 +16,8 @@
 //                         gets OnMouseDown/OnMouseUp/OnMouseUpAsButton.
 //   type NAME TEXT        InputField: focus, set text (rest of the line, may be empty; onValueChanged),
 //                         then onEndEdit.
-//   key KEYCODE           the key is down and held from now until the end of the next frame.
+//   key KEYCODE [KEYCODE ...]  the keys are down together and held from now until the end of the next
+//                         frame (key LeftShift Q: a key with a modifier).
 //   send NAME METHOD [ARG]  calls METHOD on every behaviour of that object that has it; ARG is given
 //                         as a string or converted to the parameter's type (int, float, bool, enum).
 //   wait SECONDS          runs frames for that much game time (unscaled), paced in real time.
@@ -181,8 +182,9 @@ namespace UnityEngine.StandIn
                         break;
                     }
                     case "key":
-                        if (Enum.TryParse(rest.Trim(), true, out KeyCode k) && Enum.IsDefined(typeof(KeyCode), k)) PressKey(k);
-                        else output.WriteLine("unknown key: " + rest.Trim());
+                        foreach (string name in rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+                            if (Enum.TryParse(name, true, out KeyCode k) && Enum.IsDefined(typeof(KeyCode), k)) PressKey(k);
+                            else output.WriteLine("unknown key: " + name);
                         break;
                     case "send":
                     {
