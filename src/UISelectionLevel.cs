@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -94,8 +95,28 @@ public class UISelectionLevel : IView
         textTitle.text = GameManager.UserDataRepository.GetCurrentCompetition().GetName();
         ScrollViewButtons.Clear(false);
 
+        Button startLevel = null;
         foreach (var task in tasks.Values)
-            ScrollViewButtons.AddElement(DrawLevel(task), 0.25f, 0.98f, -1, false);
+        {
+            GameObject card = DrawLevel(task);
+            ScrollViewButtons.AddElement(card, 0.25f, 0.98f, -1, false);
+            if (task.GetName() == GameManager.loadLevelStartName)
+                startLevel = card.GetComponent<Button>();
+        }
+
+        // Уровень, запущенный из конструктора: его карточка нажимается за игрока (как карточка
+        // "BuildLevel" в списке соревнований), один раз и когда этот экран уже показан.
+        if (startLevel != null)
+        {
+            GameManager.loadLevelStartName = string.Empty;
+            UIbuilder.StartCoroutine(PressNextFrame(startLevel));
+        }
+    }
+
+    private static IEnumerator PressNextFrame(Button button)
+    {
+        yield return null;
+        button.onClick.Invoke();
     }
 
     /// <summary>
