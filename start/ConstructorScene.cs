@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Reflection;
 using Constructor;
 using DefaultNamespace.Game_States.Game_Play.View.Environment;
@@ -5,11 +6,10 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
-/// <summary>
-/// Сцена "Constructor" (конструктор уровней), как её собрал редактор Unity: корневые объекты, компоненты
-/// полей инспектора MainControllerConstructor и его помощников, назначения этих полей и события кнопок,
-/// переключателей и списков (без раскладки). Регистрация: StandInPlayer.RegisterScene("Constructor", ConstructorScene.Build).
-/// </summary>
+// The level constructor's scene "Constructor" as Unity's editor made it: the root objects, the components of the
+// inspector fields that MainControllerConstructor and its helpers read, those fields' values and the events of
+// the toggles, lists, inputs and buttons that the fields name. No layout. The other buttons' public methods are
+// reached with the console's "send NAME METHOD". Registered in Scenes.Register.
 public static class ConstructorScene
 {
     public static void Build()
@@ -54,7 +54,7 @@ public static class ConstructorScene
         var deleteButton = Ui("DeleteButton", canvas);
         deleteButton.AddComponent<Button>();
 
-        // Start групп должен пройти раньше Start главного контроллера (GroupController.instance)
+        // GroupController.Start must run before MainControllerConstructor.Start (GroupController.instance)
         var groups = Ui("Groups", canvas).AddComponent<GroupController>();
         groups.ddGroup = DropList("GroupList", groups.gameObject);
         groups.tgModify = Ui("ModifyGroup", groups.gameObject).AddComponent<Toggle>();
@@ -64,26 +64,40 @@ public static class ConstructorScene
         SetField(openFileDialog, "scroll", Scroll("FileScroll", openFileDialog.gameObject));
 
         var helpSlides = Ui("HelpSlides", canvas).AddComponent<HelpSlidesController>();
-        SetField(helpSlides, "scroll", Scroll("SlidesScroll", helpSlides.gameObject));
-        SetField(helpSlides, "addButton", Ui("NewSlide", helpSlides.gameObject).AddComponent<Button>());
-        SetField(helpSlides, "deleteButton", Ui("DeleteSlide", helpSlides.gameObject).AddComponent<Button>());
-        SetField(helpSlides, "saveButton", Ui("CloseSlides", helpSlides.gameObject).AddComponent<Button>());
-        SetField(helpSlides, "rotateDropdown", DropList("RotateList", helpSlides.gameObject));
-        SetField(helpSlides, "typeSlideDropdown", DropList("TypeSlideList", helpSlides.gameObject));
-        SetField(helpSlides, "nextSlide", DropList("NextSlideList", helpSlides.gameObject));
-        SetField(helpSlides, "targetObject", DropList("TargetObjectList", helpSlides.gameObject));
-        SetField(helpSlides, "titleTargetObject", Ui("TargetObjectTitle", helpSlides.gameObject).AddComponent<Text>());
-        SetField(helpSlides, "dialogText", Field("SlideText", helpSlides.gameObject));
-        SetField(helpSlides, "dialogTextMobile", Field("SlideTextMobile", helpSlides.gameObject));
-        helpSlides.eventSlides = Field("EventSlides", helpSlides.gameObject);
-        helpSlides.DDButtonMouseClick = DropList("MouseButtonList", helpSlides.gameObject);
-        helpSlides.gameObject.SetActive(false);
+        var slides = helpSlides.gameObject;
+        var rotate = DropList("RotateList", slides, "0", "1", "2");
+        var typeSlide = DropList("TypeSlideList", slides, System.Enum.GetNames(typeof(PopupScript.TypeExit)));
+        var nextSlide = DropList("NextSlideList", slides);
+        var targetObject = DropList("TargetObjectList", slides);
+        var slideText = Field("SlideText", slides);
+        var slideTextMobile = Field("SlideTextMobile", slides);
+        SetField(helpSlides, "scroll", Scroll("SlidesScroll", slides));
+        SetField(helpSlides, "addButton", AddButton("NewSlide", slides, helpSlides.NewSlide));
+        SetField(helpSlides, "deleteButton", AddButton("DeleteSlide", slides, helpSlides.DeleteSlide));
+        SetField(helpSlides, "saveButton", AddButton("CloseSlides", slides, helpSlides.Close));
+        SetField(helpSlides, "rotateDropdown", rotate);
+        SetField(helpSlides, "typeSlideDropdown", typeSlide);
+        SetField(helpSlides, "nextSlide", nextSlide);
+        SetField(helpSlides, "targetObject", targetObject);
+        SetField(helpSlides, "titleTargetObject", Ui("TargetObjectTitle", slides).AddComponent<Text>());
+        SetField(helpSlides, "dialogText", slideText);
+        SetField(helpSlides, "dialogTextMobile", slideTextMobile);
+        helpSlides.eventSlides = Field("EventSlides", slides);
+        helpSlides.DDButtonMouseClick = DropList("MouseButtonList", slides, System.Enum.GetNames(typeof(PopupScript.ButtonsClickMouse)));
+        rotate.onValueChanged.AddListener(index => helpSlides.RefreshRotateDialog());
+        typeSlide.onValueChanged.AddListener(index => helpSlides.RefreshTypeSlide());
+        nextSlide.onValueChanged.AddListener(index => helpSlides.RefreshNextSlide());
+        targetObject.onValueChanged.AddListener(index => helpSlides.RefreshTargetObject());
+        helpSlides.DDButtonMouseClick.onValueChanged.AddListener(index => helpSlides.RefreshButtonMouseClick());
+        slideText.onValueChanged.AddListener(text => helpSlides.RefreshDialogText());
+        slideTextMobile.onValueChanged.AddListener(text => helpSlides.RefreshDialogTextMobile());
+        slides.SetActive(false);
 
         var levelParameters = Ui("LevelParameters", canvas).AddComponent<ParametrsLevelController>();
-        levelParameters.ddTypeTransition = DropList("TypeTransitionList", levelParameters.gameObject);
-        levelParameters.ddTypeTransition.AddOptions(new System.Collections.Generic.List<string> { "nextListId", "byPosition" });
+        levelParameters.ddTypeTransition = DropList("TypeTransitionList", levelParameters.gameObject, "nextListId", "byPosition");
         levelParameters.ifNextLevel = Field("NextLevel", levelParameters.gameObject);
         levelParameters.ifExitPoint = Field("ExitPoint", levelParameters.gameObject);
+        levelParameters.ddTypeTransition.onValueChanged.AddListener(index => levelParameters.OnChangeTypeTransition());
 
         var environment = Ui("GlobalLevelConfig", canvas).AddComponent<GlobalLevelConfigController>();
         environment.Environments = new Environment[0];
@@ -118,7 +132,7 @@ public static class ConstructorScene
         main.targetCubeGroup = targetCubeGroup;
         SetField(main, "selectedGroupInput", selectedGroups);
 
-        // События, назначенные в инспекторе
+        // Events wired in the inspector
         foreach (var mode in new[] { modeAdd, modeRemove, modeEdit })
             mode.onValueChanged.AddListener(on => main.OnRefreshTypeEditMode());
         reliefButton.onValueChanged.AddListener(on => main.RefreshTypeCreate());
@@ -149,10 +163,11 @@ public static class ConstructorScene
         return field;
     }
 
-    private static Dropdown DropList(string name, GameObject parent)
+    private static Dropdown DropList(string name, GameObject parent, params string[] options)
     {
         var list = Ui(name, parent).AddComponent<Dropdown>();
         list.captionText = Ui("Label", list.gameObject).AddComponent<Text>();
+        list.AddOptions(new List<string>(options));
         return list;
     }
 
@@ -164,12 +179,14 @@ public static class ConstructorScene
         return scroll;
     }
 
-    private static void AddButton(string name, GameObject parent, UnityAction onClick)
+    private static Button AddButton(string name, GameObject parent, UnityAction onClick)
     {
-        Ui(name, parent).AddComponent<Button>().onClick.AddListener(onClick);
+        var button = Ui(name, parent).AddComponent<Button>();
+        button.onClick.AddListener(onClick);
+        return button;
     }
 
-    // Поле с [SerializeField], как его заполняет загрузка сцены Unity
+    // A [SerializeField] field, as Unity fills it when it loads the scene
     private static void SetField(object target, string field, object value)
     {
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);

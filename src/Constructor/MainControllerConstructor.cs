@@ -812,6 +812,7 @@ namespace Constructor
             else
             {
                 IdLevel = -1;
+                IsCreateSuccess = false;
                 helpSlidesController.Initial(null);
             }
             buttonDelete.SetActive(false);

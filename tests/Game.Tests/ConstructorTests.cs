@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Constructor;
@@ -12,38 +11,49 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The level constructor (scene "Constructor", start/ConstructorScene.cs), one test per job, each
-/// from the start: the scene opened empty or with a level, as the gameplay screen opens it.
+/// The level constructor (scene "Constructor", start/ConstructorScene.cs), one test per job, each from the start:
+/// the demo's first level on the gameplay screen, its "Открыть в конструкторе" button, and for most jobs the
+/// constructor's "clear" that leaves it empty. The rows, hierarchy and file dialog rows are the prefabs' own
+/// wiring; the scene's other buttons are the public methods they call.
 /// </summary>
 [Collection("StandInPlayer")]
-public class ConstructorTests
+public class ConstructorTests : IDisposable
 {
-    private readonly string levels;
+    private string levels;
 
     public ConstructorTests()
     {
-        StandInPlayer.Reset();
-        StandInPlayer.Pace = 0;
-        string data = Path.Combine(Path.GetTempPath(), "ConstructorTests", Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(data);
-        File.Copy(Path.Combine(AppContext.BaseDirectory, "Data", "DictinaryObjects.txt"), Path.Combine(data, "DictinaryObjects.txt"));
-        StandInPlayer.SetDataPath(data);
-        levels = Path.Combine(data, "Levels", "BuildLevel");
-        StandInPlayer.RegisterScene("Constructor", ConstructorScene.Build);
-        StandInPlayer.RegisterScene("FirstScene", () => { });
-        // what a fresh start of the game has in the constructor's statics
+        // what a fresh start of the game has in the statics that outlive a scene
         MainControllerConstructor.helpScripts = null;
         MainControllerConstructor.scenarioScripts = null;
         MainControllerConstructor.IsCreateSuccess = false;
+        GameManager.loadLevelStartName = string.Empty;
     }
+
+    // No job's path logs an error or exception.
+    public void Dispose() => Assert.True(StandInPlayer.LoggedErrors.Count == 0, string.Join("\n", StandInPlayer.LoggedErrors));
 
     private static MainControllerConstructor Main => MainControllerConstructor.instance;
 
-    // The scene as SceneManager.LoadScene("Constructor") builds it, after Start and Loading.
-    private static void Open(TLevel level = null)
+    // The demo's "Шаг вперёд" on the gameplay screen, then "Открыть в конструкторе" (AllowConstructor is on).
+    private void OpenFromGame()
     {
-        MainControllerConstructor.preLoadLevel = level;
-        SceneManager.LoadScene("Constructor");
+        levels = Path.Combine(TestHost.StartGame(), "Levels", "BuildLevel");
+        TestHost.Run("click MainMenu_Button_Input_Off", "wait 0.5", "click Первые шаги", "wait 0.5", "click Шаг вперёд", "wait 0.5",
+            "click Открыть в конструкторе", "wait 0.1");
+    }
+
+    // The constructor opened empty.
+    private void Open()
+    {
+        OpenFromGame();
+        Clear();
+    }
+
+    // The "clear" button: the scene reloaded without a level.
+    private static void Clear()
+    {
+        Main.ClearAll();
         StandInPlayer.RunFor(0.1f);
     }
 
@@ -61,8 +71,8 @@ public class ConstructorTests
         Main.ddTypeObject.value = kind;
     }
 
-    // The pointer over the face whose neighbour cell is cell (TriggerPanelController.OnMouseEnter),
-    // then the right mouse button.
+    // The pointer over the face whose neighbour cell is cell (what TriggerPanelController.OnMouseEnter
+    // calls), then the right mouse button.
     private static ConstructObject PlaceAt(Vector3 cell)
     {
         Main.ddTypeEditModeCreate.isOn = true;
@@ -80,6 +90,7 @@ public class ConstructorTests
 
     private static readonly Vector3 Cell = new Vector3(0.5f, 0.5f, 0.5f);
     private static readonly Vector3 Above = new Vector3(0.5f, 0.5f, 1.5f);
+    private static readonly Vector3 Beside = new Vector3(1.5f, 0.5f, 0.5f);
 
     // A cube with a humanoid on it and an exit point beside it: the smallest level CreateLevel accepts.
     private static void BuildSmallLevel(string name)
@@ -88,10 +99,11 @@ public class ConstructorTests
         Choose(false, (int)MainControllerConstructor.TypeObject.human);
         PlaceAt(Above);
         Choose(false, (int)MainControllerConstructor.TypeObject.targetFinish);
-        PlaceAt(new Vector3(1.5f, 0.5f, 0.5f));
+        PlaceAt(Beside);
         Main.ifNameLevel.text = name;
     }
 
+    // A saved level as the game reads it.
     private TLevel ReadLevel(string name)
     {
         TLevel level = SerializationAPI.Deserialize<TLevel>(File.ReadAllText(Path.Combine(levels, name + ".txt")));
@@ -100,34 +112,40 @@ public class ConstructorTests
         return level;
     }
 
+    private void OpenFileFromDialog(string file)
+    {
+        Main.openFileDialog.Show();
+        Main.openFileDialog.GetComponentsInChildren<ElementScrollOpenFileDialog>().Single(row => row.GetComponentInChildren<Text>().text == file).GetComponent<Button>().onClick.Invoke();
+        Main.openFileDialog.OpenFile();
+        StandInPlayer.RunFor(0.1f);
+    }
+
+    [Fact]
+    public void OpeningTheCurrentLevelFromTheGameRebuildsItsBlocksRobotAndExit()
+    {
+        OpenFromGame();
+
+        for (int y = 0; y < 4; y++)
+            Assert.IsType<CubeVersatile>(MainControllerConstructor.GetObjects(0)[new Vector3(0.5f, y + 0.5f, 0.5f)]);
+        Human robot = (Human)MainControllerConstructor.GetObjects(0)[new Vector3(0.5f, 3.5f, 1.5f)];
+        Assert.Equal("Robot", robot.nameObject);
+        Assert.Equal(Directions.dirNorth, robot.direction);
+        Assert.IsType<TargetFinishObject>(MainControllerConstructor.GetObjects(0)[Above]);
+        Assert.Equal("Шаг вперёд", Main.ifNameLevel.text);
+        Assert.Equal("Robot - Constructor.Human", HierarchyRows().Single().GetComponentInChildren<Text>().text);
+        Assert.Equal("Уровень успешно заружен", Main.messagePanel_text.text);
+    }
+
     [Fact]
     public void OpeningAnEmptyConstructorShowsTheGridAndAGhostCube()
     {
         Open();
 
         Assert.Equal(400, TriggerPanelController.arrays.Count(p => p != null && p.parentGO == null && p.gameObject.activeInHierarchy));
-        Assert.NotNull(GameObject.Find("Axis"));
+        Assert.Empty(MainControllerConstructor.GetObjects(0));
         Assert.IsType<Cube>(MainControllerConstructor.selectedObject);
         Assert.Equal(new[] { "0" }, GroupController.instance.ddGroup.options.Select(o => o.text));
         Assert.Equal(5, Main.helpSlidesController.GetComponentsInChildren<Dropdown>(true).First(d => d.name == "TargetObjectList").options.Count);
-        Assert.Empty(StandInPlayer.LoggedErrors);
-    }
-
-    [Fact]
-    public void OpeningTheCurrentLevelRebuildsItsBlocksObjectsAndName()
-    {
-        Open();
-        BuildSmallLevel("Small");
-        Main.CreateLevel();
-
-        Open(ReadLevel("Small"));
-
-        Assert.IsType<Cube>(MainControllerConstructor.GetObjects(0)[Cell]);
-        Assert.Equal("Human_0", MainControllerConstructor.GetObjects(0)[Above].nameObject);
-        Assert.IsType<TargetFinishObject>(MainControllerConstructor.GetObjects(0)[new Vector3(1.5f, 0.5f, 0.5f)]);
-        Assert.Equal("Small", Main.ifNameLevel.text);
-        Assert.Single(HierarchyRows());
-        Assert.Equal("Уровень успешно заружен", Main.messagePanel_text.text);
     }
 
     [Fact]
@@ -186,11 +204,8 @@ public class ConstructorTests
         Choose(false, (int)MainControllerConstructor.TypeObject.human);
         Human human = (Human)PlaceAt(Above);
 
-        ElementScrollController name = Row("Name");
-        name.inputField.text = "Robo";
-        name.OnValueChangeIF();
+        Row("Name").inputField.text = "Robo";
         Press(KeyCode.Alpha2);
-        Row("Direction").OnValueChangeDD();
 
         Assert.Equal("Robo", human.nameObject);
         Assert.Equal(Directions.dirSouth, human.direction);
@@ -202,7 +217,7 @@ public class ConstructorTests
     {
         Open();
         PlaceAt(Cell);
-        PlaceAt(new Vector3(1.5f, 0.5f, 0.5f));
+        PlaceAt(Beside);
         Choose(false, (int)MainControllerConstructor.TypeObject.barrier);
         PlaceAt(Above);
         Choose(false, (int)MainControllerConstructor.TypeObject.Switch);
@@ -211,7 +226,6 @@ public class ConstructorTests
         ElementScrollController target = Row("AssociatedObjectName");
         StandInPlayer.Pointer(target.dropDown.name, EventTriggerType.PointerDown);
         target.dropDown.value = 1;
-        target.OnValueChangeDD();
 
         Assert.Equal(new[] { "Пусто", "Barrier_0" }, target.dropDown.options.Select(o => o.text));
         Assert.Equal("Barrier_0", lever.GetObject().StartProperties["AssociatedObjectName"]);
@@ -222,7 +236,7 @@ public class ConstructorTests
     {
         Open();
         PlaceAt(Cell);
-        PlaceAt(new Vector3(1.5f, 0.5f, 0.5f));
+        PlaceAt(Beside);
         Choose(false, (int)MainControllerConstructor.TypeObject.crystals);
         PlaceAt(Above);
         ConstructObject second = PlaceAt(new Vector3(1.5f, 0.5f, 1.5f));
@@ -245,14 +259,13 @@ public class ConstructorTests
         Open();
         GroupController.instance.AddGroup();
         ConstructObject cube = PlaceAt(Cell);
-        PlaceAt(new Vector3(1.5f, 0.5f, 0.5f));
+        PlaceAt(Beside);
 
         GroupController.instance.CopyGroup();
         Assert.Equal(new[] { "0", "1", "2" }, GroupController.instance.ddGroup.options.Select(o => o.text));
         Assert.True(MainControllerConstructor.GetObjects(2).ContainsKey(new Vector3(0.5f, 0.5f, 3.5f)));
 
         GroupController.instance.ddGroup.value = 1;
-        GroupController.instance.On_Modify(true);
         Press(KeyCode.UpArrow);
         Assert.Equal(new Vector3(-0.5f, 0.5f, 0.5f), cube.GetPosition);
         Press(KeyCode.LeftShift, KeyCode.Q);
@@ -268,7 +281,7 @@ public class ConstructorTests
     {
         Open();
         ConstructObject west = PlaceAt(Cell);
-        PlaceAt(new Vector3(1.5f, 0.5f, 0.5f));
+        PlaceAt(Beside);
         MainControllerConstructor.selectedObject = west;
 
         MainControllerConstructor.CreateOfWallsInThePlane();
@@ -317,12 +330,14 @@ public class ConstructorTests
         BuildSmallLevel("Help");
 
         Main.OpenHelpPanel();
-        Main.helpSlidesController.NewSlide();
-        Main.helpSlidesController.Close();
+        StandInPlayer.Click("NewSlide");
+        StandInPlayer.Click("ElementHelpScripts(Clone)");
+        StandInPlayer.TypeText("SlideText", "Привет");
+        StandInPlayer.Click("CloseSlides");
         Main.CreateLevel();
 
         Assert.False(HelpSlidesController.IsOpen);
-        Assert.Equal("Slide 1", ReadLevel("Help").helpScripts.slides[1].nameSlide);
+        Assert.Equal("Привет", ReadLevel("Help").helpScripts.slides[1].text);
     }
 
     [Fact]
@@ -377,12 +392,9 @@ public class ConstructorTests
         Open();
         BuildSmallLevel("FromFile");
         Main.CreateLevel();
-        Open();
+        Clear();
 
-        Main.openFileDialog.Show();
-        Main.openFileDialog.GetComponentsInChildren<ElementScrollOpenFileDialog>().Single().OnClick();
-        Main.openFileDialog.OpenFile();
-        StandInPlayer.RunFor(0.1f);
+        OpenFileFromDialog("FromFile.txt");
 
         Assert.Equal("FromFile", Main.ifNameLevel.text);
         Assert.Equal("Human_0", MainControllerConstructor.GetObjects(0)[Above].nameObject);
@@ -394,12 +406,9 @@ public class ConstructorTests
         Open();
         PlaceAt(Cell);
         Main.CreateMap();
-        Open();
+        Clear();
 
-        Main.openFileDialog.Show();
-        Main.openFileDialog.GetComponentsInChildren<ElementScrollOpenFileDialog>().Single().OnClick();
-        Main.openFileDialog.OpenFile();
-        StandInPlayer.RunFor(0.1f);
+        OpenFileFromDialog("_map.tmap");
 
         Assert.IsType<Cube>(MainControllerConstructor.GetObjects(0)[Cell]);
         Assert.Equal("map", Main.ifNameLevel.text);
@@ -414,9 +423,11 @@ public class ConstructorTests
         Choose(false, (int)MainControllerConstructor.TypeObject.trap);
         PlaceAt(new Vector3(0.5f, 1.5f, 0.5f));
         Main.CreateLevel();
-        Open();
+        Clear();
 
-        MainControllerConstructor.AddInLevel(new FileInfo(Path.Combine(levels, "Part.txt")));
+        Main.openFileDialog.Show();
+        Main.openFileDialog.GetComponentsInChildren<ElementScrollOpenFileDialog>().Single().GetComponent<Button>().onClick.Invoke();
+        Main.openFileDialog.InLevel();
 
         Assert.Empty(MainControllerConstructor.GetObjects(0));
         Assert.Equal("Human_0", MainControllerConstructor.GetObjects(1)[Above].nameObject);
@@ -427,44 +438,44 @@ public class ConstructorTests
     [Fact]
     public void ClearingReloadsAnEmptyScene()
     {
-        Open();
-        PlaceAt(Cell);
+        OpenFromGame();
 
-        Main.ClearAll();
-        StandInPlayer.RunFor(0.1f);
+        Clear();
 
         Assert.Empty(MainControllerConstructor.GetObjects(0));
         Assert.Single(MainControllerConstructor.allGroup);
+        Assert.Empty(HierarchyRows());
+        Assert.Equal(string.Empty, Main.ifNameLevel.text);
     }
 
     [Fact]
-    public void GoingBackToTheGameLoadsTheFirstSceneWithNoStartLevel()
+    public void GoingBackToTheGameStartsItOverAtTheMainMenu()
     {
         Open();
-        GameManager.loadLevelStartName = "old";
 
         Main.OnSwitchToTORVILORBot();
-        StandInPlayer.Frame();
 
-        Assert.Equal("FirstScene", SceneManager.GetActiveScene().name);
+        Assert.True(TestHost.RunUntil(TestHost.MainMenuShown, 10));
         Assert.Equal(string.Empty, GameManager.loadLevelStartName);
     }
 
     [Fact]
-    public void PlayingTheSavedLevelPassesItsNameToTheGame()
+    public void PlayingTheSavedLevelOpensItInTheGame()
     {
         Open();
         BuildSmallLevel("Play");
         Main.OpenLevelToTORVILORBot();
+        StandInPlayer.Frame();
         Assert.Equal("Constructor", SceneManager.GetActiveScene().name);
 
         Main.CreateLevel();
         Main.OpenLevelToTORVILORBot();
-        StandInPlayer.Frame();
 
-        Assert.Equal("FirstScene", SceneManager.GetActiveScene().name);
-        Assert.Equal("Play", GameManager.loadLevelStartName);
-        Assert.True(File.Exists(Path.Combine(levels, "Play.txt")));
+        Assert.True(TestHost.RunUntil(() => GameObject.Find("GamePlay_TitleLevelText")?.GetComponent<Text>().text == "1000001: Play", 10));
+        Assert.Equal(gameState.GamePlay, GameManager.CurrentGameState);
+        Assert.Equal("Play", ExecutionController.currentLevel.nameLevel);
+        Assert.Null(GameObject.Find("SelectionLevel_Main_Panel"));
+        Assert.Equal(string.Empty, GameManager.loadLevelStartName);
     }
 
     // §7 slips on these paths
@@ -504,7 +515,7 @@ public class ConstructorTests
         Choose(true, (int)MainControllerConstructor.TypeRelief.Plane);
         PlaceAt(Cell);
         Choose(false, (int)MainControllerConstructor.TypeObject.astronaut);
-        PlaceAt(new Vector3(1.5f, 0.5f, 0.5f));
+        PlaceAt(Beside);
 
         GroupController.instance.CopyGroup();
 
@@ -522,7 +533,7 @@ public class ConstructorTests
         warrior.GetElement("IsEnemies").IsOn = false;
         warrior.GetElement("RequiredCells").Value = "7";
         Choose(false, (int)MainControllerConstructor.TypeObject.defender);
-        Defender defender = (Defender)PlaceAt(new Vector3(1.5f, 0.5f, 0.5f));
+        Defender defender = (Defender)PlaceAt(Beside);
         defender.GetElement("InPrecence").IsOn = false;
 
         Warrior reloaded = Warrior.Initial(Main.gameObject, Above, (TWarrior)warrior.GetObject());
@@ -551,7 +562,7 @@ public class ConstructorTests
     {
         Open();
         PlaceAt(Cell);
-        PlaceAt(new Vector3(1.5f, 0.5f, 0.5f));
+        PlaceAt(Beside);
         Choose(false, (int)MainControllerConstructor.TypeObject.astronaut);
         PlaceAt(Above);
         Choose(false, (int)MainControllerConstructor.TypeObject.parasite);
@@ -568,20 +579,15 @@ public class ConstructorTests
     [Fact]
     public void ExitOptionsAndTheLoadedIdSurviveRepeatedSaves()
     {
-        Open();
-        BuildSmallLevel("Options");
+        OpenFromGame();
         Main.parametrsLevelController.ifNextLevel.text = "7";
         Main.parametrsLevelController.AddExitPoint();
-        Main.CreateLevel();
-        TLevel first = ReadLevel("Options");
-        first.id = 42;
-        Open(first);
 
         Main.CreateLevel();
         Main.CreateLevel();
 
-        TLevel saved = ReadLevel("Options");
-        Assert.Equal(42, saved.id);
+        TLevel saved = ReadLevel("Шаг вперёд");
+        Assert.Equal(101, saved.id);
         Assert.Equal(7, saved.optionsLevel.globalExitPoint.nextLevelByPosition);
     }
 
@@ -594,6 +600,5 @@ public class ConstructorTests
         Wall wall = (Wall)PlaceAt(Cell);
 
         Assert.Same(Main.transform, wall.transform.parent);
-        Assert.Empty(StandInPlayer.LoggedErrors);
     }
 }

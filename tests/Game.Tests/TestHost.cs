@@ -33,10 +33,15 @@ public static class TestHost
         StandInPlayer.Pace = pace;
         Scenes.Register();
         SceneManager.LoadScene("FirstScene");
-        Assert.True(RunUntil(() => GameManager.CurrentGameState == gameState.MainMenu && !FirstSceneLoad.instance.gameObject.activeSelf, 10),
-            "the main menu was not reached");
+        Assert.True(RunUntil(MainMenuShown, 10), "the main menu was not reached");
         return path;
     }
+
+    /// <summary>
+    /// The main menu of the game started last: its loading screen (not one of an earlier start) is closed.
+    /// </summary>
+    public static bool MainMenuShown() =>
+        GameManager.CurrentGameState == gameState.MainMenu && FirstSceneLoad.instance != null && !FirstSceneLoad.instance.gameObject.activeSelf;
 
     /// <summary>
     /// Runs frames until the condition holds or the game time runs out.
