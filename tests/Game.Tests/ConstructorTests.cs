@@ -136,11 +136,17 @@ public class ConstructorTests : IDisposable
         Assert.Equal("Уровень успешно заружен", Main.messagePanel_text.text);
     }
 
+    // Also the "clear" job: the constructor is opened empty by clearing the level it was opened with.
     [Fact]
     public void OpeningAnEmptyConstructorShowsTheGridAndAGhostCube()
     {
-        Open();
+        OpenFromGame();
 
+        Clear();
+
+        Assert.Equal(string.Empty, Main.ifNameLevel.text);
+        Assert.Empty(HierarchyRows());
+        Assert.Single(MainControllerConstructor.allGroup);
         Assert.Equal(400, TriggerPanelController.arrays.Count(p => p != null && p.parentGO == null && p.gameObject.activeInHierarchy));
         Assert.Empty(MainControllerConstructor.GetObjects(0));
         Assert.IsType<Cube>(MainControllerConstructor.selectedObject);
@@ -433,19 +439,6 @@ public class ConstructorTests : IDisposable
         Assert.Equal("Human_0", MainControllerConstructor.GetObjects(1)[Above].nameObject);
         Assert.IsType<Trap>(MainControllerConstructor.GetObjects(1)[new Vector3(0.5f, 1.5f, 0.5f)]);
         Assert.Equal(2, HierarchyRows().Length);
-    }
-
-    [Fact]
-    public void ClearingReloadsAnEmptyScene()
-    {
-        OpenFromGame();
-
-        Clear();
-
-        Assert.Empty(MainControllerConstructor.GetObjects(0));
-        Assert.Single(MainControllerConstructor.allGroup);
-        Assert.Empty(HierarchyRows());
-        Assert.Equal(string.Empty, Main.ifNameLevel.text);
     }
 
     [Fact]
