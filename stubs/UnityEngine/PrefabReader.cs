@@ -151,9 +151,10 @@ namespace UnityEngine
             if (typeof(UnityEventBase).IsAssignableFrom(type))
             {
                 if (type.IsAbstract) return null;
-                object ev = Activator.CreateInstance(type, true);
-                if (e.ValueKind == JsonValueKind.Object)
-                    foreach (var prop in e.EnumerateObject()) SetMember(ev, prop.Name, prop.Value, root, file);
+                var ev = (UnityEventBase)Activator.CreateInstance(type, true);
+                foreach (var call in e.EnumerateArray())
+                    ev.persistentCalls.Add(new UnityEventBase.PersistentCall
+                    { target = Reference(call.GetProperty("target").GetString(), typeof(Object), root, file), method = call.GetProperty("method").GetString() });
                 return ev;
             }
             if (typeof(Object).IsAssignableFrom(type)) return Reference(e.GetString(), type, root, file);

@@ -39,16 +39,18 @@
 //  numbers, strings, booleans; enums by name ("Sliced", "A, B") or number; Vector2/3/4 as [x, y, ...]
 //  or {"x":..}; Quaternion as [x, y, z] Euler angles or [x, y, z, w]; Color as [r, g, b(, a)] (0..1),
 //  "#RRGGBB(AA)" or a name ("white"); Color32 as [r, g, b, a] (0..255); Rect as [x, y, w, h]; arrays
-//  and List<T> as JSON arrays; [Serializable] classes and structs as objects; null; a UnityEvent as
-//  { "calls": [ { "target": "Path:Type", "methodName": "Name" } ] } (persistent listeners).
+//  and List<T> as JSON arrays; [Serializable] classes and structs as objects; null.
 //  A reference to a UnityEngine.Object is a string: first looked up inside the prefab as a path from
 //  the root ("Child/GrandChild"; "" or "." is the root) with an optional ":TypeName" for one of that
 //  object's components (without it, a Component-typed field takes that object's component of the
 //  field's type); if no such object, it is a resource path loaded as the field's type
 //  ("Sprites/Arrow", "Prefabs/Cell"). "res:Path" forces a resource path.
-//  A UnityEvent (Button's onClick, an EventTrigger entry's callback) takes its persistent calls as
-//  an array: [ { "target": "Child:TypeName", "method": "PublicMethod" } ], e.g. the entries of an
-//  EventTrigger: "triggers": [ { "eventID": "PointerClick", "callback": [ { "target": ".:Cell", "method": "OnClick" } ] } ].
+//  A UnityEvent (Button "onClick", Toggle/InputField/Dropdown "onValueChanged", "onEndEdit", an
+//  EventTrigger entry's "callback") is a list of persistent calls, as the inspector wires them:
+//  [{ "target": "Path[:TypeName]", "method": "OnClick" }, ...]; the target is a reference as above, a
+//  method with one parameter gets the event's argument, else one without parameters is called. They
+//  run before runtime listeners and are kept by Instantiate (targets inside the copy remapped). E.g.
+//  { "$type": "EventTrigger", "triggers": [{ "eventID": "PointerDown", "callback": [{ "target": ".:Row", "method": "OnPress" }] }] }
 //
 // ---- ScriptableObject asset format (<path>.asset.json) ----
 // { "$type": "DefaultNamespace.BuildSettings", "name": "Build", "serverUrl": "127.0.0.1", "level": 3 }

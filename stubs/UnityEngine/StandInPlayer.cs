@@ -17,7 +17,8 @@
 //                         gets OnMouseDown/OnMouseUp/OnMouseUpAsButton.
 //   type NAME TEXT        InputField: focus, set text (rest of the line, may be empty; onValueChanged),
 //                         then onEndEdit.
-//   key KEYCODE...        the keys are down together and held from now until the end of the next frame.
+//   key KEYCODE [KEYCODE ...]  the keys are down together and held from now until the end of the next
+//                         frame (key LeftShift Q: a key with a modifier).
 //   send NAME METHOD [ARG]  calls METHOD on every behaviour of that object that has it; ARG is given
 //                         as a string or converted to the parameter's type (int, float, bool, enum).
 //                         NAME may hold spaces (the most leading words that name an active object).

@@ -44,10 +44,14 @@ public static class TestHost
         StandInPlayer.Pace = pace;
         Scenes.Register();
         SceneManager.LoadScene("FirstScene");
-        // The loading screen of this start: a former start's is destroyed (== null) until the new scene is built.
-        Assert.True(RunUntil(() => GameManager.CurrentGameState == gameState.MainMenu && FirstSceneLoad.instance != null
-            && !FirstSceneLoad.instance.gameObject.activeSelf, 10), "the main menu was not reached");
+        Assert.True(RunUntil(MainMenuShown, 10), "the main menu was not reached");
     }
+
+    /// <summary>
+    /// The main menu of the game started last: its loading screen (a former start's is destroyed, == null) is closed.
+    /// </summary>
+    public static bool MainMenuShown() =>
+        GameManager.CurrentGameState == gameState.MainMenu && FirstSceneLoad.instance != null && !FirstSceneLoad.instance.gameObject.activeSelf;
 
     /// <summary>
     /// Runs frames (paced in real time when StandInPlayer.Pace is set) until the condition holds or the game time runs
