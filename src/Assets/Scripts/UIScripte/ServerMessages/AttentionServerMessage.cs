@@ -12,6 +12,7 @@ namespace Assets.Scripts.UIScripte.ServerMessages
     {
         public AttentionServerMessage(string _text, float _time) : base(_text, _time)
         {
+            defaultMessage = _text;
 
         }
         public override void Action()

@@ -16,7 +16,7 @@ namespace Assets.Scripts.UIScripte.ServerMessages
 
             // A text set before Start had no label to write into, so it is copied here once the
             // label is found.
-            if (!string.IsNullOrEmpty(messageText) || textObj.text != messageText) textObj.text = messageText;
+            if (!string.IsNullOrEmpty(messageText) && textObj.text != messageText) textObj.text = messageText;
         }
 
         public void Activate()

@@ -37,6 +37,7 @@ namespace Assets.Scripts.UIScripte.ServerMessages
         public void SetText(string text)
         {
             textToShow = text;
+            if (textPanel != null) textPanel.text = string.IsNullOrEmpty(text) ? DefaultText : text;
         }
 
 
