@@ -161,8 +161,8 @@ namespace Assets.Scripts.UIScripte
                         {
                             if (string.IsNullOrEmpty(member.MemberFirstName))
                                 continue;
-                            memberList.Add(new Member(member.MemberId, member.MemberFirstName, member.MemberPatronymic,
-                                member.MemberLastName,
+                            memberList.Add(new Member(member.MemberId, member.MemberLastName, member.MemberFirstName,
+                                member.MemberPatronymic,
                                 member.MemberLogin, member.MemberPassword, groupCurrent));
                         }
 
