@@ -41,7 +41,8 @@ namespace GalbeVia.Net.Model
 
         /// <summary>
         /// Добавляет деталь (количество складывается). notify - деталь выдана во время игры: она
-        /// попадает в список новых, а игровой экран получает on_AddItem.
+        /// попадает в список новых, а игровой экран (IndicatorItem, ResultWindowController - на
+        /// DataChannel.Buffer) получает on_AddItem.
         /// </summary>
         public void AddItem(Item item, bool notify)
         {
@@ -53,18 +54,16 @@ namespace GalbeVia.Net.Model
             if (!notify)
                 return;
             lastAdded.Add(item.ItemId);
-            if (GamePlayState.bufferState != null)
-                GamePlayState.bufferState.Notify(keyEvents.on_AddItem, owned);
+            GameManager.DataChannel.Buffer.Notify(keyEvents.on_AddItem, owned);
         }
 
         /// <summary>
-        /// Деталь из инвентаря или null, если её нет.
+        /// Деталь из инвентаря; если её нет - деталь с количеством 0 (счётчик IndicatorItem).
         /// </summary>
         public Item GetItem(int itemId)
         {
             Item item;
-            items.TryGetValue(itemId, out item);
-            return item;
+            return items.TryGetValue(itemId, out item) ? item : new Item(itemId, 0, string.Empty, string.Empty, string.Empty);
         }
 
         public bool Contains(int itemId)
