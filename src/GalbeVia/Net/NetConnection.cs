@@ -137,7 +137,7 @@ namespace GalbeVia.Net
                 catch (System.Net.Sockets.SocketException sEx)
                 {
                     _log.sbDebug($"{receiverThread.Name}: Socket exception: {sEx}");
-                    if (sEx.Message == "interrupted")
+                    if (sEx.Message == "interrupted" || stopped)
                     {
                         NetworkManager.GetInstance().Stop();
                         break;
