@@ -19,6 +19,7 @@
 //   key KEYCODE           the key is down and held from now until the end of the next frame.
 //   send NAME METHOD [ARG]  calls METHOD on every behaviour of that object that has it; ARG is given
 //                         as a string or converted to the parameter's type (int, float, bool, enum).
+//                         NAME may hold spaces (the longest run of first words naming an object).
 //   wait SECONDS          runs frames for that much game time (unscaled), paced in real time.
 //   show                  prints "NAME: text" for every active Text under a Canvas and
 //                         "NAME [input]: text" for every active InputField (in hierarchy order;
@@ -42,6 +43,9 @@ namespace UnityEngine.StandIn
 {
     public static class StandInPlayer
     {
+        // Unity's Mono runtime has the Windows code pages (Encoding.GetEncoding(1251)); .NET has them once registered.
+        static StandInPlayer() => Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+
         // Real seconds slept per frame = step * Pace (0: no pacing).
         public static float Pace { get; set; } = 1f;
         internal static readonly List<string> openedUrls = new List<string>();
@@ -186,9 +190,12 @@ namespace UnityEngine.StandIn
                         break;
                     case "send":
                     {
-                        var parts = rest.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+                        var parts = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                         if (parts.Length < 2) { output.WriteLine("usage: send NAME METHOD [ARG]"); break; }
-                        Send(parts[0], parts[1], parts.Length > 2 ? parts[2] : null, output);
+                        // A name may hold spaces ("Cell 0_0"): the longest run of first words naming an object.
+                        int n = parts.Length - 1;
+                        while (n > 1 && !GameObject.live.Any(g => !g.destroyed && g.name == string.Join(" ", parts, 0, n))) n--;
+                        Send(string.Join(" ", parts, 0, n), parts[n], n + 1 < parts.Length ? string.Join(" ", parts, n + 1, parts.Length - n - 1) : null, output);
                         break;
                     }
                     case "wait":
