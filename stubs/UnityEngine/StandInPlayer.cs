@@ -46,6 +46,9 @@ namespace UnityEngine.StandIn
 {
     public static class StandInPlayer
     {
+        // Unity's Mono runtime has the Windows code pages (Encoding.GetEncoding(1251)); .NET has them once registered.
+        static StandInPlayer() => Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+
         // Real seconds slept per frame = step * Pace (0: no pacing).
         public static float Pace { get; set; } = 1f;
         internal static readonly List<string> openedUrls = new List<string>();
