@@ -2,19 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using GalbeVia;
 using GalbeVia.Net.Data;
-using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
 /// <summary>
-/// Competitions against the game server stand-in (started here on a free loopback port), through
-/// DataChannel and NetworkManager as GameManager joins them, with the stand-in's player loop running.
+/// Competitions against the game server stand-in (started here on a free loopback port), in the game started from the
+/// host's scenes: GameManager joins DataChannel and NetworkManager, the player loop runs paced in real time.
 /// </summary>
-[Collection("StandInPlayer")]
 public class NetworkTests : IDisposable
 {
     private readonly GameServer.Server server = new GameServer.Server { Log = null };
@@ -23,63 +20,38 @@ public class NetworkTests : IDisposable
     public NetworkTests()
     {
         server.Start(0);
-        StandInPlayer.Reset();
-        StandInPlayer.SetDataPath(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "net-" + Guid.NewGuid().ToString("N"))).FullName);
-        File.WriteAllText(Path.Combine(Application.dataPath, "IPConfig.cfg"), "127.0.0.1:" + server.Port);
-
-        // What GameManager.InitialGameManager does before the game states.
-        Configs.LoadsConfigs();
-        DataChannel.LoadIpConfig();
-        CompressorString.Initial();
-        var canvas = new GameObject("Canvas").AddComponent<Canvas>();
-        new GameObject("UIbuilder").AddComponent<UIBuilder>().canvas = canvas;
-        new GameObject("Network").AddComponent<NetworkManager>();
-        new GameObject("UIGlobal").AddComponent<UIGlobal>();
-        StandInPlayer.Frame();
-        RunGameManagerStep("InitialUIController");
-        RunGameManagerStep("InitialManagers");
-        RunGameManagerStep("InitialUIGlobalsElements");
-        GameManager.currentGameState = gameState.MainMenu;
-        GamePlayState.bufferState = new Buffer();
-
+        // MainMenu.Initial takes the address from <dataPath>/IPConfig.cfg (copied from Resources only when missing).
+        TestHost.StartGame(pace: 1, dataPath => File.WriteAllText(Path.Combine(dataPath, "IPConfig.cfg"), "127.0.0.1:" + server.Port));
         foreach (var key in new[] { keyEvents.on_Connect_OK, keyEvents.on_Connect_FAIL, keyEvents.on_Authorization_OK,
                      keyEvents.on_Authorization_FAIL, keyEvents.on_CompetitionsList_OK, keyEvents.on_GetTaskset_OK })
             GameManager.DataChannel.Buffer.Subscribe(key, new MethodContainer(data => events.Add(key)));
         GamePlayState.bufferState.Subscribe(keyEvents.on_VictoryGame, new MethodContainer(data => events.Add(keyEvents.on_VictoryGame)));
-        GameManager.DataChannel.SetTypeGameMode(TypeGameMode.Online);
     }
 
     public void Dispose()
     {
         StandInPlayer.Quit();
         server.Stop();
-        StandInPlayer.Reset();
     }
 
-    // GameManager's start-up steps are private and its managers have private setters.
-    private static void RunGameManagerStep(string name)
+    private bool RunUntil(keyEvents key) => TestHost.RunUntil(() => events.Contains(key), 10);
+
+    // As the user: login and password typed into the main menu, then its log-in button.
+    private void LogIn(string password)
     {
-        typeof(GameManager).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+        TestHost.Run("type MainMenu_LoginInputField pupil", "type MainMenu_PasswordInputField " + password, "click MainMenu_Button_Input");
     }
 
-    private bool RunUntil(keyEvents key, float seconds = 10)
+    // A click on a card as soon as the screen has drawn it.
+    private static void ClickWhenShown(string text)
     {
-        for (int i = 0; i < seconds / StandInPlayer.Step && !events.Contains(key); i++)
-            StandInPlayer.Frames(1);
-        return events.Contains(key);
+        Assert.True(TestHost.RunUntil(() => StandInPlayer.Click(text), 5), text);
     }
 
-    private void LogIn(string password = "pupil123")
+    private void ChooseCompetition(string name)
     {
-        var address = DataChannel.GetServerConnectionData();
-        GameManager.DataChannel.StartConnectionAndAuthorizationProcedure(address.Ip, address.Port, "pupil", password);
-    }
-
-    private void ChooseCompetition(int id)
-    {
-        LogIn();
-        Assert.True(RunUntil(keyEvents.on_CompetitionsList_OK));
-        GameManager.DataChannel.ChoseCompetition(id);
+        LogIn("pupil123");
+        ClickWhenShown(name);
         Assert.True(RunUntil(keyEvents.on_GetTaskset_OK));
     }
 
@@ -93,57 +65,64 @@ public class NetworkTests : IDisposable
     [Fact]
     public void LogInGetsTheCompetitions()
     {
-        LogIn();
+        LogIn("pupil123");
 
         Assert.True(RunUntil(keyEvents.on_CompetitionsList_OK));
         Assert.Equal(new[] { keyEvents.on_Connect_OK, keyEvents.on_Authorization_OK, keyEvents.on_CompetitionsList_OK }, events);
         Assert.Equal(1001, GameManager.NetworkManager.AccountId);
+        Assert.Equal(gameState.SelectedCompetition, GameManager.CurrentGameState);
         var competitions = GameManager.UserDataRepository.competitions;
         Assert.Equal(new[] { 1, 2 }, competitions.Keys.OrderBy(id => id));
         Assert.Equal("scenario", competitions[2].GetTypeCompetition);
+        Assert.Empty(StandInPlayer.LoggedErrors);
     }
 
     [Fact]
     public void ChoosingACompetitionGetsItsTasks()
     {
-        ChooseCompetition(1);
+        ChooseCompetition("Первые шаги");
 
         Assert.Equal(new[] { 101, 102, 103, 104 }, GameManager.UserDataRepository.GetCurrentCompetition().GetTasks().Keys.OrderBy(id => id));
         Assert.False(UserData.GetInstance().IsChampionship);
+        Assert.True(TestHost.RunUntil(() => GameManager.CurrentGameState == gameState.SelectedLevels, 2));
+        Assert.Empty(StandInPlayer.LoggedErrors);
     }
 
     [Fact]
     public void ASolutionGetsItsResult()
     {
-        ChooseCompetition(1);
+        ChooseCompetition("Первые шаги");
+        ClickWhenShown("Дойти до цели");
+        Assert.True(TestHost.RunUntil(() => GameManager.CurrentGameState == gameState.GamePlay, 2));
 
-        GameManager.UserDataRepository.SetCurrentTask(101);
-        GameManager.DataChannel.SendSolveForTask(101, Solution(101), 11, 11, 1.0);
+        // What ExecutionController sends online when the level is won.
+        GameManager.DataChannel.SendSolveForTask(103, Solution(103), 3, 3, 1.0, string.Empty, -1, string.Empty);
 
         Assert.True(RunUntil(keyEvents.on_VictoryGame));
         var solve = server.Solutions.Single();
-        Assert.Equal((101, 0, "Picker>1(1,9,8,8,9,1,7,9,6,6,9)"), (solve.TaskId, solve.Result, solve.Solve));
+        Assert.Equal((103, 0, "Robot>1(1,1,1)"), (solve.TaskId, solve.Result, solve.Solve));
         Assert.Empty(GameManager.NetworkManager.SolvesPool);
         Assert.Empty(UserData.ReadDefferedSolvesFromStorage());
+        Assert.Empty(StandInPlayer.LoggedErrors);
     }
 
     [Fact]
     public void StoredSolvesAreSentOnTheirOwnConnection()
     {
-        ChooseCompetition(2);
+        ChooseCompetition("Чемпионат");
         var control = DefferedSolve.GenerateControl(201);
         UserData.AddSolveToStorage(control, new DefferedSolve(control, "pupil", 201, Solution(201), 4, 4, 2, NetworkManager.GetServerTime()));
 
+        // What the main menu asks a second after it opens; the user answers yes.
         GameManager.NetworkManager.CheckDefferedSolves();
-        GameManager.GlobalBuffer.Notify(keyEvents.on_SendDefferedSolves);
-        for (int i = 0; i < 500 && UserData.ReadDefferedSolvesFromStorage().Count > 0; i++)
-            StandInPlayer.Frames(1);
+        TestHost.Run("click GamePlay_ShowMessage_ButtonYes");
 
-        Assert.Empty(UserData.ReadDefferedSolvesFromStorage());
+        Assert.True(TestHost.RunUntil(() => UserData.ReadDefferedSolvesFromStorage().Count == 0, 10));
         var solve = server.Solutions.Single();
         Assert.True(solve.Deferred);
         Assert.Equal((201, 0), (solve.TaskId, solve.Result));
         Assert.DoesNotContain(keyEvents.on_VictoryGame, events);
+        Assert.Empty(StandInPlayer.LoggedErrors);
     }
 
     [Fact]
@@ -152,7 +131,8 @@ public class NetworkTests : IDisposable
         LogIn("wrong");
 
         Assert.True(RunUntil(keyEvents.on_Authorization_FAIL));
-        Assert.DoesNotContain(keyEvents.on_Authorization_OK, events);
+        Assert.Equal(new[] { keyEvents.on_Connect_OK, keyEvents.on_Authorization_FAIL }, events);
+        Assert.Equal(gameState.MainMenu, GameManager.CurrentGameState);
     }
 
     [Fact]
@@ -160,9 +140,10 @@ public class NetworkTests : IDisposable
     {
         server.Stop();
 
-        LogIn();
+        LogIn("pupil123");
 
         Assert.True(RunUntil(keyEvents.on_Connect_FAIL));
         Assert.DoesNotContain(keyEvents.on_Connect_OK, events);
+        Assert.Equal(gameState.MainMenu, GameManager.CurrentGameState);
     }
 }

@@ -25,21 +25,25 @@ public static class TestHost
 
     /// <summary>
     /// Starts the game as the host does (FirstScene, which loads mainScene) and runs frames until the main menu is
-    /// shown. Frames are not paced in real time unless pace is given (network tests need it).
+    /// shown. Frames are not paced in real time unless pace is given (network tests need it). prepare gets the new data
+    /// folder before the first frame (files the game reads as it starts).
     /// </summary>
-    public static string StartGame(float pace = 0)
+    public static string StartGame(float pace = 0, Action<string> prepare = null)
     {
         string path = NewDataPath();
+        prepare?.Invoke(path);
         StandInPlayer.Pace = pace;
         Scenes.Register();
         SceneManager.LoadScene("FirstScene");
-        Assert.True(RunUntil(() => GameManager.CurrentGameState == gameState.MainMenu && !FirstSceneLoad.instance.gameObject.activeSelf, 10),
+        // The game's statics keep the previous start's state and loading screen (destroyed by Reset, so == null).
+        Assert.True(RunUntil(() => GameManager.CurrentGameState == gameState.MainMenu && FirstSceneLoad.instance != null
+            && !FirstSceneLoad.instance.gameObject.activeSelf, 10),
             "the main menu was not reached");
         return path;
     }
 
     /// <summary>
-    /// Runs frames until the condition holds or the game time runs out.
+    /// Runs frames (paced as StartGame set) until the condition holds or the game time runs out.
     /// </summary>
     public static bool RunUntil(Func<bool> condition, float seconds)
     {
@@ -47,7 +51,7 @@ public static class TestHost
         {
             if (condition())
                 return true;
-            StandInPlayer.Frame();
+            StandInPlayer.Frames(1);
         }
         return condition();
     }

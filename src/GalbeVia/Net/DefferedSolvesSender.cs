@@ -4,16 +4,17 @@ using System.Net.Sockets;
 using System.Threading;
 using GalbeVia.Net.Data;
 using GalbeVia.Net.Events;
+using GalbeVia.Net.Events.ServerPackets;
 using GalbeVia.Utils;
 
 namespace GalbeVia.Net
 {
     /// <summary>
     /// Отправка сохранённых решений по отдельному соединению в своём потоке: рукопожатие, затем на
-    /// каждое решение пакет 24 и ответ сервера 9 (result, taskId, control). Решение, на которое
-    /// пришёл ответ, удаляется из хранилища. В конце - NotifyDeffertedSolvesOK(), если ответ пришёл
-    /// на все, иначе NotifySendingDefferedSolvesEnded с оставшимися (DefferedSolvesStatus вернёт их
-    /// в SolvesPool).
+    /// каждое решение пакет 24 и ответ сервера 9 (result, taskId, control), который обрабатывается
+    /// как TaskSolveResult: решение удаляется из хранилища. В конце - NotifyDeffertedSolvesOK(), если
+    /// ответ пришёл на все, иначе NotifySendingDefferedSolvesEnded с оставшимися (DefferedSolvesStatus
+    /// вернёт их в SolvesPool).
     /// </summary>
     public class DefferedSolvesSender : Protocol
     {
@@ -64,7 +65,8 @@ namespace GalbeVia.Net
                     var control = answer.packetVariables["control"].GetByteArray();
                     _log.sbDebug($"Deffered solve for task {answer.packetVariables["taskId"].GetInt()}: result {answer.packetVariables["result"].GetInt()}");
                     left.Remove(control);
-                    UserData.RemoveSolveFromStorage(control);
+                    // Из хранилища (PlayerPrefs) решение убирает TaskSolveResult в главном потоке.
+                    new TaskSolveResult(NetworkEvent.CMD_TASK_SOLVE_RESULT, answer);
                 }
             }
             catch (Exception e)

@@ -58,13 +58,12 @@ namespace GalbeVia.Net.Model
         }
 
         /// <summary>
-        /// Деталь из инвентаря или null, если её нет.
+        /// Деталь из инвентаря; если её нет - та же деталь с количеством 0 (счётчики игрового экрана).
         /// </summary>
         public Item GetItem(int itemId)
         {
             Item item;
-            items.TryGetValue(itemId, out item);
-            return item;
+            return items.TryGetValue(itemId, out item) ? item : new Item(itemId, 0, null, null, null);
         }
 
         public bool Contains(int itemId)
