@@ -25,11 +25,13 @@ public static class TestHost
 
     /// <summary>
     /// Starts the game as the host does (FirstScene, which loads mainScene) and runs frames until the main menu is
-    /// shown. Frames are not paced in real time unless pace is given (network tests need it).
+    /// shown. Frames are not paced in real time unless pace is given (network tests need it). prepare gets the new data
+    /// folder before the first frame (files the game reads as it starts).
     /// </summary>
-    public static string StartGame(float pace = 0)
+    public static string StartGame(float pace = 0, Action<string> prepare = null)
     {
         string path = NewDataPath();
+        prepare?.Invoke(path);
         StartGameIn(path, pace);
         return path;
     }
