@@ -22,11 +22,7 @@ public class IndicatorItem : UIController
             if (GameManager.DataChannel.CurrentTypeGameMode == TypeGameMode.Online)
             {
                 Item item = GalbeVia.Net.Model.Inventory.GetInstance().GetItem(this.idTargetItem);
-                // An item the player does not have counts 0.
-                if (item == null)
-                    this.indicatorGO.GetComponent<Text>().text = "0";
-                else
-                    on_UpdateIndicator(item);
+                on_UpdateIndicator(item);
             }
             else
             {
