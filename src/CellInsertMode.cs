@@ -1,10 +1,10 @@
 /// <summary>
-/// Как команда ложится в ячейку: вставкой со сдвигом или заменой. insertNewCell интерфейс не
-/// выбирает (его проверяет только UIMemoryController.ShowSuccess).
+/// Как команда ложится в ячейку: вставкой со сдвигом или заменой. insertNewCell — то же значение,
+/// что Insert (под этим именем его проверяет UIMemoryController.ShowSuccess).
 /// </summary>
 public enum CellInsertMode
 {
     Insert,
     Replace,
-    insertNewCell
+    insertNewCell = Insert
 }

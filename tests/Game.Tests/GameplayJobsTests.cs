@@ -69,8 +69,11 @@ public class GameplayJobsTests
 
         TestHost.Run("click GamePlay_AddFunctionButton", "click Принять", "click GamePlay_CommandFunctionLink_Panel", "click Cell 0_1");
         Assert.Equal(";0($1);1();", Program);
-        TestHost.Run("click GamePlay_SelectedMemoryMode_Gun_Panel", "click Cell 1_1", "click Command_cmdTurnRight");
-        Assert.Equal(";0($1);1(3);", Program);
+        TestHost.Run("click Cell 1_2", "click Cell 1_3");
+        // Пулемёт в режиме вставки: каждая команда ложится за предыдущей.
+        TestHost.Run("click GamePlay_SelectedCellInsertModeWindow_Insert_Panel", "click GamePlay_SelectedMemoryMode_Gun_Panel",
+            "click Cell 1_1", "click Command_cmdJump", "click Command_cmdTurnLeft", "click Command_cmdMoveForward");
+        Assert.Equal(";0($1);1(4,2,1);", Program);
         Assert.Empty(StandInPlayer.LoggedErrors);
     }
 
