@@ -70,7 +70,7 @@ public class GameplayJobsTests
         TestHost.Run("click GamePlay_AddFunctionButton", "click Принять", "click GamePlay_CommandFunctionLink_Panel", "click Cell 0_1");
         Assert.Equal(";0($1);1();", Program);
         TestHost.Run("click Cell 1_2", "click Cell 1_3");
-        // Пулемёт в режиме вставки: каждая команда ложится за предыдущей.
+        // Gun mode with insert: each command goes after the one before.
         TestHost.Run("click GamePlay_SelectedCellInsertModeWindow_Insert_Panel", "click GamePlay_SelectedMemoryMode_Gun_Panel",
             "click Cell 1_1", "click Command_cmdJump", "click Command_cmdTurnLeft", "click Command_cmdMoveForward");
         Assert.Equal(";0($1);1(4,2,1);", Program);
@@ -140,9 +140,12 @@ public class GameplayJobsTests
             "type GamePlay_WindowConstruct_VariableInput_Iterator i", "type GamePlay_WindowConstruct_VariableInput_StartValue 0",
             "type GamePlay_WindowConstruct_VariableInput_EndValue m", "click Принять");
         Assert.Equal("~m=5~i=0;0({0'~i,0,~m'});", Program);
+        // The code view follows a rename at once, not at the next edit.
+        TestHost.Run("click m", "type GamePlay_VariablePanel_EditVariable_NameInputField top", "click Обновить");
+        Assert.Contains("i < top; i++)", TestHost.Run("show"));
 
-        TestHost.Run("click m", "click GamePlay_VariablePanel_EditVariable_RemoveButton");
-        Assert.DoesNotContain("~m", Program);
+        TestHost.Run("click top", "click GamePlay_VariablePanel_EditVariable_RemoveButton");
+        Assert.DoesNotContain("~top", Program);
         Assert.Empty(StandInPlayer.LoggedErrors);
     }
 

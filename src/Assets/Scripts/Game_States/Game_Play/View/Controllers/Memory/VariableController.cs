@@ -373,6 +373,7 @@ public class VariableController : MonoBehaviour
     public void UpdateVariable(string oldName, string newName, int value)
     {
         _memory.UpdateVariable(oldName, newName, value);
+        _mainMemory.RefreshMemory();
         Redraw();
     }
 
