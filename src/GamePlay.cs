@@ -97,6 +97,7 @@ public class GamePlay : MonoBehaviour, IModel
 
     private void on_SwitchMainMenu(object value)
     {
+        buffer.Notify(keyEvents.on_GamePlay_ResetLevel, null);
         GameManager.ResetToMainMenu(null);
     }
 

@@ -206,8 +206,12 @@ public class GameplayJobsTests
 
         TestHost.Run("click GamePlay_PanelLeft_ChooseLevelButton");
         Assert.True(TestHost.RunUntil(() => GameManager.CurrentGameState == gameState.SelectedLevels, 2));
-        TestHost.Run("click Шаг вперёд", "wait 1", "click GamePlay_ExitMainMenu");
-        Assert.NotNull(StandInPlayer.FindActive("GamePlay_ShowMessage_ButtonYes"));
+        // Leaving to the main menu during a run stops the run, as leaving to the level list does.
+        TestHost.Run("click Шаг вперёд", "wait 1", "click Cell 0_2", "click Command_cmdMoveForward", "click Cell 0_1",
+            "click Command_cmdMoveForward", "click Cell 0_2", "click GamePlay_StartButton",
+            "wait 0.1", "click GamePlay_ExitMainMenu", "click GamePlay_ShowMessage_ButtonYes", "wait 3");
+        Assert.True(TestHost.MainMenuShown());
+        Assert.False(ExecutionController.IsBeginExecution);
         Assert.Empty(StandInPlayer.LoggedErrors);
     }
 }
