@@ -171,8 +171,11 @@ public class GameplayJobsTests
         Assert.Equal(";0(1);", Program);
         Assert.Equal(";0();", ui.currentViewLevel.playersState["Robot"].currentMemory.Show());
 
-        StandInPlayer.Pointer("Switch S1", EventTriggerType.PointerEnter);
-        Assert.True(GOAdapter.arrayAdapters["L1"].GetComponentsInChildren<TargetMarkController>().Any(mark => mark.gameObject.activeSelf));
+        // Hovering the switch that the level built puts a mark over its lamp.
+        var lampMark = GOAdapter.arrayAdapters["L1"].targetMark.transform;
+        Assert.Equal(0, lampMark.childCount);
+        Assert.True(StandInPlayer.Pointer(GOAdapter.arrayAdapters["S1"].gameObject.name, EventTriggerType.PointerEnter));
+        Assert.Equal(1, lampMark.childCount);
         Assert.Empty(StandInPlayer.LoggedErrors);
     }
 
