@@ -229,7 +229,16 @@ namespace UnityEngine
         internal static readonly List<Touch> touches = new List<Touch>();
 
         internal static void Press(KeyCode k) { lock (pressedAt) pressedAt[k] = Time.framesEnded; }
-        internal static void Clear() { lock (pressedAt) pressedAt.Clear(); axes.Clear(); touches.Clear(); mousePosition = Vector3.zero; }
+        internal static void Clear() { lock (pressedAt) pressedAt.Clear(); lock (axes) { axes.Clear(); axisSetAt.Clear(); } touches.Clear(); mousePosition = Vector3.zero; }
+
+        // An axis (the driver's `axis` command) is held like a key: until the end of the next frame and for the
+        // commands right after it. Mouse buttons held when it comes stay held with it (moving with a button down).
+        static readonly Dictionary<string, int> axisSetAt = new Dictionary<string, int>();
+        internal static void HoldAxis(string name, float value)
+        {
+            for (var k = KeyCode.Mouse0; k <= KeyCode.Mouse6; k++) if (GetKey(k)) Press(k);
+            lock (axes) { axes[name] = value; axisSetAt[name] = Time.framesEnded; }
+        }
 
         static int Phase(KeyCode k) // 0 none, 1 down+held, 2 up, 3 held (between frames)
         {
@@ -266,7 +275,17 @@ namespace UnityEngine
         public static bool anyKey { get { lock (pressedAt) return pressedAt.Keys.ToArray().Any(GetKey); } }
         public static bool anyKeyDown => anyKey;
         public static Vector3 mousePosition { get; internal set; }
-        public static float GetAxis(string axisName) { lock (axes) return axes.TryGetValue(axisName, out var v) ? v : 0f; }
+        public static float GetAxis(string axisName)
+        {
+            lock (axes)
+            {
+                if (!axisSetAt.TryGetValue(axisName, out int f)) return 0f;
+                int n = Time.framesEnded - f;
+                if (n <= 0 || n == 1 && Time.frames == Time.framesEnded) return axes[axisName];
+                axes.Remove(axisName); axisSetAt.Remove(axisName);
+                return 0f;
+            }
+        }
         public static float GetAxisRaw(string axisName) => GetAxis(axisName);
         public static int touchCount => touches.Count;
         public static Touch GetTouch(int index) => touches[index];

@@ -19,6 +19,8 @@
 //                         then onEndEdit.
 //   key KEYCODE [KEYCODE ...]  the keys are down together and held from now until the end of the next
 //                         frame (key LeftShift Q: a key with a modifier).
+//   axis NAME VALUE       an input axis ("Mouse X", "Mouse Y", "Mouse ScrollWheel"; NAME may hold spaces) at
+//                         VALUE, held like a key; mouse buttons held then stay held with it (a drag).
 //   send NAME METHOD [ARG]  calls METHOD on every behaviour of that object that has it; ARG is given
 //                         as a string or converted to the parameter's type (int, float, bool, enum).
 //                         NAME may hold spaces (the most leading words that name an active object).
@@ -26,7 +28,8 @@
 //   show                  prints "NAME: text" for every active Text under a Canvas and
 //                         "NAME [input]: text" for every active InputField (in hierarchy order;
 //                         line breaks shown as \n). An InputField's own text component is not
-//                         printed apart; its placeholder only while the field is empty.
+//                         printed apart; its placeholder only while the field is empty. Then
+//                         "NAME [camera]: position (x, y, z), angles (x, y, z)" for the main camera.
 //   quit                  ends Run.
 // When several active objects share NAME, the most recently created one is used; NAME#K picks the
 // K-th of them in creation order (from 1), for rows built alike.
@@ -67,7 +70,6 @@ namespace UnityEngine.StandIn
         public static void ReloadPlayerPrefs() => PlayerPrefs.Reload();
         public static void SetScreen(int width, int height) { Screen.w = width; Screen.h = height; }
         public static void PressKey(KeyCode key) => Input.Press(key);
-        public static void SetAxis(string name, float value) { lock (Input.axes) Input.axes[name] = value; }
         public static void SetMousePosition(Vector3 position) => Input.mousePosition = position;
         public static void ClearLoggedErrors() { lock (Debug.errors) Debug.errors.Clear(); }
 
@@ -192,6 +194,14 @@ namespace UnityEngine.StandIn
                             if (Enum.TryParse(name, true, out KeyCode k) && Enum.IsDefined(typeof(KeyCode), k)) PressKey(k);
                             else output.WriteLine("unknown key: " + name);
                         break;
+                    case "axis":
+                    {
+                        int v = rest.LastIndexOf(' ');
+                        if (v > 0 && float.TryParse(rest.Substring(v + 1), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float value))
+                            Input.HoldAxis(rest.Substring(0, v).Trim(), value);
+                        else output.WriteLine("usage: axis NAME VALUE");
+                        break;
+                    }
                     case "send":
                     {
                         var parts = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
@@ -325,6 +335,9 @@ namespace UnityEngine.StandIn
         {
             var sb = new StringBuilder();
             foreach (var r in GameObject.roots.ToArray()) ShowTree(r.go, false, sb);
+            var camera = Camera.main;
+            if (camera != null)
+                sb.Append(camera.name).Append(" [camera]: position ").Append(camera.transform.position).Append(", angles ").Append(camera.transform.eulerAngles).Append('\n');
             return sb.ToString();
         }
 

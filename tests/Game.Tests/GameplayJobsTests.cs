@@ -200,12 +200,20 @@ public class GameplayJobsTests
         TestHost.Run("click GamePlay_Setting_BackButton");
         Assert.Null(StandInPlayer.FindActive("GamePlay_Setting_SaveButton"));
 
+        // The camera from the console: orbit with the left button held, zoom with the wheel.
         var camera = Camera.main.GetComponent<CameraMove>();
-        float distance = camera.transform.position.magnitude;
-        StandInPlayer.SetAxis("Mouse ScrollWheel", 1);
-        TestHost.RunUntil(() => false, 0.1f);
-        StandInPlayer.SetAxis("Mouse ScrollWheel", 0);
-        Assert.NotEqual(distance, camera.transform.position.magnitude);
+        Assert.Contains("Main Camera [camera]: position (20.7, 17.2, -17.7), angles (30.0, 315.0, 0.0)", TestHost.Run("show"));
+        TestHost.Run("key Mouse0");
+        StandInPlayer.Frame();
+        TestHost.Run("axis Mouse X 4");
+        StandInPlayer.Frame();
+        Assert.Contains("angles (30.0, 325.0, 0.0)", TestHost.Run("show"));
+        float distance = camera.distance;
+        TestHost.Run("axis Mouse ScrollWheel 2");
+        StandInPlayer.Frame();
+        Assert.Equal(distance - 4, camera.distance);
+        StandInPlayer.Frame();
+        Assert.Equal(distance - 4, camera.distance);
 
         TestHost.Run("click GamePlay_PanelLeft_ChooseLevelButton");
         Assert.True(TestHost.RunUntil(() => GameManager.CurrentGameState == gameState.SelectedLevels, 2));
