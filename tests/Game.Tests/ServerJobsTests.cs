@@ -392,17 +392,24 @@ public class ServerJobsTests : IDisposable
         Directory.CreateDirectory(Path.Combine(Application.dataPath, "Levels", "Builder"));
         Encoding cp1251 = Encoding.GetEncoding(1251);
         File.WriteAllText(Path.Combine(Application.dataPath, "Builder", "To.csv"),
-            "1;1 b Robot 2;1\r\n1 k 3;1;1\r\n\"Win>1#MaxNC>Robot:5\";;\r\n7;;\r\n", cp1251);
+            "1;1 b Робот 2;1\r\n1 k 3;1;1 tur Пушка 2 0(3)\r\n\"Win>1#MaxNC>Робот:5\";;\r\n7;;\r\n", cp1251);
 
         TestHost.Run("key F2");
         StandInPlayer.Frame();
 
-        Assert.Equal("Win>1#MaxNC>Robot:5&Add=x:0,y:0,z:0*1,r:1,m:1\\Add=x:1,y:0,z:0*1,r:1,m:1\\"
-            + "AddO=x:1,y:0,z:1|Type>0&Name>Robot&MaxHP>100&HP>100&AccessCommands>1,2,3,4,5&Charge>150&MaxCharge>150"
+        Assert.Equal("Win>1#MaxNC>Робот:5&Add=x:0,y:0,z:0*1,r:1,m:1\\Add=x:1,y:0,z:0*1,r:1,m:1\\"
+            + "AddO=x:1,y:0,z:1|Type>0&Name>Робот&MaxHP>100&HP>100&AccessCommands>1,2,3,4,5&Charge>150&MaxCharge>150"
             + "&CommandEnergyCosts>0=1,1=1,2=1,3=1,4=1,5=1&Direction>2\\Add=x:2,y:0,z:0*1,r:1,m:1\\"
             + "Add=x:0,y:1,z:0*1,r:1,m:1\\AddO=x:0,y:1,z:1|Type>5&Name>Res0&Capacity>3\\Add=x:1,y:1,z:0*1,r:1,m:1\\"
-            + "Add=x:2,y:1,z:0*1,r:1,m:1\\",
+            + "Add=x:2,y:1,z:0*1,r:1,m:1\\AddO=x:2,y:1,z:1|Type>4&Name>Пушка&MaxHP>20&HP>20&Charge>50&PowerAttack>10"
+            + "&Program>0(3)&AccessCommands>2,3,10&CommandEnergyCosts>10=0,2=0,3=0&Direction>2\\",
             File.ReadAllText(Path.Combine(Application.dataPath, "Levels", "Builder", "O7.txt"), cp1251));
+
+        // The exported level is played offline (LeftShift): read in the code page it was written in.
+        TestHost.Run("key LeftShift", "click MainMenu_Button_Input_Off", "wait 1", "click Builder", "wait 1", "click O7", "wait 1");
+        Assert.Equal(gameState.GamePlay, GameManager.CurrentGameState);
+        Assert.IsType<TTurret>(ExecutionController.currentLevel.arrayObject["Пушка"]);
+        Assert.IsType<THuman>(ExecutionController.currentLevel.arrayObject["Робот"]);
         Assert.Empty(StandInPlayer.LoggedErrors);
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text;
 using DefaultNamespace.Source;
 using UnityEngine;
 
@@ -36,11 +37,28 @@ namespace Assets.Scripts.Game_States.Game_Play.View.Controllers.Code.FileManager
         {
             var tasks = new List<Task>();
             foreach (string file in Directory.GetFiles(folder, "*.txt").OrderBy(f => f, StringComparer.Ordinal))
-                tasks.Add(NewTask(competitionId * 1000 + tasks.Count + 1, Path.GetFileNameWithoutExtension(file), File.ReadAllText(file)));
+                tasks.Add(NewTask(competitionId * 1000 + tasks.Count + 1, Path.GetFileNameWithoutExtension(file), ReadLevelText(file)));
 
             var competition = new Competition(competitionId, Path.GetFileName(folder), 0, 0, 1, string.Empty, true, 0, tasks.Count);
             competition.SetTasks(tasks);
             return competition;
+        }
+
+        /// <summary>
+        /// Текст уровня в той кодировке, в которой его записала игра: конструктор пишет UTF-8, выгрузка по F2 -
+        /// кодовую страницу 1251. Файл, который не читается как UTF-8, читается как 1251.
+        /// </summary>
+        private static string ReadLevelText(string file)
+        {
+            try
+            {
+                using (var reader = new StreamReader(file, new UTF8Encoding(false, true)))
+                    return reader.ReadToEnd();
+            }
+            catch (DecoderFallbackException)
+            {
+                return File.ReadAllText(file, Encoding.GetEncoding(1251));
+            }
         }
     }
 }
