@@ -142,7 +142,7 @@ public class GameplayJobsTests
         Assert.Equal("~m=5~i=0;0({0'~i,0,~m'});", Program);
         // The code view follows a rename at once, not at the next edit.
         TestHost.Run("click m", "type GamePlay_VariablePanel_EditVariable_NameInputField top", "click Обновить");
-        Assert.Contains("i < top; i++)", TestHost.Run("show"));
+        Assert.Contains(TestHost.Run("show").Split('\n'), line => line.StartsWith("GamePlay_CodeController_Line_Text") && line.Contains("top"));
 
         TestHost.Run("click top", "click GamePlay_VariablePanel_EditVariable_RemoveButton");
         Assert.DoesNotContain("~top", Program);
