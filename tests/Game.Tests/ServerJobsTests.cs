@@ -307,14 +307,10 @@ public class ServerJobsTests : IDisposable
         lock (asked) Assert.Single(asked);
     }
 
-    [Fact]
-    public void PromoCodeIsShownAfterTheChampionshipTrialTour()
+    // Both levels of the championship, won one after the other.
+    private static void WinTheChampionship()
     {
-        StartGame();
-        TestHost.Run("click MainMenu_Button_Test_Case", "type MainMenu_ChampionshipTokenField CHAMP-7Q4K-2024", "click mainMenu_Championship_Button");
-        Assert.True(WaitFor(() => GameManager.CurrentGameState == gameState.SelectedCompetition));
         Open("Чемпионат", "Выход из ангара");
-
         EnterProgram("cmdMoveForward", "cmdMoveForward", "cmdMoveForward", "cmdMoveForward");
         RunToVictory();
         Assert.True(WaitFor(() => Text("GamePlay_ResultWindow_Title") == "Победа!"));
@@ -323,10 +319,26 @@ public class ServerJobsTests : IDisposable
         WaitForTheLevel();
         EnterProgram("cmdMoveForward", "cmdMoveForward", "cmdTurnLeft", "cmdMoveForward", "cmdMoveForward");
         RunToVictory();
+    }
 
+    [Fact]
+    public void PromoCodeIsShownAfterTheChampionshipTrialTour()
+    {
+        StartGame();
+        TestHost.Run("click MainMenu_Button_Test_Case", "type MainMenu_ChampionshipTokenField CHAMP-7Q4K-2024", "click mainMenu_Championship_Button");
+        Assert.True(WaitFor(() => GameManager.CurrentGameState == gameState.SelectedCompetition));
+        WinTheChampionship();
         Assert.True(WaitFor(() => Text("gameplay_CertificateWindow_newPromocode") == "CHAMP-PROMO"));
         TestHost.Run("click gameplay_url_button");
         Assert.Equal(new[] { "http://contest.example/promo" }, StandInPlayer.OpenedUrls);
+
+        // The next log-in has no promo code but its own.
+        TestHost.Run("click GamePlay_ExitMainMenu", "click GamePlay_ShowMessage_ButtonYes");
+        Assert.True(WaitFor(() => GameManager.CurrentGameState == gameState.MainMenu));
+        LogIn();
+        WinTheChampionship();
+        Assert.True(WaitFor(() => Text("gameplay_CertificateWindow_newPromocode") != null));
+        Assert.Equal("", Text("gameplay_CertificateWindow_newPromocode"));
         Assert.Empty(StandInPlayer.LoggedErrors);
     }
 

@@ -50,6 +50,8 @@ namespace GalbeVia.Net.Events.ServerPackets
                 {
                     GameManager.UserDataRepository.Promocode = packet.packetVariables["promocode"].GetString();
                 }
+                else
+                    GameManager.UserDataRepository.Promocode = null;
 
                 // A reconnect skips the inventory and parts reload; the competitions request
                 // carries reconnection on in CompetitionListResult.
