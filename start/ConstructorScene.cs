@@ -167,6 +167,12 @@ public static class ConstructorScene
     {
         var list = Ui(name, parent).AddComponent<Dropdown>();
         list.captionText = Ui("Label", list.gameObject).AddComponent<Text>();
+        // Unity's default Dropdown: the hidden list "Template" with its "Item" and the item's "Item Label"
+        var template = Scroll("Template", list.gameObject);
+        var item = Ui("Item", template.content.gameObject).AddComponent<Toggle>();
+        list.itemText = Ui("Item Label", item.gameObject).AddComponent<Text>();
+        list.template = (RectTransform)template.transform;
+        template.gameObject.SetActive(false);
         list.AddOptions(new List<string>(options));
         return list;
     }

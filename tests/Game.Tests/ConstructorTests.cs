@@ -159,7 +159,7 @@ public class ConstructorTests : IDisposable
     {
         Open();
 
-        Choose(false, (int)MainControllerConstructor.TypeObject.barrier);
+        TestHost.Run("click ObjectsButton", "click TypeObject", "click Барьер");
         StandInPlayer.Frame();
 
         Assert.Equal(17, Main.ddTypeObject.options.Count);
@@ -231,7 +231,7 @@ public class ConstructorTests : IDisposable
 
         ElementScrollController target = Row("AssociatedObjectName");
         StandInPlayer.Pointer(target.dropDown.name, EventTriggerType.PointerDown);
-        target.dropDown.value = 1;
+        TestHost.Run("click Dropdown", "click Barrier_0");
 
         Assert.Equal(new[] { "Пусто", "Barrier_0" }, target.dropDown.options.Select(o => o.text));
         Assert.Equal("Barrier_0", lever.GetObject().StartProperties["AssociatedObjectName"]);
