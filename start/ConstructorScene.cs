@@ -100,10 +100,13 @@ public static class ConstructorScene
         levelParameters.ddTypeTransition.onValueChanged.AddListener(index => levelParameters.OnChangeTypeTransition());
 
         var environment = Ui("GlobalLevelConfig", canvas).AddComponent<GlobalLevelConfigController>();
-        environment.Environments = new Environment[0];
+        environment.Environments = Resources.LoadAll<Environment>("Environments");
         environment.EnvTypeDropdown = DropList("EnvironmentList", environment.gameObject);
         environment.useTerrainToggle = Ui("UseTerrain", environment.gameObject).AddComponent<Toggle>();
         environment.useSkyboxToggle = Ui("UseSkybox", environment.gameObject).AddComponent<Toggle>();
+        environment.EnvTypeDropdown.onValueChanged.AddListener(environment.SetEnvironment);
+        environment.useTerrainToggle.onValueChanged.AddListener(environment.SetTerrain);
+        environment.useSkyboxToggle.onValueChanged.AddListener(environment.SetSkybox);
 
         var main = new GameObject("MainController").AddComponent<MainControllerConstructor>();
         main.if_accessTools = accessTools;

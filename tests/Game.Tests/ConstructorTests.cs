@@ -594,4 +594,19 @@ public class ConstructorTests : IDisposable
 
         Assert.Same(Main.transform, wall.transform.parent);
     }
+
+    // The level's environment panel: its list holds the environments of Resources/Environments, its toggles build
+    // the terrain and change the skybox.
+    [Fact]
+    public void TheEnvironmentPanelSetsTheTerrainSkyboxAndLight()
+    {
+        Open();
+
+        Assert.Contains("Item Label: Default", TestHost.Run("click EnvironmentList", "show"));
+        TestHost.Run("click Default", "click UseTerrain", "click UseSkybox", "send GlobalLevelConfig SetEnvironment 0");
+
+        Assert.NotNull(GameObject.Find("Terrain"));
+        Assert.Equal("Space_Skybox_blue", RenderSettings.skybox.name);
+        Assert.Equal(new Color(0.6f, 0.6f, 0.7f), RenderSettings.ambientSkyColor);
+    }
 }
