@@ -98,6 +98,7 @@ public static class ConstructorScene
         levelParameters.ifNextLevel = Field("NextLevel", levelParameters.gameObject);
         levelParameters.ifExitPoint = Field("ExitPoint", levelParameters.gameObject);
         levelParameters.ddTypeTransition.onValueChanged.AddListener(index => levelParameters.OnChangeTypeTransition());
+        AddButton("AddExitPoint", levelParameters.gameObject, levelParameters.AddExitPoint);
 
         var environment = Ui("GlobalLevelConfig", canvas).AddComponent<GlobalLevelConfigController>();
         environment.Environments = Resources.LoadAll<Environment>("Environments");

@@ -573,8 +573,7 @@ public class ConstructorTests : IDisposable
     public void ExitOptionsAndTheLoadedIdSurviveRepeatedSaves()
     {
         OpenFromGame();
-        Main.parametrsLevelController.ifNextLevel.text = "7";
-        Main.parametrsLevelController.AddExitPoint();
+        TestHost.Run("type NextLevel 7", "click AddExitPoint");
 
         Main.CreateLevel();
         Main.CreateLevel();
