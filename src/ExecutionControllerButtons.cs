@@ -108,7 +108,11 @@ public class ExecutionControllerButtons : MonoBehaviour
     /// </summary>
     private void SetColorButton(Button button, Color color)
     {
-        UIBuilder.SetColorButton(button, color);
+        var colors = button.colors;
+        colors.normalColor = color;
+        colors.highlightedColor = color;
+        colors.pressedColor = color;
+        button.colors = colors;
     }
 
     /// <summary>

@@ -471,7 +471,8 @@ public partial class UIBuilder : MonoBehaviour
     /// </summary>
     public void AddElementInScrollView(GameObject scroll, GameObject child, float width, float height)
     {
-        AddElementInScrollView(scroll.GetComponent<ScrollRect>(), child, width, height, canvas);
+        var scrollRect = scroll.GetComponent<ScrollRect>();
+        AddToLayout(scrollRect.content, scrollRect.viewport, child, width, height, canvas);
     }
 
     /// <summary>
@@ -483,24 +484,11 @@ public partial class UIBuilder : MonoBehaviour
     }
 
     /// <summary>
-    /// Служит и Constructor.MainControllerConstructor.AddElementInScrollView.
+    /// Уничтожает детей content.
     /// </summary>
-    public static void AddElementInScrollView(ScrollRect scroll, GameObject child, float width, float height, Canvas canvas)
-    {
-        AddToLayout(scroll.content, scroll.viewport, child, width, height, canvas);
-    }
-
     public void ClearScrollView(GameObject scroll)
     {
-        ClearScrollView(scroll.GetComponent<ScrollRect>());
-    }
-
-    /// <summary>
-    /// Уничтожает детей content. Служит и Constructor.MainControllerConstructor.ClearScrollView.
-    /// </summary>
-    public static void ClearScrollView(ScrollRect scroll)
-    {
-        foreach (Transform child in scroll.content.transform)
+        foreach (Transform child in scroll.GetComponent<ScrollRect>().content.transform)
             Destroy(child.gameObject);
     }
 

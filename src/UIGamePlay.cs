@@ -195,7 +195,7 @@ public class UIGamePlay : MonoBehaviour, IView
     {
         // Converts 0..255 channels to Unity's 0..1 range. For example, 63 becomes about 0.247, and
         // alpha defaults to opaque.
-        return UIBuilder.getColorRGB(r, g, b, a);
+        return new Color(r / 255f, g / 255f, b / 255f, a / 255f);
     }
 
     private void UnsubscribeAllViewInterface()
@@ -1175,11 +1175,22 @@ public class UIGamePlay : MonoBehaviour, IView
     }
 
     /// <summary>
-    /// The sprite from UIBuilder's table. It returns null when no sprite matches.
+    /// Linear search by name. It returns null when no sprite matches.
     /// </summary>
     public Sprite getSpriteByName(string name)
     {
-        return UIBuilder.getSpriteByName(name);
+        Sprite sprite = null;
+
+        foreach (var curSprite in sprytes)
+        {
+            if (curSprite.name == name)
+            {
+                sprite = curSprite;
+                break;
+            }
+        }
+
+        return sprite;
     }
 
     private void SetActiveCodePanel()

@@ -1713,7 +1713,10 @@ namespace Constructor
         /// <param name="scrollrect">Скролл.</param>
         public static void ClearScrollView(ScrollRect scrollrect)
         {
-            UIBuilder.ClearScrollView(scrollrect);
+            foreach (Transform go in scrollrect.content.transform)
+            {
+                Destroy(go.gameObject);
+            }
         }
         public static void ClearElementScrollView(ScrollRect scrollrect, GameObject target)
         {
@@ -1735,7 +1738,21 @@ namespace Constructor
         /// <param name="elemHeight">Высота.</param>
         public static void AddElementInScrollView(ScrollRect scroll, GameObject obj, float elemWidth, float elemHeight)
         {
-            UIBuilder.AddElementInScrollView(scroll, obj, elemWidth, elemHeight, instance.canvas);
+            var viewport = scroll.viewport.GetComponent<RectTransform>();
+
+            var pixelRect = RectTransformUtility.PixelAdjustRect(viewport, instance.canvas);
+
+            var width = pixelRect.width * elemWidth;
+            var height = pixelRect.height * elemHeight;
+
+            obj.transform.SetParent(scroll.content);
+            var le = obj.AddComponent<LayoutElement>();
+            le.minWidth = le.preferredWidth = width;
+            le.minHeight = le.preferredHeight = height;
+
+            obj.GetComponent<RectTransform>().offsetMin = new Vector2(0, 0);
+            obj.GetComponent<RectTransform>().offsetMax = new Vector2(0, 0);
+
         }
 
 
