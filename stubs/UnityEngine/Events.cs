@@ -37,11 +37,8 @@ namespace UnityEngine.Events
 
         static bool Fits(object arg, Type type) => arg == null ? !type.IsValueType : type.IsInstanceOfType(arg);
 
-        internal abstract int Count { get; }
         public abstract void RemoveAllListeners();
         public int GetPersistentEventCount() => persistentCalls.Count;
-        // stand-in only: how many runtime listeners are attached
-        public int standInListenerCount => Count;
     }
 
     [Serializable]
@@ -52,7 +49,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction call) { if (call != null) listeners.Add(call); }
         public void RemoveListener(UnityAction call) => listeners.Remove(call);
         public override void RemoveAllListeners() => listeners.Clear();
-        internal override int Count => listeners.Count;
         public void Invoke() { InvokePersistent(new object[0]); foreach (var l in listeners.ToArray()) l(); }
     }
 
@@ -64,7 +60,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call) { if (call != null) listeners.Add(call); }
         public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
         public override void RemoveAllListeners() => listeners.Clear();
-        internal override int Count => listeners.Count;
         public void Invoke(T0 arg0) { InvokePersistent(new object[] { arg0 }); foreach (var l in listeners.ToArray()) l(arg0); }
     }
 }

@@ -67,7 +67,6 @@ namespace UnityEngine.StandIn
         public static TextWriter LogOutput { get => Debug.writer ?? Console.Error; set => Debug.writer = value; }
 
         public static void SetDataPath(string path) { Application.dataDir = path; PlayerPrefs.Reload(); }
-        public static void ReloadPlayerPrefs() => PlayerPrefs.Reload();
         public static void SetScreen(int width, int height) { Screen.w = width; Screen.h = height; }
         public static void PressKey(KeyCode key) => Input.Press(key);
         public static void SetMousePosition(Vector3 position) => Input.mousePosition = position;

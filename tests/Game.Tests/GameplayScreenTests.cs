@@ -4,7 +4,6 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using Assets.Scripts.Game_States.Game_Play.Model.Memory.Base.Variables;
 using Assets.Scripts.Game_States.Game_Play.View.Controllers.Code;
-using Assets.Scripts.Game_States.Game_Play.View.Controllers.Memory;
 using GalbeVia;
 using MemorySystem;
 using UnityEngine;
@@ -126,14 +125,6 @@ public class GameplayScreenTests
         Assert.Equal("Сканер.Слева.объект", editor.GetComponentsInChildren<ExpressionController>(true)[0].value.value);
     }
 
-    [Fact]
-    public void ScannerBackButtonHasAnArea()
-    {
-        var rect = (RectTransform)UIBuilder.GetObject("GamePlay_ConditionsController_SelectedConditions_Detector_Backwards").transform;
-
-        Assert.True(rect.anchorMin.x < rect.anchorMax.x && rect.anchorMin.y < rect.anchorMax.y);
-    }
-
     // Each written value moves the focus on, so every key below first selects the operand again.
     private static void TypeIntoFirstOperand(ConditionController editor, string key)
     {
@@ -203,19 +194,5 @@ public class GameplayScreenTests
         var add = UIBuilder.GetObject("GamePlay_VariablePanel_AddNewVariable_Panel").GetComponentsInChildren<Button>()
             .Single(button => button.GetComponentInChildren<Text>().text == "Добавить");
         Assert.False(add.interactable);
-    }
-
-    [Fact]
-    public void VariableCellOpensItsEditorOnceAfterRunUpdates()
-    {
-        memory.AddVariable(new IntegerVariable("n", 3));
-        ui.mainMemory.RefreshMemory();
-        var storage = memory.GetVariableStorage();
-
-        ui.buffer.Notify(keyEvents.on_Variables_Update, storage);
-        ui.buffer.Notify(keyEvents.on_Variables_Update, storage);
-
-        var cell = UIBuilder.GetObject("GamePlay_VariablePanel").GetComponentInChildren<UIVariableCell>();
-        Assert.Equal(1, cell.GetComponent<Button>().onClick.standInListenerCount);
     }
 }

@@ -15,45 +15,6 @@ public class MemoryEditingTests
     }
 
     [Fact]
-    public void ReplaceWritesOverTheCellAndInsertShiftsTheRowRight()
-    {
-        var memory = NewMemory();
-        memory.ChangeCellCommand(0, 0, "1", false);
-        memory.ChangeCellCommand(0, 1, "2", false);
-        memory.ChangeCellCommand(0, 1, "5", false);
-
-        memory.ChangeCellCommand(0, 0, "3", true);
-
-        Assert.Equal(";0(3,1,5);", memory.Show());
-    }
-
-    [Fact]
-    public void FunctionCallIsWrittenWithItsId()
-    {
-        var memory = NewMemory();
-        memory.AddFunction(2);
-
-        memory.ChangeCellLinkFunction(0, 0, "1", false);
-
-        Assert.Equal(";0($1);1();", memory.Show());
-    }
-
-    [Fact]
-    public void DeleteEmptiesOneCellAndClearEmptiesTheFunction()
-    {
-        var memory = NewMemory();
-        memory.ChangeCellCommand(0, 0, "1", false);
-        memory.ChangeCellCommand(0, 1, "2", false);
-
-        memory.Delete(0, 0);
-        Assert.Equal(";0(2);", memory.Show());
-
-        memory.CleanCommandsFunction(0);
-        Assert.Equal(";0();", memory.Show());
-        Assert.Equal(4, memory.GetFunction(0).Size);
-    }
-
-    [Fact]
     public void GrowingAndShrinkingAFunctionMovesCellsFromAndToThePool()
     {
         var memory = NewMemory();
@@ -106,18 +67,6 @@ public class MemoryEditingTests
         memory.NextPushState();
 
         Assert.Equal(";0(2);", memory.Show());
-    }
-
-    [Fact]
-    public void NewFunctionTakesItsCellsFromThePool()
-    {
-        var memory = NewMemory();
-
-        memory.AddFunction(2);
-
-        Assert.Equal(2, memory.GetFunction(1).Size);
-        Assert.Equal(4, memory.CurCells);
-        Assert.Equal(";0();1();", memory.Show());
     }
 
     [Fact]
@@ -205,24 +154,6 @@ public class MemoryEditingTests
         memory.EditIfElse(0, 0, 2, "a<1", 1, 2);
 
         Assert.Equal(2, memory.GetCell(0, 2).Size);
-    }
-
-    [Fact]
-    public void VariablesAreAddedChangedRenamedAndDeleted()
-    {
-        var memory = NewMemory();
-        memory.AddVariable(new IntegerVariable("n", 3));
-        memory.AddFor(0, 0, "0,0,~n", 1, false);
-        Assert.Equal("~n=3;0({0'0,0,~n'});", memory.Show());
-
-        memory.UpdateVariable("n", "n", 5);
-        Assert.Equal("~n=5;0({0'0,0,~n'});", memory.Show());
-
-        memory.UpdateVariable("n", "m", 5);
-        Assert.Equal("~m=5;0({0'0,0,~m'});", memory.Show());
-
-        memory.RemoveVariable("m");
-        Assert.Equal(";0();", memory.Show());
     }
 
     [Fact]

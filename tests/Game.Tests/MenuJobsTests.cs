@@ -89,6 +89,18 @@ public class MenuJobsTests : IDisposable
     }
 
     [Fact]
+    public void NoServerShowsTheNoConnectionNotice()
+    {
+        StartOnline();
+        server.Stop();
+
+        LogIn("pupil", "pupil123");
+
+        Assert.True(Shows(Notice("Интернет соединение отсутствует или разорвано")));
+        Assert.Equal(gameState.MainMenu, GameManager.CurrentGameState);
+    }
+
+    [Fact]
     public void EmptyFieldsShowTheNoticeAndConnectNowhere()
     {
         TestHost.StartGame();

@@ -25,25 +25,23 @@ public static class TestHost
 
     /// <summary>
     /// Starts the game as the host does (FirstScene, which loads mainScene) and runs frames until the main menu is
-    /// shown. Frames are not paced in real time unless pace is given (network tests need it). prepare gets the new data
-    /// folder before the first frame (files the game reads as it starts).
+    /// shown. Frames are not paced in real time.
     /// </summary>
-    public static string StartGame(float pace = 0, Action<string> prepare = null)
+    public static string StartGame()
     {
         string path = NewDataPath();
-        prepare?.Invoke(path);
-        StartGameIn(path, pace);
+        StartGameIn(path);
         return path;
     }
 
     /// <summary>
     /// The same start on a data folder that a test has prepared, or that the game used before (its next start).
     /// </summary>
-    public static void StartGameIn(string path, float pace = 0)
+    public static void StartGameIn(string path)
     {
         StandInPlayer.SetDataPath(path);
         StandInPlayer.Reset();
-        StandInPlayer.Pace = pace;
+        StandInPlayer.Pace = 0;
         Scenes.Register();
         SceneManager.LoadScene("FirstScene");
         Assert.True(RunUntil(MainMenuShown, 10), "the main menu was not reached");
