@@ -89,9 +89,8 @@ namespace UnityEngine
 
     public static class Screen
     {
-        internal static int w = 1920, h = 1080;
-        public static int width => w;
-        public static int height => h;
+        public static int width => 1920;
+        public static int height => 1080;
         public static float dpi => 96f;
     }
 
@@ -189,12 +188,11 @@ namespace UnityEngine
     public static class Debug
     {
         static readonly object gate = new object();
-        internal static TextWriter writer;   // null: Console.Error
         internal static readonly List<string> errors = new List<string>();
 
         internal static void Write(string line)
         {
-            lock (gate) { (writer ?? Console.Error).WriteLine(line); (writer ?? Console.Error).Flush(); }
+            lock (gate) { Console.Error.WriteLine(line); Console.Error.Flush(); }
         }
         static void Record(string line) { lock (errors) errors.Add(line); Write(line); }
 

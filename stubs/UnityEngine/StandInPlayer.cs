@@ -60,16 +60,11 @@ namespace UnityEngine.StandIn
 
         public static float Step { get => Time.step; set => Time.fixedDeltaTime = value; }
         public static string ResourcesRoot { get => Resources.Root; set => Resources.Root = value; }
-        public static string DataPath => Application.DataDir();
         public static bool QuitRequested => Application.quitRequested;
         public static IReadOnlyList<string> LoggedErrors { get { lock (Debug.errors) return Debug.errors.ToArray(); } }
-        // Where Debug.Log* and the stand-in's own notes go (default: standard error).
-        public static TextWriter LogOutput { get => Debug.writer ?? Console.Error; set => Debug.writer = value; }
 
         public static void SetDataPath(string path) { Application.dataDir = path; PlayerPrefs.Reload(); }
-        public static void SetScreen(int width, int height) { Screen.w = width; Screen.h = height; }
         public static void PressKey(KeyCode key) => Input.Press(key);
-        public static void SetMousePosition(Vector3 position) => Input.mousePosition = position;
         public static void ClearLoggedErrors() { lock (Debug.errors) Debug.errors.Clear(); }
 
         public static void RegisterScene(string name, Action build)
@@ -320,7 +315,6 @@ namespace UnityEngine.StandIn
             return true;
         }
 
-        public static bool Send(string name, string method, string arg) => Send(name, method, arg, null);
         static bool Send(string name, string method, string arg, TextWriter output)
         {
             var go = Target(name, output);
