@@ -34,6 +34,9 @@ public class InterpreterTests
     {
         Assert.Equal(new List<Commands> { GalbeVia.Commands.cmdMoveForward, GalbeVia.Commands.cmdMoveForward, GalbeVia.Commands.cmdMoveForward, GalbeVia.Commands.cmdTurnLeft, GalbeVia.Commands.cmdNone },
             Commands("~n=3;1({0?0,0,~n'1},2)", 5));
+        // A loop from 3 to a variable end of 1 runs no pass and goes on after its body.
+        Assert.Equal(new List<Commands> { GalbeVia.Commands.cmdTurnLeft, GalbeVia.Commands.cmdTurnRight, GalbeVia.Commands.cmdNone },
+            Commands("~n=1;1({0'0,3,~n'1},2,3)", 3));
     }
 
     [Fact]

@@ -93,8 +93,8 @@ namespace Assets.Scripts.Game_States.Game_Play.Model.Memory.Carriage
 
 		public override bool IsJump()
 		{
-			// True only when the iterator is exactly one past the end value.
-			PopValue = (_varIteraror.Value == _endValue.Value + 1);
+			// True only when the iterator has reached the exclusive end value.
+			PopValue = (_varIteraror.Value >= _endValue.Value);
 			return !PopValue;
 		}
 
