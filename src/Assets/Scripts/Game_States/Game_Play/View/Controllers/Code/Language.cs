@@ -330,7 +330,7 @@ namespace Assets.Scripts.Game_States.Game_Play.View.Controllers.Code
                     }
                 }
 
-                if (i - 1 >= 0 && tokens[i].Length + tokens[i - 1].Length <= Language.MaxStringLength)
+                if (i - 1 >= 0 && i < tokens.Count && tokens[i].Length + tokens[i - 1].Length <= Language.MaxStringLength)
                 {
                     tokens[i - 1] += tokens[i];
                     tokens.RemoveAt(i);
@@ -347,9 +347,9 @@ namespace Assets.Scripts.Game_States.Game_Play.View.Controllers.Code
                     continue;
                 }
 
-                string s = tokens[i];
+                string s = string.Empty;
                 AddTabulations(ref s, level);
-                output += $"{s}\n";
+                output += $"{s}{tokens[i]}\n";
             }
             return output;
         }
