@@ -30,6 +30,8 @@ namespace Assets.Scripts.Game_States.Game_Play.View.Controllers.Code
         public virtual string Print(string rootStr, int level = 0)
         {
             rootStr += "\n";
+            rootStr += Body();
+            rootStr += "\n";
             rootStr += OpenBracket();
             if (_methods != null && _methods.Count != 0)
             {
