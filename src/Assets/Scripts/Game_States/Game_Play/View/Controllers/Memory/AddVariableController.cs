@@ -136,6 +136,7 @@ namespace Assets.Scripts.Game_States.Game_Play.View.Controllers.Memory
                 _valueInput.text = "0";
                 if (_nameInput.text.Length != 0)
                     SetButtonInteractible(true);
+                return;
             }
 
             int value = 0;
