@@ -331,6 +331,9 @@ public class ServerJobsTests : IDisposable
         Assert.True(WaitFor(() => Text("gameplay_CertificateWindow_newPromocode") == "CHAMP-PROMO"));
         TestHost.Run("click gameplay_url_button");
         Assert.Equal(new[] { "http://contest.example/promo" }, StandInPlayer.OpenedUrls);
+        // The site button stands above the back button, not over it.
+        Assert.True(StandInPlayer.FindActive("gameplay_url_button_frame").GetComponent<RectTransform>().anchorMin.y
+            >= StandInPlayer.FindActive("gameplay_CertificateWindow_button_frame").GetComponent<RectTransform>().anchorMax.y);
 
         // The next log-in has no promo code but its own.
         TestHost.Run("click GamePlay_ExitMainMenu", "click GamePlay_ShowMessage_ButtonYes");

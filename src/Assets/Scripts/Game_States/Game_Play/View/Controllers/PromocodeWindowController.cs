@@ -56,9 +56,9 @@ namespace Assets.Scripts.Game_States.Game_Play.View.Controllers
             GameObject frameToButton = uiBuilder.DrawImage(0.25f, 0.03f, 0.75f, 0.13f,
                 UIBuilder.getSpriteByName("Frame_buttons"),
                 certificateMessageWindowPanel, Color.white, false, "gameplay_CertificateWindow_button_frame", true);
-            // Same rectangle as frameToButton, so the site button and the back button sit in one
-            // place, one over the other.
-            GameObject frameToUrl = uiBuilder.DrawImage(0.25f, 0.03f, 0.75f, 0.13f,
+            // Placed just above frameToButton, so the site button and the back button do not
+            // overlap.
+            GameObject frameToUrl = uiBuilder.DrawImage(0.25f, 0.16f, 0.75f, 0.26f,
                 UIBuilder.getSpriteByName("Frame_buttons"),
                 certificateMessageWindowPanel, Color.white, false, "gameplay_url_button_frame", true);
             GameObject certificateBackButton = uiBuilder.DrawButton(0, 0, 1, 1,
