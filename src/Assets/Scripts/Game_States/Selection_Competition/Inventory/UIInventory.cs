@@ -111,8 +111,8 @@ namespace Assets.Scripts.Game_States.Selection_Competition.Inventory
 
             var partsPanel = _uiBuilder.DrawPanel(0.52f, 0.3f, 0.98f, 0.78f, panel, panel.name + "_Parts_Panel");
             var parts = _uiBuilder.DrawText(0.52f, 0.02f, 0.98f, 0.5f,
-            string.Empty, panel, panel.name + "_Parts_Text", new Color(0.89f, 0.89f, 0.89f), 
-                FontStyle.Normal, null, 21, TextAnchor.UpperLeft, false);
+            string.Empty, panel, "Untagged", new Color(0.89f, 0.89f, 0.89f), 
+                FontStyle.Normal, panel.name + "_Parts_Text", 21, TextAnchor.UpperLeft, false);
 
             var lg = partsPanel.AddComponent<GridLayoutGroup>();
             // The size is read right after the panel is created, so it reflects the layout at that
