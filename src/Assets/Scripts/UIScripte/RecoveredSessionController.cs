@@ -16,6 +16,13 @@ namespace Assets.Scripts.UIScripte
         {
             _panelWidth = width;
             _panelHeight = height;
+            foreach (Transform child in transform)
+            {
+                var layoutEl = child.GetComponent<LayoutElement>();
+                if (layoutEl == null) continue;
+                layoutEl.preferredHeight = height;
+                layoutEl.preferredWidth = width;
+            }
         }
 
         private void Awake()
