@@ -134,6 +134,7 @@ namespace Assets.Scripts.UIScripte.ServerMessages
         {
             currentPB = progressBar;
             GOanimation.Play("qmAppearance");
+            _isHidden = false;
             isActive = true;
         }
 
