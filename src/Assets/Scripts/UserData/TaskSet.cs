@@ -57,7 +57,7 @@ namespace Assets.Scripts.UserData
         }
         public void Clear()
         {
-            _taskMap.Clear();
+            GetTaskDictionary().Clear();
             _taskOrder.Clear();
             _taskCount = 0;
         }
@@ -86,12 +86,12 @@ namespace Assets.Scripts.UserData
 
         public bool Contains(int taskId)
         {
-            return _taskMap.ContainsKey(taskId);
+            return GetTaskDictionary().ContainsKey(taskId);
         }
 
         public Task GetTask(int id)
         {
-            return !_taskMap.ContainsKey(id) ? null : _taskMap[id];
+            return !GetTaskDictionary().ContainsKey(id) ? null : _taskMap[id];
         }
         public Dictionary<int,Task> GetTaskDictionary()
         {
@@ -129,7 +129,7 @@ namespace Assets.Scripts.UserData
 
         public int GetNextTaskID(int taskId)
         {
-            if (!_taskMap.ContainsKey(taskId))
+            if (!GetTaskDictionary().ContainsKey(taskId))
             {
                 return -1;
             }
@@ -148,7 +148,7 @@ namespace Assets.Scripts.UserData
 
         public Task GetNextTask(int taskId)
         {
-            if (!_taskMap.ContainsKey(taskId))
+            if (!GetTaskDictionary().ContainsKey(taskId))
             {
                 return null;
             }
@@ -170,7 +170,7 @@ namespace Assets.Scripts.UserData
 
         public bool SetActive(int taskId, bool activeness = true)
         {
-            if (_taskMap.ContainsKey(taskId))
+            if (GetTaskDictionary().ContainsKey(taskId))
             {
                 _taskMap[taskId].active = activeness;
                 return true;
@@ -216,7 +216,7 @@ namespace Assets.Scripts.UserData
             int exceptInd = -1;
             if (except != -1)
             {
-                exceptInd = _taskOrder.IndexOf(_taskMap[except]);
+                exceptInd = _taskOrder.IndexOf(GetTaskDictionary()[except]);
             }
             for (var i = 0; i < _taskCount; i++)
             {
