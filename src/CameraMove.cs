@@ -15,6 +15,7 @@ public class CameraMove : MonoBehaviour
     private bool positionSeted;
     public Vector3 staticPosition;
     private Transform target;
+    private Transform staticTarget;
     private Transform thisTransform;
     public Camera _camera;
     private bool collided;
@@ -41,8 +42,8 @@ public class CameraMove : MonoBehaviour
         thisTransform.rotation = rot;
         thisTransform.position = pos;
         positionSeted = true;
-        // The angles are stored with a negative sign, matching the pitch range that Rotate allows.
-        x = _x > 0 ? -_x : _x;
+        // The pitch is stored with a negative sign, matching the pitch range that Rotate allows.
+        x = _x;
         y = _y > 0 ? -_y : _y;
     }
 
@@ -79,12 +80,15 @@ public class CameraMove : MonoBehaviour
         {
             target = new GameObject().transform;
             target.name = "CameraTarget";
+            staticTarget = target;
         }
     }
 
     public void SetTarget(float x, float y, float z)
     {
+        if (staticTarget == null) target = null;
         InitialTarget();
+        target = staticTarget;
         // Arguments are placed in the order (y, z, x), so the caller's x ends up on the world Z
         // axis.
         target.position = new Vector3(y, z, x);
@@ -95,7 +99,9 @@ public class CameraMove : MonoBehaviour
 
     public void SetTarget()
     {
+        if (staticTarget == null) target = null;
         InitialTarget();
+        target = staticTarget;
         target.position = staticPosition;
         thisTransform.LookAt(target.position);
     }

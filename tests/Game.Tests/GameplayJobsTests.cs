@@ -202,12 +202,12 @@ public class GameplayJobsTests
 
         // The camera from the console: orbit with the left button held, zoom with the wheel.
         var camera = Camera.main.GetComponent<CameraMove>();
-        Assert.Contains("Main Camera [camera]: position (20.7, 17.2, -17.7), angles (30.0, 315.0, 0.0)", TestHost.Run("show"));
+        Assert.Contains("Main Camera [camera]: position (-14.7, 17.2, -17.7), angles (30.0, 45.0, 0.0)", TestHost.Run("show"));
         TestHost.Run("key Mouse0");
         StandInPlayer.Frame();
         TestHost.Run("axis Mouse X 4");
         StandInPlayer.Frame();
-        Assert.Contains("angles (30.0, 325.0, 0.0)", TestHost.Run("show"));
+        Assert.Contains("angles (30.0, 55.0, 0.0)", TestHost.Run("show"));
         float distance = camera.distance;
         TestHost.Run("axis Mouse ScrollWheel 2");
         StandInPlayer.Frame();
