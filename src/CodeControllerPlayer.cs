@@ -95,6 +95,7 @@ public class CodeControllerPlayer : MonoBehaviour
 
             // Pool slot i is key i in lines, since both are filled in the same order.
             AddLine(_linePool[i], codeLines[i] );
+            lines[i] = _linePool[i];
         }
 
         //CPU OPTIMIZATION
@@ -104,6 +105,7 @@ public class CodeControllerPlayer : MonoBehaviour
             for (int i = count; i < _linePool.Count; i++)
             {
                 _linePool[i].SetLine(emptyLine);
+                lines[i] = _linePool[i];
             }
         }
     }
