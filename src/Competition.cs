@@ -92,15 +92,13 @@ public class Competition
     }
     public int GetSolvedCount()
     {
-        // Returns the stored count from before the refresh. The value recounted from taskSet is
-        // returned on the next call.
-        var i = solvedCount;
+        // Recounts from taskSet when it is loaded and returns the refreshed stored count.
         if (taskSet != null)
         {
             solvedCount = taskSet.GetSolvedCount();
         }
 
-        return i;
+        return solvedCount;
     }
 
     public int GetTaskCount()

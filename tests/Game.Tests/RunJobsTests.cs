@@ -254,6 +254,9 @@ public class RunJobsTests : IDisposable
 
         Assert.Equal(1, GameManager.UserDataRepository.GetCurrentCompetition().GetTaskById(101).GetDegreeOfSuccess());
         Assert.Contains("SelectionLevel_Level_Name: Шаг вперёд\nSelectionLevel_Level_State: Решено\n", Show());
+        // The competition's card counts the solved level at once.
+        Do("click SelectionLevel_Button_PrevState", "wait 1");
+        Assert.Contains("SelectionCompetetion_ScrollView_Element_CountLevels_Online: 1 / 5\n", Show());
         Assert.Empty(StandInPlayer.LoggedErrors);
     }
 
