@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using GalbeVia;
 using UnityEngine;
 using Console = System.Console;
@@ -22,6 +23,7 @@ public static class CompressorString
         
         //Load dictionary from File.json
         LoadDictionary();
+        counter = dict.Count;
     }
 
     //load dictionary from resources
@@ -54,7 +56,7 @@ public static class CompressorString
     //uncompress string by dict
     public static string DeCompressString(string str)
     {
-        foreach(KeyValuePair<string,string> words in dict)
+        foreach(KeyValuePair<string,string> words in dict.Reverse())
         {
             str = str.Replace(words.Value, words.Key);
         }
