@@ -120,8 +120,8 @@ namespace Constructor
            
             drawingObject.SetPosition(StartPosition);
             drawingObject.nameObject = drawingObject.GetNewName("Teleport");
-            // New teleports start with an empty link, not "Пусто", so IsFull does not flag them.
-            drawingObject.associatedObjectName = string.Empty;
+            // New teleports start with the "Пусто" link, so IsFull flags them until a link is chosen.
+            drawingObject.associatedObjectName = "Пусто";
 
             drawingObject.SetName(drawingObject.nameObject);
             // Every created teleport takes the next color, including clones and loaded ones.
