@@ -29,6 +29,7 @@ namespace Constructor
 		public static Turret Initial(GameObject parent, Vector3 StartPosition, TTurret model = null)
 		{
 			GameObject human = new GameObject();
+			human.transform.SetParent(parent != null ? parent.transform : null);
 			Quaternion rotation = Quaternion.Euler(0, 0, 0);
 
 			// The prefab is parented under an empty holder that becomes mainObject. Rotation is
