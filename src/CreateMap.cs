@@ -142,6 +142,7 @@ public class CreateMap : MonoBehaviour
                 countPicker += 1;
                 READYOBJECT.name = "Picker_" + countPicker;
                 (CurObject as TPlayer).GA = READYOBJECT.GetComponent<GPiker>();
+                result = READYOBJECT.GetComponent<GPiker>();
                 break;
 
             case TypeGameObject.tgoEnergyBot:
@@ -167,6 +168,7 @@ public class CreateMap : MonoBehaviour
                     GameObject;
                 countEnergyBot += 1;
                 (CurObject as TEnergyBot).GA = READYOBJECT.GetComponent<GEnergyBot>();
+                result = READYOBJECT.GetComponent<GEnergyBot>();
                 READYOBJECT.name = "EnergyBot" + countEnergyBot;
                 break;
 
@@ -192,6 +194,7 @@ public class CreateMap : MonoBehaviour
                     Quaternion.Euler(0, rotate_, 0)) as GameObject;
                 countScout += 1;
                 (CurObject as TScout).GA = READYOBJECT.GetComponent<GScout>();
+                result = READYOBJECT.GetComponent<GScout>();
                 READYOBJECT.name = "Scout" + countScout;
                 break;
 
@@ -203,6 +206,7 @@ public class CreateMap : MonoBehaviour
 
                 countSwitch += 1;
                 (CurObject as TSWitch).GA = READYOBJECT.GetComponent<GSwitch>();
+                result = READYOBJECT.GetComponent<GSwitch>();
                 READYOBJECT.name = "Switch" + countSwitch;
                 break;
 
@@ -214,6 +218,7 @@ public class CreateMap : MonoBehaviour
 
                 countResources += 1;
                 (CurObject as TResource).GA = READYOBJECT.GetComponent<GResource>();
+                result = READYOBJECT.GetComponent<GResource>();
                 READYOBJECT.name = "Resources" + countResources;
                 break;
 
@@ -224,6 +229,7 @@ public class CreateMap : MonoBehaviour
 
                 countBarrier += 1;
                 (CurObject as TBarrier).GA = READYOBJECT.GetComponent<GBarrier>();
+                result = READYOBJECT.GetComponent<GBarrier>();
                 READYOBJECT.name = "Barrier" + countBarrier;
                 break;
 
@@ -234,6 +240,7 @@ public class CreateMap : MonoBehaviour
                     GameObject;
                 countTeleporter += 1;
                 (CurObject as TTeleport).GA = READYOBJECT.GetComponent<GTeleport>();
+                result = READYOBJECT.GetComponent<GTeleport>();
                 READYOBJECT.name = "Teleport" + countTeleporter;
                 break;
 
@@ -262,6 +269,7 @@ public class CreateMap : MonoBehaviour
                     GameObject;
                 countTurret += 1;
                 (CurObject as TTurret).GA = READYOBJECT.GetComponent<GTurret>();
+                result = READYOBJECT.GetComponent<GTurret>();
                 READYOBJECT.name = "Turret" + countTurret;
                 break;
 
@@ -272,6 +280,7 @@ public class CreateMap : MonoBehaviour
                     GameObject;
                 countLamp += 1;
                 (CurObject as TLamp).GA = READYOBJECT.GetComponent<GLamp>();
+                result = READYOBJECT.GetComponent<GLamp>();
                 READYOBJECT.name = "Lamp" + countLamp;
                 break;
         }
