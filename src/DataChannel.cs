@@ -142,6 +142,8 @@ public class DataChannel
     {
         GalbeVia.NetworkManager.IsNoConnectionNotified = false;
 
+        dataAuthorization = new UserData.DataAuthorization(promocode, string.Empty);
+
         UIGlobal.SetActiveLoadWindow(true);
         UIGlobal.SetTextLoadWindow("Соединение с сервером...");
 
@@ -275,7 +277,7 @@ public class DataChannel
         }
         catch (Exception)
         {
-            
+            UIGlobal.SetActiveLoadWindow(false, 0.7f, true);
         }
     }
 
