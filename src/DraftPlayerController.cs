@@ -225,6 +225,7 @@ public class DraftPlayerController : MonoBehaviour {
 
         List<CommandORConstruction> listCommands = new List<CommandORConstruction>();
 
+        selectedCommands.Sort((a, b) => a.id.CompareTo(b.id));
         foreach (var item in selectedCommands) {
             listCommands.Add(item.model.command);
         }
@@ -257,6 +258,7 @@ public class DraftPlayerController : MonoBehaviour {
                 j++;
                 lastNodeLvl.Add(command);
             } else {
+                i -= j;
                 j = 0;
                 lastNodeLvl.Clear();
             }
