@@ -25,10 +25,9 @@ public class FirstSceneLoad : MonoBehaviour
     {
         instance = this;
         Application.targetFrameRate = 30;
-        // Coroutines started by name with an argument are supposed to take one parameter; these
-        // methods take none and return void.
-        StartCoroutine("FirstStep", 0.5f);
-        StartCoroutine("StartLoad", 1.2f);
+        // Methods invoked by name after a delay; these take no parameters and return void.
+        Invoke("FirstStep", 0.5f);
+        Invoke("StartLoad", 1.2f);
     }
     /// <summary>
     /// instance is set in Start, so calls made earlier throw; textInfo must be assigned, while
