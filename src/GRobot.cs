@@ -24,7 +24,7 @@ public class GRobot : GOAdapter
     }
 
     [SerializeField]
-    private readonly List<Module> modulesList = new List<Module>();
+    private List<Module> modulesList = new List<Module>();
 
     [SerializeField]
     public Dictionary<int, GameObject> Modules = new Dictionary<int, GameObject>();
