@@ -163,12 +163,12 @@ public class GSwitch : GOAdapter
 		// Turrets always use one fixed texture whatever the action; every other type loads
 		// "StaticObjectMat" followed by the integer type and then the integer action, so type 3
 		// with action 1 loads "StaticObjectMat31". If no such resource exists, the cast yields
-		// null and the material loses its texture. The material is shared, so the change reaches
-		// every renderer using it.
+		// null and the material loses its texture. The change reaches only this switch's own
+		// material instance.
 		if (tg == TypeGameObject.tgoTurret)
-			GetComponent<MeshRenderer> ().sharedMaterial.mainTexture =  (Resources.Load("StaticObjectMat92") as Texture2D);
+			GetComponent<MeshRenderer> ().material.mainTexture =  (Resources.Load("StaticObjectMat92") as Texture2D);
 		else
-			GetComponent<MeshRenderer> ().sharedMaterial.mainTexture =  (Resources.Load("StaticObjectMat" + (int)tg + (int)act) as Texture2D);
+			GetComponent<MeshRenderer> ().material.mainTexture =  (Resources.Load("StaticObjectMat" + (int)tg + (int)act) as Texture2D);
 	}
 
 	/// <summary>
