@@ -183,9 +183,9 @@ namespace GalbeVia
                 temp = string.Empty;
                 var index = key;
                 // Loops until some bucket down to the lowest key yields a word. If every lower
-                // bucket is empty, the index drops below 1 and the dictionary lookup throws
-                // KeyNotFoundException.
-                while (temp == string.Empty)
+                // bucket is empty, the loop stops once the index leaves the keys and that decoy
+                // is left out.
+                while (temp == string.Empty && AllWords.ContainsKey(index))
                 {
                     temp = string.Empty;
                     if (AllWords[index].Count != 0)
@@ -194,7 +194,7 @@ namespace GalbeVia
                     }
                     index--;
                 }
-                list.Add(temp);
+                if (temp != string.Empty) list.Add(temp);
             }
             return list;
         }
