@@ -70,8 +70,9 @@ namespace GalbeVia.Net.Data
             {
                 Parse();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                _log.Error("Failed to parse packet: " + ex);
             }
         }
 
