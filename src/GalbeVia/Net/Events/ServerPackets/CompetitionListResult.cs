@@ -54,7 +54,7 @@ namespace GalbeVia.Net.Events.ServerPackets
                     string envyString = "";
                     if (pv.ContainsKey("environment"))
                     {
-                        envyString = pv["requireRobots"].GetString().Trim();
+                        envyString = pv["environment"].GetString().Trim();
                     }
 
                     var comp = new Competition(
