@@ -165,7 +165,11 @@ namespace GalbeVia
         {
             if (_instance == null)
             {
-                _instance = new NetworkManager();
+                _instance = FindObjectOfType<NetworkManager>();
+                if (_instance == null)
+                {
+                    _instance = new GameObject("NetworkManager").AddComponent<NetworkManager>();
+                }
             }
 
             return _instance;
@@ -241,7 +245,7 @@ namespace GalbeVia
 
         public static DateTime GetServerDateTime()
         {
-            return new DateTime(DateTime.Now.Ticks - GetInstance().ServerTimeDifference);
+            return DateTime.Now.AddSeconds(GetInstance().ServerTimeDifference);
         }
 
         private void SendPing()

@@ -2,6 +2,7 @@
 // components made with `new`, Instantiate, Destroy, DontDestroyOnLoad; ScriptableObject.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -62,6 +63,11 @@ namespace UnityEngine
         }
         public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Life.DestroyNow(obj); }
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => DestroyImmediate(obj);
+
+        // The first active scene component of that type, or null.
+        public static T FindObjectOfType<T>() where T : Object =>
+            GameObject.live.ToArray().Where(g => !g.destroyed && g.activeInHierarchy)
+                .SelectMany(g => g.comps.OfType<T>()).FirstOrDefault(c => !IsNull(c));
 
         public static void DontDestroyOnLoad(Object target)
         {
