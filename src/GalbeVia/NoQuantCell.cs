@@ -1,6 +1,7 @@
 using Assets.Scripts.Game_States.Game_Play.Model.Memory.Base;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace GalbeVia
 {
@@ -71,8 +72,12 @@ namespace GalbeVia
 			foreach (string text2 in array3)
 			{
 				if (text2 == string.Empty)
+				{
+					num++;
 					continue;
-				if (text2.IndexOf('.') != -1)
+				}
+				double number;
+				if (text2.IndexOf('.') != -1 && !double.TryParse(text2, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
 				{
 					array2 = text2.Split(".".ToCharArray(), 3);
 					Dictionary<string, string> arrayResult = null;
