@@ -72,9 +72,9 @@ public class GameManager : MonoBehaviour
         // Closed only once the main menu has been shown.
         FirstSceneLoad.Close();
 
-        // This is the Buffer created in InitialGameManager, a different object from GlobalBuffer,
-        // which returns DataChannel.Buffer.
-        gloabalBuffer.Subscribe(keyEvents.on_ResetToMainMenu, new MethodContainer(ResetToMainMenu));
+        // This is GlobalBuffer, which returns DataChannel.Buffer, not the Buffer created in
+        // InitialGameManager.
+        GlobalBuffer.Subscribe(keyEvents.on_ResetToMainMenu, new MethodContainer(ResetToMainMenu));
     }
 
     public void LoadConstructLevel()
