@@ -196,25 +196,26 @@ public class PopUpWindow: UIController
 
         float minXFinal, maxXFinal, minYFinal, maxYFinal, yCurrent, xCurrent;
 
-        if (minX > (1-minY) && minX > maxX && minX > (1-maxY))
+        // The window goes to the side with the most room: left, below, right or above.
+        if (minX > minY && minX > (1-maxX) && minX > (1-maxY))
         {
             xCurrent = minX - 0.08f;
-            yCurrent = (maxY + maxX) / 2;
+            yCurrent = (maxY + minY) / 2;
         }
-        else if ((1-minY) > minX && (1-minY) > maxX && (1-minY) > (1-maxY))
+        else if (minY > minX && minY > (1-maxX) && minY > (1-maxY))
         {
-            xCurrent = minY + 0.08f;
-            yCurrent = (maxY + maxX)/2;
+            yCurrent = minY - 0.08f;
+            xCurrent = (maxX + minX)/2;
         }
-        else if(maxX > (1-maxY) && maxX > (1-minY) && maxX > minX)
+        else if((1-maxX) > (1-maxY) && (1-maxX) > minY && (1-maxX) > minX)
         {
-            yCurrent = maxX - 0.08f;
-            xCurrent = (minY + minX) / 2;
+            xCurrent = maxX + 0.08f;
+            yCurrent = (minY + maxY) / 2;
         }
         else
         {
             yCurrent = maxY+0.08f;
-            xCurrent = (minY + minX) / 2;
+            xCurrent = (maxX + minX) / 2;
         }
 
         UIBuilder.SetParamsElement(upWindowObject,
