@@ -241,9 +241,7 @@ public class PopupScript
                 uiAnimationPopup.InitialScale();
             }
 
-            // The serialised locationPointer is overwritten with N just before it is read, so
-            // every pointer built here uses the N layout.
-            locationPointer = LocationPointer.N;
+            // The pointer is placed according to the serialised locationPointer.
             if (typeExit == TypeExit.areaPointer)
             {
                 // Every case gives a 0.08 by 0.08 box. Edges marked as halfway use the midpoint
