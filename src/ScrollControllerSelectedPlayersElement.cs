@@ -157,30 +157,35 @@ using UnityEngine.UI;
             {
                 case TypeGameObject.tgoPicker:
                     Crystals_Background.SetActive(true);
+                    Crystals_Background_Prog.gameObject.SetActive(true);
                     Crystals_Image.SetActive(true);
                     Crystals_Value.SetActive(true);
                     Crystals_Value.AddComponent<SetValueParameter>().Initial(ref buffer, viewPlayer.id, keyEvents.on_GamePlay_View_SetValueParamsCrystals, Crystals_Background_Prog);
                     break;
                 case TypeGameObject.tgoEnergyBot:
                     Energy_Background.SetActive(true);
+                    Energy_Background_Prog.gameObject.SetActive(true);
                     Energy_Image.SetActive(true);
                     Energy_Value.SetActive(true);
                     Energy_Value.AddComponent<SetValueParameter>().Initial(ref buffer, viewPlayer.id, keyEvents.on_GamePlay_View_SetValueParamsBattery, Energy_Background_Prog);
                     break;
                 case TypeGameObject.tgoRepairer:
                     Repairs_Background.SetActive(true);
+                    Repairs_Background_Prog.gameObject.SetActive(true);
                     Repairs_Image.SetActive(true);
                     Repairs_Value.SetActive(true);
                     Repairs_Value.AddComponent<SetValueParameter>().Initial(ref buffer, viewPlayer.id, keyEvents.on_GamePlay_View_SetValueParamsRepairs, Repairs_Background_Prog);
                     break;
                 case TypeGameObject.tgoWarrior:
                     Ammo_Background.SetActive(true);
+                    Ammo_Background_Prog.gameObject.SetActive(true);
                     Ammo_Image.SetActive(true);
                     Ammo_Value.SetActive(true);
                     Ammo_Value.AddComponent<SetValueParameter>().Initial(ref buffer, viewPlayer.id, keyEvents.on_GamePlay_View_SetValueParamsAmmo, Ammo_Background_Prog);
                     break;
                 case TypeGameObject.tgoDefender:
                     Shield_Background.SetActive(true);
+                    Shield_Background_Gray.gameObject.SetActive(true);
                     Shield_Image.SetActive(true);
                     Shield_Value.SetActive(true);
                     // The defender binds the shield text to the blue filled child, named Gray, so

@@ -172,6 +172,8 @@ public class RunJobsTests : IDisposable
         shown = Show();
         Assert.Equal(new Position(1, 2, 1), Model("Picker").CurPosition);
         Assert.Contains("GamePlay_ScrollSelectedPlayers_Line_Crystals_Value:  2/\\n5", shown);
+        // The role bar shows its fill, not only its frame.
+        Assert.Equal(0.4f, StandInPlayer.FindActive("GamePlay_ScrollSelectedPlayers_Line_Crystals_Background_Prog").GetComponent<Image>().fillAmount, 3);
         // Picker: 10 - 1 (move) - 1 (pick) + 9 (recharged) - 4; the turret's shot took 10 HP.
         Assert.Contains("GamePlay_ScrollSelectedPlayers_Line_Charge_Value:  13/\\n20", shown);
         Assert.Contains("GamePlay_ScrollSelectedPlayers_Line_Hp_Value:  90/\\n100", shown);
