@@ -287,20 +287,23 @@ public class TTeleport : TGameObject
 	{
 		if (ActionObject == Actions.actSelect)
 		{
-			// Stepping the direction assumes a numeric value; with "random" stored in Direction,
-			// int.Parse throws here.
-			int drct = int.Parse(Properties["Direction"]);
-			drct += 1;
-			// Cycles through the destinations: with three names in MasNameTeleport, direction 2
-			// steps to 3 and wraps to 0.
-			if (drct == Properties["MasNameTeleport"].Split(',').Length)
-				drct = 0;
-			Properties["Direction"] = drct.ToString();
+			// Stepping the direction assumes a numeric value; a "random" teleport has no direction
+			// to step or show.
+			if (Properties["Direction"] != "random")
+			{
+				int drct = int.Parse(Properties["Direction"]);
+				drct += 1;
+				// Cycles through the destinations: with three names in MasNameTeleport, direction 2
+				// steps to 3 and wraps to 0.
+				if (drct == Properties["MasNameTeleport"].Split(',').Length)
+					drct = 0;
+				Properties["Direction"] = drct.ToString();
 
 
-			string Indx = GetIndexTeleport();
-			Position CurPos = ArrayObject[Indx].CurPosition;
-			Notify(TeleportKeyEvents.on_SetDirectionTeleport, CurPos);
+				string Indx = GetIndexTeleport();
+				Position CurPos = ArrayObject[Indx].CurPosition;
+				Notify(TeleportKeyEvents.on_SetDirectionTeleport, CurPos);
+			}
 		}
 		if (ActionObject == Actions.actUse)
 		{
