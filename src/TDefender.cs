@@ -99,9 +99,8 @@ public class TDefender : TPlayer
 		{
 			return GetEnergyCosts()[cmd];
 		}
-		// -1 marks a command with no configured cost. Since charge >= -1 usually holds, Do then
-		// subtracts -1, which adds one unit of charge.
-		return -1;
+		// A command with no configured cost costs nothing.
+		return 0;
 	}
 
     private void InitializationJSON()
@@ -374,7 +373,7 @@ public class TDefender : TPlayer
                 {
                     {"id", IndexObject},
                     {"value", Properties["Shield"].ToString()},
-                    {"max", GetEnergyCosts()[Commands.cmdShield].ToString()}
+                    {"max", (GetEnergyCosts().TryGetValue(Commands.cmdShield, out var maxShield) ? maxShield : 0).ToString()}
                 };
                 buffer.Notify(keyEvents.on_GamePlay_View_SetValueParamsShield, (object)dataShield);
                 // The shield case falls through to the generic defender event as well, unlike the

@@ -215,6 +215,14 @@ public class WorldTests
         Assert.False(run.Step());
         Assert.True(run.Step());
         Assert.Equal(new Position(1, 0, 1), run.Player("Defender").CurPosition);
+
+        // Without the shield command the level lists no shield cost; the defender still steps.
+        defender.StartProperties["AccessCommands"] = "1,2,3";
+        defender.StartProperties["CommandEnergyCosts"] = "1=1,2=1,3=1";
+        run = new LevelRun(LevelRun.Made(3, 1, new List<IVictoryCondition>(), defender));
+        run.Start("Defender", "1(1)");
+        Assert.False(run.Step());
+        Assert.Equal(new Position(1, 0, 1), run.Player("Defender").CurPosition);
     }
 
     // A picker at (0,1,1) facing east, three crystals at (1,1,1).
