@@ -23,8 +23,9 @@ public class OptionsLevel
 
 			// Копирование изменений в объект
 			this.changePropertyPlayers = new Dictionary<string, Dictionary<string, int>>();
-			// The parent's changePropertyPlayers must be non-null, while indexStartPosition may be
-			// null.
+			// An exit point that changes no player properties may have none; so may
+			// indexStartPosition.
+			if (parentObject.changePropertyPlayers != null)
 			foreach (var kvp in parentObject.changePropertyPlayers)
 			{
 				// Inner dictionaries are copied so edits to the copy do not reach the parent.

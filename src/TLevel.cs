@@ -264,7 +264,7 @@ public class TLevel
         // a first visit only the lower block runs.
         if (victoryStateLevel != null && prevStateLevel != null)
         {
-            if (victoryConditions!=null && victoryStateLevel.exitPoint!=null && victoryStateLevel.exitPoint.changePropertyPlayers != null)
+            if (victoryConditions!=null && victoryStateLevel.exitPoint!=null && victoryStateLevel.exitPoint.changePropertyPlayers != null && prevStateLevel.saveVictoryState != null && statePrevLevel?.saveVictoryState != null)
             {
                 foreach (KeyValuePair<string, Dictionary<string, int>> p in victoryStateLevel.exitPoint.changePropertyPlayers)
                 {
@@ -302,6 +302,7 @@ public class TLevel
         //Переносим данные на текущий уровень    
         if (statePrevLevel != null && statePrevLevel.exitPoint != null)
         {
+            if (statePrevLevel.exitPoint.changePropertyPlayers != null)
             foreach (KeyValuePair<string, Dictionary<string, int>> ent in statePrevLevel.exitPoint.changePropertyPlayers)
             {
                 string argIndexObject = ent.Key;
