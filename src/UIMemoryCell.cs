@@ -180,7 +180,11 @@ public class UIMemoryCell : MonoBehaviour
         IsTracking = false;
 
         if (isMaketBreakPoint)
-            SetMaketBreakPoint();
+        {
+            isMaketBreakPoint = false;
+            maketBreakPoint.SetActive(false);
+            ManagerBreakPointAndFastStart.currentCellBreakPoint = null;
+        }
 
         // Named after the function id and sibling index, e.g. "Cell 2_5", which makes cells easy
         // to find in the hierarchy.
