@@ -343,11 +343,18 @@ public class UIMemoryController : MonoBehaviour
                             panelMenagerController.gunModeReplaceConstruct = false;
                             cell.ChooseToGunMode();
                         }
+                        else
+                        {
+                            panelMenagerController.gunModeReplaceConstruct = false;
+                            panelMenagerController.gunModeActive = false;
+                            return;
+                        }
                     }
                     else
                     {
                         panelMenagerController.gunModeReplaceConstruct = false;
                         panelMenagerController.gunModeActive = false;
+                        return;
                     }
                 }
 
@@ -391,7 +398,16 @@ public class UIMemoryController : MonoBehaviour
                 }
             }
             else
-                cell.ChooseToGunMode();
+            {
+                // A target that became a construction header is no command cell: gun mode ends.
+                if (cell != null)
+                    cell.ChooseToGunMode();
+                else
+                {
+                    panelMenagerController.gunModeReplaceConstruct = false;
+                    panelMenagerController.gunModeActive = false;
+                }
+            }
         }
     }
 

@@ -74,6 +74,13 @@ public class GameplayJobsTests
         TestHost.Run("click GamePlay_SelectedCellInsertModeWindow_Insert_Panel", "click GamePlay_SelectedMemoryMode_Gun_Panel",
             "click Cell 1_1", "click Command_cmdJump", "click Command_cmdTurnLeft", "click Command_cmdMoveForward");
         Assert.Equal(";0($1);1(4,2,1);", Program);
+        // Past the last command gun mode is off: the next command goes nowhere.
+        TestHost.Run("click Command_cmdJump");
+        Assert.Equal(";0($1);1(4,2,1);", Program);
+        // Gun mode with replace: a construction put on the target ends it.
+        TestHost.Run("click GamePlay_SelectedCellInsertModeWindow_Replace_Panel", "click GamePlay_SelectedMemoryMode_Gun_Panel",
+            "click Cell 1_1", "click Construct__for", "click Принять", "click Command_cmdJump");
+        Assert.StartsWith(";0($1);1({", Program);
         Assert.Empty(StandInPlayer.LoggedErrors);
     }
 
