@@ -68,7 +68,7 @@ public class UIMemoryFunction : MonoBehaviour
         currentMaxIndex = 0;
 
         // Positive diff means too many cells, e.g. 8 present and 5 wanted gives 3 removals.
-        int diff = CountCells - newCountCells;
+        int diff = cells.Count - newCountCells;
         if (diff > 0)
         {
             for (int i = 0; i < diff; i++)
