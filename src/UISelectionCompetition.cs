@@ -149,7 +149,7 @@ public class UISelectionCompetition : MonoBehaviour, IView
             "SelectionCompetetion_Background_Message_Button_Cancel", 45,
             TextAnchor.MiddleCenter, new Color());
 
-        var buttonContinue = UIbuilder.DrawButton(0.046f, 0.009417438f, 0.246f, 0.1094174f,
+        var buttonContinue = UIbuilder.DrawButton(0.754f, 0.009417438f, 0.954f, 0.1094174f,
             UIBuilder.getSpriteByName("background_MainMenuButtons"), new Color(1f, 0.8f, 0.01f, 0.75f),
             Color.grey, "Продолжить", framePanelImage, FontStyle.Normal,
             "SelectionCompetetion_Background_Message_Button_Continue", 45,
@@ -292,7 +292,7 @@ public class UISelectionCompetition : MonoBehaviour, IView
                         // A failed download logs out, returns to the main menu and shows the
                         // no-connection popup. The loop still continues with the remaining
                         // competitions.
-                        if (www.isDone)
+                        if (string.IsNullOrEmpty(www.error))
                         {
                             www.LoadImageIntoTexture(texture);
                             var rec = new Rect(0, 0, texture.width, texture.height);

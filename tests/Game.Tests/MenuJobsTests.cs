@@ -176,6 +176,9 @@ public class MenuJobsTests : IDisposable
         TestHost.Run("click SelectionCompetetion_ScrollView_Element_Frame#2");
         Assert.Contains("SelectionCompetetion_Background_Message_Text: Для открытия остальных соревнований, "
             + "необходимо зарегистрироваться.\n", Show());
+        // Continue stands beside Cancel, not over it, so the message can be closed.
+        Assert.True(StandInPlayer.FindActive("SelectionCompetetion_Background_Message_Button_Cancel").GetComponent<RectTransform>().anchorMax.x
+            <= StandInPlayer.FindActive("SelectionCompetetion_Background_Message_Button_Continue").GetComponent<RectTransform>().anchorMin.x);
         TestHost.Run("click SelectionCompetetion_Background_Message_Button_Continue");
         Assert.Equal(new[] { "http://robot-school.example" }, StandInPlayer.OpenedUrls);
         Assert.Empty(StandInPlayer.LoggedErrors);
