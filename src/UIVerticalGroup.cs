@@ -61,10 +61,10 @@ public class UIVerticalGroup : MonoBehaviour
     {
         if (height > 1)
         {
-            // The excess beyond 1 is divided by 3/1.8 here but multiplied by it in the shrink
-            // branch, so growing and shrinking by the same amount do not move the parent equally.
-            // For height 1.6: 0.6 / 1.667 = 0.36.
-            var hPersent = (height - 1) / (3 / 1.8f);
+            // The excess beyond 1 is multiplied by 3/1.8 here, as in the shrink branch, so growing
+            // and shrinking by the same amount move the parent equally.
+            // For height 1.6: 0.6 * 1.667 = 1.0.
+            var hPersent = (height - 1) * (3 / 1.8f);
 
             // Both bounds are scaled by the parent's starting bottom anchor, so the difference is
             // beginParentYmin * (beginYmax - beginYmin).
