@@ -663,9 +663,18 @@ public class UIWindowConstructController : MonoBehaviour
                         conditionPanel.transform.Find("GamePlay_Condition").GetComponent<ConditionController>().
                             GetString(namePlayer);
 
-                        // This calls EditConstruct with both branch sizes. The per-branch slider
-                        // limits set in ShowIfElse are the only bound on them here.
-                        memory.EditConstruct(Constructions._ifElse, condition, maximumDepth, maximumDepth2);
+                        // This calls EditConstruct with both branch sizes. Their sum may not exceed
+                        // the free cells (maxValue - 1, as in the per-branch limits) plus the block's
+                        // previous branch sizes.
+                        if (maximumDepth + maximumDepth2 <= maxValue - 1 + prevValueSlider + prevValueSlider2)
+                        {
+                            memory.EditConstruct(Constructions._ifElse, condition, maximumDepth, maximumDepth2);
+                        }
+                        else
+                        {
+                            UIShowMessage.instance.ShowText("Ошибка!!!", "Сумма памяти If и Else не должна быть больше доступной памяти.");
+                            return;
+                        }
                 }
                 else
                 {
@@ -762,9 +771,9 @@ public class UIWindowConstructController : MonoBehaviour
                     condition =
                         conditionPanel.transform.Find("GamePlay_Condition").GetComponent<ConditionController>().
                             GetString(namePlayer);
-                    // The sum of both branches is checked only on create. For example, maxValue 6
-                    // accepts if=4, else=2 and rejects if=4, else=3. Save in edit mode does not
-                    // run this check.
+                    // The sum of both branches is checked against free memory. For example, maxValue 6
+                    // accepts if=4, else=2 and rejects if=4, else=3. Save in edit mode also
+                    // counts the block's previous branch sizes.
                     if (maximumDepth + maximumDepth2 <= maxValue)
                     {
                         memory.AddConstruct(Constructions._ifElse, condition, maximumDepth, maximumDepth2);
@@ -1337,6 +1346,8 @@ public class UIWindowConstructController : MonoBehaviour
         {
             backgroundFunction.gameObject.SetActive(false);
             textStatusConstruction.text = "Редактирование функции запрещено.";
+            sliderMemory.maxValue = Mathf.Max(maxValueSlider, currentValueSlider);
+            sliderMemory.value = currentValueSlider;
         }
         
 
@@ -1473,6 +1484,8 @@ public class UIWindowConstructController : MonoBehaviour
         {
             savedMaxValue1 += currentValueSlider - 1;
             savedMaxValue2 += currentValueSlider2 - 1;
+            prevValueSlider = currentValueSlider;
+            prevValueSlider2 = currentValueSlider2;
         }
 
 
