@@ -149,6 +149,7 @@ namespace Assets.Scripts.Game_States.Game_Play.View.Controllers.Memory
                 // An empty value is replaced with "0" and Save is enabled if the name is valid.
                 // The re-entrant call from setting the text has the same effect.
                 SetButtonInteractible(true);
+                return;
             }
 
             int value = 0;
