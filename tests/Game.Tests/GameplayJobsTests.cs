@@ -74,6 +74,13 @@ public class GameplayJobsTests
         TestHost.Run("click GamePlay_SelectedCellInsertModeWindow_Insert_Panel", "click GamePlay_SelectedMemoryMode_Gun_Panel",
             "click Cell 1_1", "click Command_cmdJump", "click Command_cmdTurnLeft", "click Command_cmdMoveForward");
         Assert.Equal(";0($1);1(4,2,1);", Program);
+        // Past the last command gun mode is off: the next command goes nowhere.
+        TestHost.Run("click Command_cmdJump");
+        Assert.Equal(";0($1);1(4,2,1);", Program);
+        // Gun mode with replace: a construction put on the target ends it.
+        TestHost.Run("click GamePlay_SelectedCellInsertModeWindow_Replace_Panel", "click GamePlay_SelectedMemoryMode_Gun_Panel",
+            "click Cell 1_1", "click Construct__for", "click Принять", "click Command_cmdJump");
+        Assert.StartsWith(";0($1);1({", Program);
         Assert.Empty(StandInPlayer.LoggedErrors);
     }
 
@@ -202,12 +209,12 @@ public class GameplayJobsTests
 
         // The camera from the console: orbit with the left button held, zoom with the wheel.
         var camera = Camera.main.GetComponent<CameraMove>();
-        Assert.Contains("Main Camera [camera]: position (20.7, 17.2, -17.7), angles (30.0, 315.0, 0.0)", TestHost.Run("show"));
+        Assert.Contains("Main Camera [camera]: position (-14.7, 17.2, -17.7), angles (30.0, 45.0, 0.0)", TestHost.Run("show"));
         TestHost.Run("key Mouse0");
         StandInPlayer.Frame();
         TestHost.Run("axis Mouse X 4");
         StandInPlayer.Frame();
-        Assert.Contains("angles (30.0, 325.0, 0.0)", TestHost.Run("show"));
+        Assert.Contains("angles (30.0, 55.0, 0.0)", TestHost.Run("show"));
         float distance = camera.distance;
         TestHost.Run("axis Mouse ScrollWheel 2");
         StandInPlayer.Frame();

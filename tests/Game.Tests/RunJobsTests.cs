@@ -172,6 +172,8 @@ public class RunJobsTests : IDisposable
         shown = Show();
         Assert.Equal(new Position(1, 2, 1), Model("Picker").CurPosition);
         Assert.Contains("GamePlay_ScrollSelectedPlayers_Line_Crystals_Value:  2/\\n5", shown);
+        // The role bar shows its fill, not only its frame.
+        Assert.Equal(0.4f, StandInPlayer.FindActive("GamePlay_ScrollSelectedPlayers_Line_Crystals_Background_Prog").GetComponent<Image>().fillAmount, 3);
         // Picker: 10 - 1 (move) - 1 (pick) + 9 (recharged) - 4; the turret's shot took 10 HP.
         Assert.Contains("GamePlay_ScrollSelectedPlayers_Line_Charge_Value:  13/\\n20", shown);
         Assert.Contains("GamePlay_ScrollSelectedPlayers_Line_Hp_Value:  90/\\n100", shown);
@@ -254,6 +256,9 @@ public class RunJobsTests : IDisposable
 
         Assert.Equal(1, GameManager.UserDataRepository.GetCurrentCompetition().GetTaskById(101).GetDegreeOfSuccess());
         Assert.Contains("SelectionLevel_Level_Name: Шаг вперёд\nSelectionLevel_Level_State: Решено\n", Show());
+        // The competition's card counts the solved level at once.
+        Do("click SelectionLevel_Button_PrevState", "wait 1");
+        Assert.Contains("SelectionCompetetion_ScrollView_Element_CountLevels_Online: 1 / 5\n", Show());
         Assert.Empty(StandInPlayer.LoggedErrors);
     }
 
