@@ -471,7 +471,7 @@ public class ConstructorTests : IDisposable
         Assert.Equal(string.Empty, GameManager.loadLevelStartName);
     }
 
-    // §7 slips on these paths
+    // Faults once found on these paths
 
     [Fact]
     public void AVersatileCubeKeepsItsDirectionThroughSaveAndLoad()

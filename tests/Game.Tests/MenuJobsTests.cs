@@ -200,7 +200,7 @@ public class MenuJobsTests : IDisposable
 
         Assert.True(Shows(Card("0 / 1", "Мои")));
         Assert.IsType<FileManager>(GameManager.DataChannel.source);
-        // An open competition without tasks (S6: the progress used to divide by zero).
+        // An open competition without tasks (the progress used to divide by zero).
         Assert.Contains(Card("0 / 0", "Пусто"), Show());
 
         TestHost.Run("click Мои");
@@ -246,7 +246,7 @@ public class MenuJobsTests : IDisposable
 
         TestHost.Run("click MainMenu_Button_Support", "click GamePlay_Setting_SaveButton");
 
-        // S17: the animation speed row ran from 1 while the setting starts at 0.
+        // The animation speed row used to run from 1 while the setting starts at 0.
         Assert.Equal(0, Configs.GetParametr<int>("speedAnimation"));
         Assert.Equal("Java", Configs.GetParametr<string>("CodeLanguage"));
     }
