@@ -159,8 +159,7 @@ namespace UnityEngine
             {
                 if (mb.started || !mb.awoken || !mb.isActiveAndEnabled) continue;
                 mb.started = true;
-                var r = CallMessage(mb, "Start");
-                if (r is System.Collections.IEnumerator e && !mb.destroyed) Scheduler.Start(mb, e, "Start");
+                if (CallMessage(mb, "Start") is System.Collections.IEnumerator e && !mb.destroyed) Scheduler.Start(mb, e, "Start");
             }
         }
 

@@ -128,8 +128,8 @@ namespace UnityEngine
             throw new InvalidDataException(file + ": " + target.GetType().Name + " has no field or property '" + name + "'");
         }
 
-        static float F(JsonElement e) => e.ValueKind == JsonValueKind.String ? float.Parse(e.GetString(), CultureInfo.InvariantCulture) : e.GetSingle();
-        static float[] Floats(JsonElement e) => e.EnumerateArray().Select(F).ToArray();
+        static float Float(JsonElement e) => e.ValueKind == JsonValueKind.String ? float.Parse(e.GetString(), CultureInfo.InvariantCulture) : e.GetSingle();
+        static float[] Floats(JsonElement e) => e.EnumerateArray().Select(Float).ToArray();
 
         internal static object Convert(JsonElement e, Type type, GameObject root, string file)
         {
@@ -185,7 +185,7 @@ namespace UnityEngine
         {
             if (e.ValueKind == JsonValueKind.Array) { var v = Floats(e); return new Color(v[0], v[1], v[2], v.Length > 3 ? v[3] : 1f); }
             if (e.ValueKind == JsonValueKind.Object)
-                return new Color(F(e.GetProperty("r")), F(e.GetProperty("g")), F(e.GetProperty("b")), e.TryGetProperty("a", out var a) ? F(a) : 1f);
+                return new Color(Float(e.GetProperty("r")), Float(e.GetProperty("g")), Float(e.GetProperty("b")), e.TryGetProperty("a", out var a) ? Float(a) : 1f);
             string s = e.GetString().Trim();
             if (s.StartsWith("#"))
             {

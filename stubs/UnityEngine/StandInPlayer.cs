@@ -178,9 +178,9 @@ namespace UnityEngine.StandIn
                     {
                         string after = line.TrimStart().Substring(cmd.Length);
                         after = after.StartsWith(" ") ? after.Substring(1) : after;
-                        int s2 = after.IndexOf(' ');
-                        string name = s2 < 0 ? after : after.Substring(0, s2);
-                        TypeText(name, s2 < 0 ? "" : after.Substring(s2 + 1), output);
+                        int nameEnd = after.IndexOf(' ');
+                        string name = nameEnd < 0 ? after : after.Substring(0, nameEnd);
+                        TypeText(name, nameEnd < 0 ? "" : after.Substring(nameEnd + 1), output);
                         break;
                     }
                     case "key":
@@ -190,9 +190,9 @@ namespace UnityEngine.StandIn
                         break;
                     case "axis":
                     {
-                        int v = rest.LastIndexOf(' ');
-                        if (v > 0 && float.TryParse(rest.Substring(v + 1), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float value))
-                            Input.HoldAxis(rest.Substring(0, v).Trim(), value);
+                        int lastSpace = rest.LastIndexOf(' ');
+                        if (lastSpace > 0 && float.TryParse(rest.Substring(lastSpace + 1), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float value))
+                            Input.HoldAxis(rest.Substring(0, lastSpace).Trim(), value);
                         else output.WriteLine("usage: axis NAME VALUE");
                         break;
                     }
