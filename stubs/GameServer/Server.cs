@@ -431,7 +431,7 @@ namespace GameServer
             public volatile UserEntry User;
             public volatile int CompetitionId = -1;
 
-            // Client messages that may carry long text: the client cuts their frame length to 16 bits (Protocol.cs:36).
+            // Client messages that may carry long text: the client cuts their frame length to 16 bits (Protocol.WriteMessage).
             private static readonly short[] LongTypes = { 8, 24, 25, 31 };
 
             public Client(Server server, Socket socket, int id) { _server = server; _socket = socket; Id = id; _channel = new Channel(socket); }

@@ -128,10 +128,10 @@ namespace GameServer
                     case VarType.Integer: return (type, name, (int)BE(4));
                     case VarType.Long: return (type, name, BE(8));
                     case VarType.Float: return (type, name, BitConverter.Int64BitsToDouble(BE(8)));
-                    case VarType.String: return (type, name, Encoding.UTF8.GetString(Take((int)BE(4))));
+                    case VarType.String: return (type, name, Encoding.UTF8.GetString(Take(BE(4))));
                     case VarType.Boolean: return (type, name, BE(1) != 0);
                     case VarType.Null: return (type, name, null);
-                    case VarType.ByteArray: return (type, name, Take((int)BE(4)));
+                    case VarType.ByteArray: return (type, name, Take(BE(4)));
                     case VarType.Array:
                         {
                             int n = (short)BE(2);
