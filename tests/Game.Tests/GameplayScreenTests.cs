@@ -11,7 +11,7 @@ using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
 
-// Slips on the gameplay screen's paths, on the screen as UIGamePlay builds it (Initial, then the
+// Faults on the gameplay screen's paths, on the screen as UIGamePlay builds it (Initial, then the
 // memory panels of a level's robots) for one robot "Bot" with 10 memory cells, Main taking 4; the
 // game is started first for the shell's state (data channel, state buffer). The jobs themselves
 // are in GameplayJobsTests.
@@ -25,8 +25,7 @@ public class GameplayScreenTests
         TestHost.StartGame();
         StandInPlayer.Reset();
         new GameObject("Canvas").AddComponent<Canvas>();
-        var camera = new GameObject("Main Camera") { tag = "MainCamera" };
-        camera.AddComponent<Camera>();
+        new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
         new GameObject("GameStates");
         UIBuilder builder = new GameObject("UIbuilder").AddComponent<UIBuilder>();
         builder.Initial();
@@ -62,17 +61,6 @@ public class GameplayScreenTests
     }
 
     private static T Find<T>(string name) where T : Component => UIBuilder.GetObject(name).GetComponent<T>();
-
-    private static void Choose(string paletteOrMode) => UIBuilder.GetObject(paletteOrMode).GetComponent<UIController>().OnClick();
-
-    // A left click on a memory cell, as the cell's event trigger delivers it.
-    private void ClickCell(int funcID, int cellID, int mouseButton = 0)
-    {
-        StandInPlayer.PressKey(KeyCode.Mouse0 + mouseButton);
-        StandInPlayer.Frame();
-        UIMemoryCell cell = ui.mainMemory.UI.GetCell(funcID, cellID) ?? ui.mainMemory.UI.GetCellConstruct(funcID, cellID);
-        cell.OnClick();
-    }
 
     [Fact]
     public void AddFunctionOpensTheFunctionDialog()

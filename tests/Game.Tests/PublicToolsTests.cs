@@ -39,7 +39,7 @@ public class PublicToolsTests
     [Fact]
     public void CompressorToolsBuildADictionaryThatRoundTripsAndIsSaved()
     {
-        string dataPath = TestHost.NewDataPath();
+        TestHost.NewDataPath();
         CompressorString.dict = new Dictionary<string, string>();
         CompressorString.counter = 0;
         string level = "{\"arrayObject\":{\"Robot\":{\"StartProperties\":{\"Name\":\"Robot\"}}},\"nameLevel\":\"Level\"} ";

@@ -40,7 +40,7 @@ public class VictoryTests
     }
 
     [Fact]
-    public void LampsAreWonWhenSwitchedOff()
+    public void LampsSwitchedOffCountTowardsTheWin()
     {
         LevelRun run = new LevelRun(LevelRun.HumanLevel.Replace("Win>2{x:3,y:1,z:2}", "Win>3") +
             "\\AddO=x:1,y:1,z:1|Type>9&Name>Lamp&Active>1" +
