@@ -2,7 +2,6 @@ using GalbeVia;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using UnityEngine;
-using IDelegate = System.Delegate;
 
 
 /// <summary>
@@ -129,7 +128,7 @@ public class TRobot : TPlayer
         // While activeEvents is true, an interface reset re-sends the HP and energy bars. After
         // on_UnsubscribeAllView it is set to false, so this handler keeps its subscription but
         // goes silent.
-        IDelegate i = new MethodContainer((object data) =>
+        System.Delegate i = new MethodContainer((object data) =>
         {
             if (activeEvents)
             {
@@ -139,7 +138,7 @@ public class TRobot : TPlayer
         });
         buffer.Subscribe(keyEvents.on_GamePlay_View_ResetInterface, i);
 
-        IDelegate d = null;
+        System.Delegate d = null;
         d = new MethodContainer((object data) =>
         {
             activeEvents = false;
