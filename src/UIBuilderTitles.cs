@@ -2,8 +2,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 
 /// <summary>
-/// Подсказки UIBuilder, их показывает PopUpWindow. Отдельный файл только для того, чтобы остальной
-/// UIBuilder собирался, пока PopUpWindow не в сборке.
+/// Подсказки UIBuilder, их показывает PopUpWindow.
 /// </summary>
 public partial class UIBuilder
 {

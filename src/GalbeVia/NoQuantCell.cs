@@ -76,8 +76,7 @@ namespace GalbeVia
 					num++;
 					continue;
 				}
-				double number;
-				if (text2.IndexOf('.') != -1 && !double.TryParse(text2, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
+				if (text2.IndexOf('.') != -1 && !double.TryParse(text2, NumberStyles.Float, CultureInfo.InvariantCulture, out _))
 				{
 					array2 = text2.Split(".".ToCharArray(), 3);
 					Dictionary<string, string> arrayResult = null;
