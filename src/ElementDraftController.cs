@@ -181,9 +181,9 @@ public class ElementDraftController : MonoBehaviour
 249,157,160";
         // Splitting on '\n' works with Windows line endings too, because float.Parse ignores the
         // trailing '\r'; the palette has 27 entries, so valid colour ids are 0–26.
-        var asd = bb.Split('\n');
+        var colorLines = bb.Split('\n');
         Colors = new List<Color>();
-        foreach (var item in asd)
+        foreach (var item in colorLines)
         {
             var buf = item.Split(',');
             // float.Parse follows the current culture; these whole numbers contain no decimal

@@ -645,16 +645,16 @@ public class TLevel
             }
         }
         //Подготовка вывода информации
-        List<string> here = new List<string>();
-        foreach (string MCru in СurrentPlayers)
+        List<string> nonTurretPlayers = new List<string>();
+        foreach (string playerName in СurrentPlayers)
         {
-            if (!(ArrayObject[MCru] is TTurret))
+            if (!(ArrayObject[playerName] is TTurret))
             {
-                here.Add(MCru);
+                nonTurretPlayers.Add(playerName);
             }
         }
         List<List<int>> m = new List<List<int>>();
-        for (int i = 0; i < here.Count; i++)
+        for (int i = 0; i < nonTurretPlayers.Count; i++)
         {
             List<int> NewList = new List<int>();
             m.Add(NewList);
@@ -663,9 +663,9 @@ public class TLevel
 
         List<List<int>> mCommand = new List<List<int>>();
 
-        for (int k = 0; k < here.Count; k++)
+        for (int k = 0; k < nonTurretPlayers.Count; k++)
         {
-            TPlayer CurSmart = ArrayObject[here[k]] as TPlayer;
+            TPlayer CurSmart = ArrayObject[nonTurretPlayers[k]] as TPlayer;
             #region NewCommand
             int CountCommand = CurSmart.AccessCommand.Count;
             List<int> NewListCommand = new List<int>();

@@ -1808,9 +1808,9 @@ public class UIGamePlay : MonoBehaviour, IView
             }
         }
 
-        foreach (var foo in currentViewLevel.playersState)
+        foreach (var playerState in currentViewLevel.playersState)
         {
-            ViewPlayer viewPlayer_currentPlayer = foo.Value;
+            ViewPlayer viewPlayer_currentPlayer = playerState.Value;
             GameObject playerMemoryBackgroundSprite = UIBuilderCur.DrawPanel(0, 0, 1, 1,
                 mainMemoryWindow, "GamePlay_PlayerMemoryWindow");
             PanelManagerController currentPanelManagerController =
@@ -1837,7 +1837,7 @@ public class UIGamePlay : MonoBehaviour, IView
                 1f, 0.431675f, playerMemory_LeftTextPanelName, "GamePlay_FunctionLinkPanel");
             // The function button is coloured and clickable only when the player has access to
             // functions.
-            bool isFunctionSelected = foo.Value.accessConstructions[Constructions._Function];
+            bool isFunctionSelected = playerState.Value.accessConstructions[Constructions._Function];
             GameObject addFunction =
                 UIBuilderCur.DrawButton(0.04f,
                     0.8161197f,
@@ -1969,10 +1969,10 @@ public class UIGamePlay : MonoBehaviour, IView
             currentPanelManagerController.codeText = textCode;
             currentPanelManagerController.scrollFunctionLink = ScrollMemoryAvaibleCommandController;
 
-            codeController.AddPlayer(foo.Key);
-            draftController.AddPlayer(foo.Key);
-            currentPanelManagerController.codeController = codeController.GetControllerPlayerLine(foo.Key);
-            currentPanelManagerController.draftController = draftController.GetControllerPlayerLine(foo.Key);
+            codeController.AddPlayer(playerState.Key);
+            draftController.AddPlayer(playerState.Key);
+            currentPanelManagerController.codeController = codeController.GetControllerPlayerLine(playerState.Key);
+            currentPanelManagerController.draftController = draftController.GetControllerPlayerLine(playerState.Key);
 
             currentPanelManagerController.draftController.panelManager = currentPanelManagerController;
 
@@ -2093,7 +2093,7 @@ public class UIGamePlay : MonoBehaviour, IView
                 0.25f);
             // The memory is registered before the edit mode is picked, so the default Add mode has
             // a memory to act on. Push is Add and is always allowed, unlike Delete, Clear and Gun.
-            mainMemory.AddMemory(foo.Value.id, ref foo.Value.currentMemory, ref controllerUiMemory);
+            mainMemory.AddMemory(playerState.Value.id, ref playerState.Value.currentMemory, ref controllerUiMemory);
 
             //выбор режима вставки
             SelectedMemoryWindowPush.GetComponent<SelectedElementMemoryEditMode>().OnClick();
@@ -2188,22 +2188,22 @@ public class UIGamePlay : MonoBehaviour, IView
                 "GamePlay_ScrollSelectedCommand", true, false, false, false);
             SelectedCommandWindow.GetComponent<ScrollRect>().viewport.GetComponent<Mask>().enabled = false;
 
-            foreach (var foo1 in foo.Value.accessCommands)
+            foreach (var commandAccess in playerState.Value.accessCommands)
             {
                 // The command's enum value is the sprite name, so enum numbering and sprite names
                 // must agree.
-                int currentSprite = (int) foo1.Key;
+                int currentSprite = (int) commandAccess.Key;
                 Sprite sprite = getSpriteByName(currentSprite.ToString());
-                bool accessCommand = foo1.Value;
+                bool accessCommand = commandAccess.Value;
                 // Allowed commands are translucent yellow, and locked ones are the dark purple
                 // also used for the scroll arrows.
                 Color spriteColor = accessCommand ? getColorRGB(255, 255, 0, 150) : getColorRGB(63, 40, 66);
                 CommandORConstruction typeCommand = (CommandORConstruction) currentSprite;
                 GameObject CommandPanel = UIBuilderCur.DrawPanel(0, 0, 1f, 1f, playerMemoryBackgroundSprite,
-                    "Command_" + foo1.Key);
+                    "Command_" + commandAccess.Key);
                 string titleCurrentCommand = string.Empty;
 
-                switch (foo1.Key)
+                switch (commandAccess.Key)
                 {
                     case Commands.cmdNone:
                         break;
@@ -2305,30 +2305,30 @@ public class UIGamePlay : MonoBehaviour, IView
                 "GamePlay_ScrollSelectedConstruct", true, false, false, false);
             SelectedConstructWindow.GetComponent<ScrollRect>().viewport.GetComponent<Mask>().enabled = false;
 
-            foreach (var foo1 in foo.Value.accessConstructions)
+            foreach (var constructionAccess in playerState.Value.accessConstructions)
             {
                 // Construction sprites are numbered from 19, so the enum value plus 19 is the
                 // sprite name and the CommandORConstruction value. For example, with _for first at
                 // 0, it maps to "19", which matches the constructions table above.
-                int currentSprite = (int) foo1.Key + 19;
+                int currentSprite = (int) constructionAccess.Key + 19;
                 CommandORConstruction typeConstruction = (CommandORConstruction) currentSprite;
                 //функции рисуется отдельными кнопками, поэтому прерываем цикл
                 if (typeConstruction == CommandORConstruction._Function)
                     break;
                 Sprite sprite = getSpriteByName(currentSprite.ToString());
-                bool accessConstruction = foo1.Value;
+                bool accessConstruction = constructionAccess.Value;
                 Color ConstructPanelSpriteColor = accessConstruction
                     ? getColorRGB(153, 255, 204)
                     : getColorRGB(63, 40, 66, 255);
                 GameObject ConstructButton =
                     UIBuilderCur.DrawPanel(0, 0, 1, 1, playerMemoryBackgroundSprite,
-                        "Construct_" + foo1.Key);
+                        "Construct_" + constructionAccess.Key);
                 GameObject ConstructPanel = UIBuilderCur.DrawImage(0.06f, 0.0125f, 0.94f, 0.9825f,
                     getSpriteByName("cellBackground"),
                     ConstructButton, ConstructPanelSpriteColor, true, "GamePlay_Construct_Background", false, true);
                 ConstructPanel.GetComponent<Image>().type = Image.Type.Filled;
                 string titleConstruct = string.Empty;
-                switch (foo1.Key)
+                switch (constructionAccess.Key)
                 {
                     case Constructions._for:
                         titleConstruct = UIBuilder.dictionaryTitles["Construct__for"];
@@ -2369,10 +2369,10 @@ public class UIGamePlay : MonoBehaviour, IView
             }
 
             // quants is keyed by player name, and arrayPanelsMenagers by the player key.
-            quants.Add(foo.Value.name, foo.Value.quants);
+            quants.Add(playerState.Value.name, playerState.Value.quants);
             currentPanelManagerController.Initial(ref buffer, this, ref playerMemoryBackgroundSprite,
                 ref SelectedCommandWindowPanel, ref SelectedConstructWindowPanel, backStateButton.GetComponent<Button>());
-            arrayPanelsMenagers.Add(foo.Key, currentPanelManagerController);
+            arrayPanelsMenagers.Add(playerState.Key, currentPanelManagerController);
 
             Dictionary<string, object> parameters;
             parameters = new Dictionary<string, object>
@@ -2481,9 +2481,9 @@ public class UIGamePlay : MonoBehaviour, IView
     /// </summary>
     private void SwitchPlayers(string newID)
     {
-        foreach (var foo in arrayPanelsMenagers)
+        foreach (var panelManager in arrayPanelsMenagers)
         {
-            foo.Value.SetVisible(false);
+            panelManager.Value.SetVisible(false);
         }
 
         arrayPanelsMenagers[newID].SetVisible(true);
@@ -2754,15 +2754,15 @@ public class UIGamePlay : MonoBehaviour, IView
     private void UpdateSelectedPlayersScrollView(Dictionary<string, ViewPlayer> viewPlayers)
     {
         selectedPlayersController.ClearChilds();
-        foreach (var foo in viewPlayers)
+        foreach (var viewPlayer in viewPlayers)
         {
             GameObject CaptionPanelSelectedPlayerNameI = UIBuilderCur.DrawPanel(0.1f, 0.1f, 0.9f, 0.9f,
                 null,
                 "GamePlay_ScrollSelectedPlayers_Line_Panel");
             ScrollControllerSelectedPlayersElement
                 controllerCaption = CaptionPanelSelectedPlayerNameI.AddComponent<ScrollControllerSelectedPlayersElement>();
-            controllerCaption.Initial(this, foo.Value, selectedPlayersController);
-            selectedPlayersController.AddChild(foo.Key, ref controllerCaption);
+            controllerCaption.Initial(this, viewPlayer.Value, selectedPlayersController);
+            selectedPlayersController.AddChild(viewPlayer.Key, ref controllerCaption);
         }
     }
 

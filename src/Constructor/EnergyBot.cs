@@ -733,12 +733,12 @@ namespace Constructor
         /// </summary>
         public override ConstructObject GetCloneObject(GameObject parent)
         {
-            TEnergyBot test = GetObject() as TEnergyBot;
+            TEnergyBot model = GetObject() as TEnergyBot;
             // The suffix is appended each time, so cloning "bot" gives "botClone" and cloning that
             // gives "botCloneClone".
-            test.Name += "Clone";
+            model.Name += "Clone";
             // The clone is placed at the same position as this robot.
-            EnergyBot h = EnergyBot.Initial(parent, this.GetPosition, test);
+            EnergyBot h = EnergyBot.Initial(parent, this.GetPosition, model);
             return h;
         }
     }

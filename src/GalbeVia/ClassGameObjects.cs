@@ -286,8 +286,7 @@ public class TWarrior : TPlayer
         foreach (string bb in master)
         {
             vv = bb.Split('=');
-            int ddsd;
-            if (int.TryParse(vv[1], out ddsd))
+            if (int.TryParse(vv[1], out _))
                 dicCosts.Add((Commands)int.Parse(vv[0]), int.Parse(vv[1]));
 
         }
