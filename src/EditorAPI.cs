@@ -83,8 +83,7 @@ public class EditorAPI : MonoBehaviour {
 		stepCount++;
 		// Each press makes the step ten times finer, step = 1 / 10^stepCount: stepCount 1 gives
 		// 0.1, 2 gives 0.01, 3 gives 0.001.
-		float ddd = Mathf.Pow(10, stepCount);
-		step = 1/ddd;
+		step = 1/Mathf.Pow(10, stepCount);
 		stepIF.text = step.ToString();
 	}
 	
@@ -94,8 +93,7 @@ public class EditorAPI : MonoBehaviour {
 			return;
 		
 		stepCount--;
-		float ddd = Mathf.Pow(10, stepCount);
-		step = 1f/ddd;
+		step = 1f/Mathf.Pow(10, stepCount);
 		stepIF.text = step.ToString();
 	}
 	

@@ -380,8 +380,7 @@ public class ExecutionController : MonoBehaviour
 			}
 			results.Add(result);
 		}
-		bool flag = num == num1;
-		return flag;
+		return num == num1;
 	}
 
 	private string CreateResultSolveSTR()

@@ -738,8 +738,7 @@ namespace Constructor
             // gives "botCloneClone".
             model.Name += "Clone";
             // The clone is placed at the same position as this robot.
-            EnergyBot h = EnergyBot.Initial(parent, this.GetPosition, model);
-            return h;
+            return EnergyBot.Initial(parent, this.GetPosition, model);
         }
     }
 }

@@ -306,8 +306,7 @@ namespace Constructor
             // Menu index 0..3 maps to the Directions enum by adding one, so index 0 becomes the
             // value after dirNull; the switch turns that into degrees, e.g. index 3 gives dirWest
             // and -90.
-            var gg = (int)value + 1;
-            direction = (GalbeVia.Directions)gg;
+            direction = (GalbeVia.Directions)((int)value + 1);
             directionXOld = (int)value;
             // Writing the static copy makes the next block placed start with this rotation.
             directionXOldGlobal = directionXOld;

@@ -65,9 +65,7 @@ namespace GalbeVia
         {
             // Has no unary minus or variable support; a leading '-' pops an empty stack in
             // Counting and throws.
-            string strrrr = GetExpression(input);
-            double result = Counting(strrrr); //Решаем полученное выражение
-            return result;
+            return Counting(GetExpression(input)); //Решаем полученное выражение
         }
 
         /// <summary>

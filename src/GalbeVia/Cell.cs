@@ -85,8 +85,7 @@ namespace GalbeVia
 
 		public override int GetIndexEndBody(ref List<Cell> ArrayCell, Dictionary<string, TGameObject> arraysObject = null)
 		{
-			int TempIndex = Index + Capacity;
-			return TempIndex;
+			return Index + Capacity;
 		}
 
 		public override bool IsCondition()

@@ -33,8 +33,7 @@ namespace MemorySystem
         {
             get
             {
-                int r = 1;
-                return r;
+                return 1;
             }
         }
 

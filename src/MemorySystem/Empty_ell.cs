@@ -24,8 +24,7 @@ namespace MemorySystem
         {
             get
             {
-                int size = 1;
-                return size;
+                return 1;
             }
         }
 
@@ -53,8 +52,7 @@ namespace MemorySystem
 
         public override string Show()
         {
-            string variable = " ";
-            return variable;
+            return " ";
         }
 
     }
