@@ -33,7 +33,7 @@ public static class CompressorString
         var json = Resources.Load<TextAsset>("dictionaryCompressor").text;
         
         Dictionary<string, string> jsonD = new Dictionary<string, string>();
-        jsonD = (Dictionary<string, string>)SerializationAPI.Deserialize<Dictionary<string, string>>(json);
+        jsonD = SerializationAPI.Deserialize<Dictionary<string, string>>(json);
         
         foreach (var item in jsonD)
         {

@@ -279,7 +279,7 @@ public class ExecutionController : MonoBehaviour
 			ResultGameData resultGameDatum = resultGameData[i];
 			num += resultGameDatum.percentWIN;
 		}
-		num /= (double)resultGameData.Count;
+		num /= resultGameData.Count;
 		return num;
 	}
 

@@ -41,9 +41,9 @@ public class GSwitch : GOAdapter
 		GSwitch slf = null;		//ссылка на создаваемый объект
 
 		//вычислим положения объекта и порведем к внутреннему формату
-		var position = new Vector3 ((float)modelGo.StartPosition.y, 
+		var position = new Vector3 (modelGo.StartPosition.y, 
 					modelGo.StartPosition.z - 0.498f,//ближе к полу	
-					(float)modelGo.StartPosition.x);
+					modelGo.StartPosition.x);
 		//вычислим ориентацию объекта
 		var rotation = Quaternion.Euler (0, 0, 0);
 		// The "Switch" prefab must exist in Resources; otherwise the cast gives null and setting
@@ -121,15 +121,15 @@ public class GSwitch : GOAdapter
 			[TGo_Switch.Properties ["AssociatedObjectName"].Split (',') [0]];
 
 		//привязываем вектор до графического объекта по связанному модельному объекту
-		go_Switch.DirectionObject = new Vector3((float)TGo_Action.CurPosition.y, 
-			(float)TGo_Action.CurPosition.z, 
-			(float)TGo_Action.CurPosition.x);
+		go_Switch.DirectionObject = new Vector3(TGo_Action.CurPosition.y, 
+			TGo_Action.CurPosition.z, 
+			TGo_Action.CurPosition.x);
 
 		//привязываем вектор 
 		if((TGo_Action as TTeleport) == null)
-			go_Action.DirectionObject = new Vector3((float)TGo_Switch.CurPosition.y, 
-												(float)TGo_Switch.CurPosition.z, 
-												(float)TGo_Switch.CurPosition.x);
+			go_Action.DirectionObject = new Vector3(TGo_Switch.CurPosition.y, 
+												TGo_Switch.CurPosition.z, 
+												TGo_Switch.CurPosition.x);
 
 
 		//устанавливаем цвет кнопки

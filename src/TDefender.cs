@@ -357,7 +357,7 @@ public class TDefender : TPlayer
                     {"value", Properties["Charge"]},
                     { "max", Properties["MaxCharge"] }
                 };
-                buffer.Notify(keyEvents.on_GamePlay_View_SetValueParamsEnergy, (object)dataEnergy);
+                buffer.Notify(keyEvents.on_GamePlay_View_SetValueParamsEnergy, dataEnergy);
                 return;
             case DefenderKeyEvents.on_ChangeValueHP:
                 var dataHP = new Dictionary<string, object>
@@ -366,7 +366,7 @@ public class TDefender : TPlayer
                         {"value", Properties["HP"]},
                         {"max", Properties["MaxHP"]}
                     };
-                buffer.Notify(keyEvents.on_GamePlay_View_SetValueParamsHP, (object)dataHP);
+                buffer.Notify(keyEvents.on_GamePlay_View_SetValueParamsHP, dataHP);
                 return;
             case DefenderKeyEvents.on_ChangeValueShield:
                 var dataShield = new Dictionary<string, object>
@@ -375,7 +375,7 @@ public class TDefender : TPlayer
                     {"value", Properties["Shield"].ToString()},
                     {"max", (GetEnergyCosts().TryGetValue(Commands.cmdShield, out var maxShield) ? maxShield : 0).ToString()}
                 };
-                buffer.Notify(keyEvents.on_GamePlay_View_SetValueParamsShield, (object)dataShield);
+                buffer.Notify(keyEvents.on_GamePlay_View_SetValueParamsShield, dataShield);
                 // The shield case falls through to the generic defender event as well, unlike the
                 // HP and energy cases.
                 break;

@@ -536,7 +536,7 @@ public class THuman:TPlayer
                     if (CurrentDirection == Directions.dirWest)
                         CurrentDirection = Directions.dirNorth;
                     else
-                        CurrentDirection = (Directions)((int)CurrentDirection + (int)1);
+                        CurrentDirection = (Directions)((int)CurrentDirection + 1);
                     
                     Properties["Direction"] = ((int)CurrentDirection).ToString();
                     Notify(HumanKeyEvents.on_TurnRight, CurrentDirection);

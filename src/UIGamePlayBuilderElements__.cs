@@ -231,7 +231,7 @@ using UnityEngine.UI;
                     // For example value 75 and max 150 give fillAmount 0.5.
                     int _value = int.Parse(value_text);
                     int _value_max = int.Parse(value_max);
-                    float fillAmount = (float)_value / (float)_value_max;
+                    float fillAmount = (float)_value / _value_max;
                     _img.fillAmount = fillAmount;
                 }
 

@@ -348,7 +348,7 @@ public class UIMemoryCell : MonoBehaviour
         if (!IsInvoking("EndPressing"))
         {
             isPressing = true;
-            Invoke("EndPressing", pressingTime * ((int)Configs.GetParametr<int>("speedAnimation") + 1));
+            Invoke("EndPressing", pressingTime * (Configs.GetParametr<int>("speedAnimation") + 1));
         }
     }
 

@@ -67,7 +67,7 @@ public class UISelectionCompetition : MonoBehaviour, IView
         var buttonMainMenuFill = UIbuilder.DrawButton(0.3434232f, 0.0f, 0.6538029f, 0.115f, UIBuilder.getSpriteByName("Knopka_nizhnyaya_zalivka"), UIBuilder.orange,
             Color.grey, "Назад", selectionCompetetion_Main_Panel, FontStyle.Normal, "SelectionCompetetion_Button_PrevState", 38, TextAnchor.MiddleCenter, Color.black); 
 
-        ((UnityEvent)buttonMainMenuFill.GetComponent<Button>().onClick).AddListener(delegate
+        buttonMainMenuFill.GetComponent<Button>().onClick.AddListener(delegate
         {
             _log.sbDebug("Back state button clicked");
             // Going back always ends the session before the main menu opens.
@@ -162,11 +162,11 @@ public class UISelectionCompetition : MonoBehaviour, IView
             buttonContinue,
             Color.white, false, "SelectionCompetetion_Background_Message_Button_Continue_Frame", true);
 
-        ((UnityEvent) buttonContinue.GetComponent<Button>().onClick).AddListener(delegate
+        buttonContinue.GetComponent<Button>().onClick.AddListener(delegate
         {
             Application.OpenURL("http://robot-school.example");
         });
-        ((UnityEvent) buttonClose.GetComponent<Button>().onClick).AddListener(delegate
+        buttonClose.GetComponent<Button>().onClick.AddListener(delegate
         {
             CloseMessage();
         });
@@ -240,7 +240,7 @@ public class UISelectionCompetition : MonoBehaviour, IView
         // Progress fills the upper half of the load bar, from 0.5 to 1.0, in equal steps. With 4
         // competitions the step is 0.125, so the bar reads 0.625, 0.75, 0.875 and 1.0. With an
         // empty dictionary the loop never runs, so the infinite step is never used.
-        var step = (float) 0.5/(float) arrayCompetetion.Count;
+        var step = (float) 0.5/arrayCompetetion.Count;
 
         UIGlobal.SetTextLoadWindow("Загрузка списка соревнований...", true);
 

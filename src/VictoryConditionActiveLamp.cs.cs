@@ -56,7 +56,7 @@ public class VictoryConditionActiveLamp : IVictoryCondition {
         var parasitecount = 0;
         foreach (var tGameObject in arrayParasite) {
             // Counted fresh on each call, so a lamp switched back on lowers progress again.
-            if (!((TLamp) tGameObject).active) {
+            if (!tGameObject.active) {
                 parasitecount++;
             }
         }

@@ -49,7 +49,7 @@ public class VictoryConditionDestroyEnemies : IVictoryCondition {
         var enemiesCount = 0;
         foreach (var tGameObject in arrayEnemies) {
             // An enemy that is no longer active is counted as destroyed, recounted on each call.
-            if (!((TPlayer) tGameObject).active) {
+            if (!tGameObject.active) {
                 enemiesCount++;
             }
         }

@@ -64,7 +64,7 @@ namespace Constructor
 
         public void SetMaterialCube(int value)
         {
-            int newMaterial = ((int)value);
+            int newMaterial = value;
 
             material = MaterialsCube.GetUVMapperNameByID(newMaterial);
 

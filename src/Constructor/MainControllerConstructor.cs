@@ -2324,7 +2324,7 @@ namespace Constructor
                     item1.Value.GetElement("E").IsOn ||
                     item1.Value.GetElement("W").IsOn)
                 {
-                    dictionary_objects.Add(pos0, (ConstructObject)item1.Value);
+                    dictionary_objects.Add(pos0, item1.Value);
                 }
                 else
                 {

@@ -104,7 +104,7 @@ namespace GalbeVia.Net
 
         private void XorSecretKeyWithTimestamp(byte[] key, byte[] timestamp)
         {
-            for (int i = 4; i < timestamp.Length; i++) key[i] = (byte)(((byte)key[i]) ^ ((byte)timestamp[i]));
+            for (int i = 4; i < timestamp.Length; i++) key[i] = (byte)(key[i] ^ timestamp[i]);
         }
     }
 }
