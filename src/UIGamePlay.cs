@@ -2310,7 +2310,7 @@ public class UIGamePlay : MonoBehaviour, IView
                 // Construction sprites are numbered from 19, so the enum value plus 19 is the
                 // sprite name and the CommandORConstruction value. For example, with _for first at
                 // 0, it maps to "19", which matches the constructions table above.
-                int currentSprite = (int) constructionAccess.Key + 19;
+                int currentSprite = (int) constructionAccess.Key + (int) CommandORConstruction._for;
                 CommandORConstruction typeConstruction = (CommandORConstruction) currentSprite;
                 //функции рисуется отдельными кнопками, поэтому прерываем цикл
                 if (typeConstruction == CommandORConstruction._Function)

@@ -354,7 +354,7 @@ namespace GalbeVia
                     IsStopped = false;
                     return;
                 }
-                if (_isWaitingForReconnect && _lastReconnectTime + 8000 < CurrentTimeMillis())
+                if (_isWaitingForReconnect && _lastReconnectTime + ReconnectTimeoutMilliseconds < CurrentTimeMillis())
                 {
                     _lastReconnectTime = CurrentTimeMillis();
                     Reconnect();

@@ -85,7 +85,7 @@ namespace GalbeVia
 					TypeSensors typeSensors = STRtoTypeSensors(array2[1]);
 					// An unrecognised sensor name leaves arrayResult null, so the lookup below
 					// throws.
-					if (typeSensors != 0)
+					if (typeSensors != TypeSensors.SNone)
 					{
 						arrayResult = tPlayer.ListSensors[typeSensors].ShowResult();
 					}

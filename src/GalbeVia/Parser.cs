@@ -249,7 +249,7 @@ namespace GalbeVia
                             {
                                 // Only cubes whose relief is not zero are set to rlfNone, so cubes
                                 // that are already empty are left unchanged.
-                                if ((int)CurMap.ToCoordinateCube(k, j, i).CurrentRelief != 0)
+                                if (CurMap.ToCoordinateCube(k, j, i).CurrentRelief != Reliefs.rlfNone)
                                     CurMap.ToCoordinateCube(k, j, i).CurrentRelief = Reliefs.rlfNone;
                             }
                         }

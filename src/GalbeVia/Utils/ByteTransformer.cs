@@ -28,7 +28,7 @@ namespace GalbeVia.Utils
             long value = 0;
             for (int i = 0; i < bytes.Length; ++i)
             {
-                value <<= 8;
+                value <<= BITES_IN_BYTE;
                 value |= (bytes[i] & 0xFF);
             }
             return value;
@@ -36,7 +36,7 @@ namespace GalbeVia.Utils
 
         public static byte[] IntegerToBytes(long number)
         {
-            byte[] bytes = new byte[8];
+            byte[] bytes = new byte[BYTES_IN_LONG];
             for (int i = 7; i >= 0; i--)
             {
                 bytes[i] = (byte)((number & (0xFFL << ((8 - i - 1) * 8))) >> ((8 - i - 1) * 8));
