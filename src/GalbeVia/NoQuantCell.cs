@@ -105,36 +105,36 @@ namespace GalbeVia
 				}
 				else
 				{
-					string q2 = "-1";
+					string typeCode = "-1";
 					switch (text2)
 					{
 						case "Мина":
-							q2 = "11";
-							array[num] = q2;
+							typeCode = "11";
+							array[num] = typeCode;
 							break;
 						case "Барьер":
-							q2 = "3";
-							array[num] = q2;
+							typeCode = "3";
+							array[num] = typeCode;
 							break;
 						case "Телепорт":
-							q2 = "0";
-							array[num] = q2;
+							typeCode = "0";
+							array[num] = typeCode;
 							break;
 						case "Переключатель":
-							q2 = "1";
-							array[num] = q2;
+							typeCode = "1";
+							array[num] = typeCode;
 							break;
 						case "Паразит":
-							q2 = "10";
-							array[num] = q2;
+							typeCode = "10";
+							array[num] = typeCode;
 							break;
 						case "Кристаллы":
-							q2 = "2";
-							array[num] = q2;
+							typeCode = "2";
+							array[num] = typeCode;
 							break;
 						case "Сборщик":
-							q2 = "6";
-							array[num] = q2;
+							typeCode = "6";
+							array[num] = typeCode;
 							break;
 					}
 				}
