@@ -137,7 +137,9 @@ public class GameplayJobsTests
             "type GamePlay_VariablePanel_AddNewVariable_ValueInputField 3", "click Добавить");
         Assert.Equal("~n=3;0();", Program);
 
-        TestHost.Run("click n", "type GamePlay_VariablePanel_EditVariable_NameInputField m",
+        TestHost.Run("click n");
+        Assert.Equal("Имя не изменено", GameObject.Find("GamePlay_VariablePanel_EditVariable_ExceptionText").GetComponent<UnityEngine.UI.Text>().text);
+        TestHost.Run("type GamePlay_VariablePanel_EditVariable_NameInputField m",
             "type GamePlay_VariablePanel_EditVariable_ValueInputField 5", "click Обновить");
         Assert.Equal("~m=5;0();", Program);
 

@@ -209,11 +209,11 @@ namespace Assets.Scripts.Game_States.Game_Play.View.Controllers.Memory
 
         public void SetVariable(IntegerVariable variable)
         {
-            _nameInput.text = variable.Name;
-            // _oldName must be set after the name text is assigned. Assigning the text fires
+            // _oldName must be set before the name text is assigned. Assigning the text fires
             // ValidateName, and that check would otherwise compare against the previous variable's
             // name.
             _oldName = variable.Name;
+            _nameInput.text = variable.Name;
             _valueInput.text = variable.Value.ToString();
             SetRemoveButtonInteractible(true);
         }
