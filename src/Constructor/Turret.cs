@@ -93,9 +93,8 @@ namespace Constructor
 		public override TGameObject GetObject()
 		{
 			TTurret newModel = new TTurret();
-			// Exported turrets are always saved as uncontrolled, whatever the IsControl toggle
-			// shows.
-			newModel.isControl = false;
+			// The IsControl toggle's state is saved with the turret.
+			newModel.isControl = array.Find(element => element.key == "IsControl").IsOn;
 			foreach (ConstructObject.ElementDictionary element in array)
 			{
 				if (element.key == "Name")

@@ -216,6 +216,11 @@ public class ConstructorTests : IDisposable
         Assert.Equal("Robo", human.nameObject);
         Assert.Equal(Directions.dirSouth, human.direction);
         Assert.Equal("3", human.GetObject().StartProperties["Direction"]);
+
+        Choose(false, (int)MainControllerConstructor.TypeObject.turret);
+        Turret turret = (Turret)PlaceAt(Beside);
+        Row("IsControl").toggle.isOn = true;
+        Assert.True(((TTurret)turret.GetObject()).isControl);
     }
 
     [Fact]
