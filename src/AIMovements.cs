@@ -44,12 +44,14 @@ public class AIMovements : MonoBehaviour
 
         // Expects a child named "target"; Play and Reset touch it without checking for null.
         transformTarget = thisTransform.Find("target");
+        // Set here, not in Start: Play can activate a group whose Start has not run yet, and
+        // Start would then stop it again.
+        stopMoving = true;
     }
 
     private void Start()
     {
         rigid.useGravity = false;
-        stopMoving = true;
     }
 
     public void Initial(AnimationsController animationsController)
