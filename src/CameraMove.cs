@@ -158,7 +158,7 @@ public class CameraMove : MonoBehaviour
         {
             if (positionSeted)
             {
-                if (!canRotate && Input.GetMouseButton(0))
+                if (activeMove && !canRotate && Input.GetMouseButton(0))
                 {
                     canRotate = true;
                 }

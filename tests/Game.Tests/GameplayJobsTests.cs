@@ -223,6 +223,13 @@ public class GameplayJobsTests
         Assert.Equal(distance - 4, camera.distance);
         StandInPlayer.Frame();
         Assert.Equal(distance - 4, camera.distance);
+        // Turned off (the mouse pressed over a rect window), the camera does not orbit.
+        camera.SetActive(false);
+        TestHost.Run("key Mouse0");
+        StandInPlayer.Frame();
+        TestHost.Run("axis Mouse X 4");
+        StandInPlayer.Frame();
+        Assert.Contains("angles (30.0, 55.0, 0.0)", TestHost.Run("show"));
 
         TestHost.Run("click GamePlay_PanelLeft_ChooseLevelButton");
         Assert.True(TestHost.RunUntil(() => GameManager.CurrentGameState == gameState.SelectedLevels, 2));
