@@ -299,6 +299,15 @@ namespace Constructor
                             else
                                 result["CommandEnergyCosts"] = result["CommandEnergyCosts"] + item.keyToggle + "=1";
                             }
+                        // With the shield off its cost is kept too, so the field loads back with it.
+                        else if (item.keyToggle == "26")
+                            {
+                            if (result["CommandEnergyCosts"] != string.Empty)
+                                {
+                                result["CommandEnergyCosts"] = result["CommandEnergyCosts"] + ",";
+                                }
+                            result["CommandEnergyCosts"] = result["CommandEnergyCosts"] + "26=" + GetElement("Shield").Value;
+                            }
                         break;
                     case "AccessConstructions":
                         if (item.IsOn == true)

@@ -221,6 +221,13 @@ public class ConstructorTests : IDisposable
         Turret turret = (Turret)PlaceAt(Beside);
         Row("IsControl").toggle.isOn = true;
         Assert.True(((TTurret)turret.GetObject()).isControl);
+
+        // The shield switched off keeps its cost in the saved data.
+        Choose(false, (int)MainControllerConstructor.TypeObject.defender);
+        Defender defender = (Defender)PlaceAt(new Vector3(0.5f, 1.5f, 0.5f));
+        Row("Shield").inputField.text = "30";
+        Main.scroll.content.GetComponentsInChildren<ElementScrollController>().Single(row => row.model.keyToggle == "26").toggle.isOn = false;
+        Assert.Contains("26=30", defender.GetObject().StartProperties["CommandEnergyCosts"]);
     }
 
     [Fact]
