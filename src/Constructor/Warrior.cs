@@ -179,6 +179,7 @@ namespace Constructor
             array.Add(new ElementDictionary() { key = "AccessCommands", typeElement = MainControllerConstructor.TypeElement.Toggle, IsOn = true, keyToggle = "2", nameToggle = "Поворот налево" });
             array.Add(new ElementDictionary() { key = "AccessCommands", typeElement = MainControllerConstructor.TypeElement.Toggle, IsOn = true, keyToggle = "3", nameToggle = "Поворот направо" });
             array.Add(new ElementDictionary() { key = "AccessCommands", typeElement = MainControllerConstructor.TypeElement.Toggle, IsOn = true, keyToggle = "4", nameToggle = "Прыжок" });
+            array.Add(new ElementDictionary() { key = "AccessCommands", typeElement = MainControllerConstructor.TypeElement.Toggle, IsOn = true, keyToggle = "5", nameToggle = "Активация" });
             array.Add(new ElementDictionary() { key = "AccessCommands", typeElement = MainControllerConstructor.TypeElement.Toggle, IsOn = true, keyToggle = "10", nameToggle = "Атака" });
             array.Add(new ElementDictionary() { key = "AccessCommands", typeElement = MainControllerConstructor.TypeElement.Toggle, IsOn = true, keyToggle = "25", nameToggle = "Перезарядка" });
 

@@ -228,6 +228,10 @@ public class ConstructorTests : IDisposable
         Row("Shield").inputField.text = "30";
         Main.scroll.content.GetComponentsInChildren<ElementScrollController>().Single(row => row.model.keyToggle == "26").toggle.isOn = false;
         Assert.Contains("26=30", defender.GetObject().StartProperties["CommandEnergyCosts"]);
+
+        Choose(false, (int)MainControllerConstructor.TypeObject.warrior);
+        Warrior warrior = (Warrior)PlaceAt(new Vector3(0.5f, -0.5f, 0.5f));
+        Assert.Equal("1,2,3,4,5,10,25", warrior.GetObject().StartProperties["AccessCommands"]);
     }
 
     [Fact]
