@@ -158,8 +158,8 @@ namespace GalbeVia
 		{
 			// Unwinds finished bodies from the top of the stack. Each finished loop or condition
 			// may either pop or jump; a jump without a pop re-enters a loop header, so nothing
-			// further is popped this call. An empty stack sets stop, meaning the whole program has
-			// run out.
+			// further is popped this call. An empty stack sets stop and gives false, meaning the
+			// whole program has run out.
 			bool result = true;
 			NoQuantCell temp = null;
 			bool Permission_Of_Ink = true;
@@ -174,6 +174,7 @@ namespace GalbeVia
 				else
 				{
 					stop = true;
+					result = false;
 					break;
 				}
 

@@ -105,5 +105,20 @@ public class PublicToolsTests
         Assert.Equal(new List<Commands> { Commands.cmdMoveForward, Commands.cmdMoveForward }, Next(carriage, 2));
         x.Value = 0;
         Assert.Equal(new List<Commands> { Commands.cmdTurnLeft, Commands.cmdNone }, Next(carriage, 2));
+
+        // Last in the program, a finished do-while ends the run.
+        CellDoWhile last = new CellDoWhile(1, "x>0") { Storage = storage };
+        CellFunction function = new CellFunction(0, 1);
+        List<Cell> cells = new List<Cell> { function, last, new CellСommand(Commands.cmdMoveForward, 2) };
+        last.IncParams();
+        last.IncParams();
+        function.IncParams();
+        function.IncParams();
+        carriage = new Carriage(0);
+        typeof(Carriage).GetField("ArrayCell", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(carriage, cells);
+        carriage.ResetPosition();
+        System.Threading.Tasks.Task<List<Commands>> run = System.Threading.Tasks.Task.Run(() => Next(carriage, 2));
+        Assert.True(run.Wait(5000));
+        Assert.Equal(new List<Commands> { Commands.cmdMoveForward, Commands.cmdNone }, run.Result);
     }
 }
