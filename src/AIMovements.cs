@@ -13,6 +13,9 @@ public class AIMovements : MonoBehaviour
 
     private int curTarget;
 
+    // The sequence this group plays, handed back to the controller when it ends.
+    private int idAnimation;
+
     [SerializeField] private AnimationCurve curve;
 
     [SerializeField] private bool drawGizmos;
@@ -95,7 +98,7 @@ public class AIMovements : MonoBehaviour
         if (curTarget + 1 > targets.Length - 1)
         {
             stopMoving = true;
-            animationsController.StopPlayCurrentAnimantion();
+            animationsController.StopPlayCurrentAnimantion(idAnimation);
         }
         else
         {
@@ -153,8 +156,9 @@ public class AIMovements : MonoBehaviour
     /// The object turns toward the first point and the child "target" is turned back by the
     /// combined angles, so the child keeps its world heading.
     /// </summary>
-    public void Play(float speed, float stopDistance)
+    public void Play(float speed, float stopDistance, int idAnimation)
     {
+        this.idAnimation = idAnimation;
         gameObject.SetActive(true);
 
         var rotationStaticY = thisTransform.eulerAngles;

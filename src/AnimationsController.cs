@@ -76,15 +76,15 @@ public class AnimationsController
 
         ai.SetTargets(allAnimation[currentIdAnimation].targets, allAnimation[currentIdAnimation].IsInterpol);
         // Stop distance is fixed at 0.2 units, whatever the sequence's speed.
-        ai.Play(allAnimation[currentIdAnimation].speed, 1f / 5);
+        ai.Play(allAnimation[currentIdAnimation].speed, 1f / 5, currentIdAnimation);
         view.cameraMove.SetTarget(view.GroupObject[allAnimation[currentIdAnimation].idGroupAnimation].transform);
 
         IsPlay = true;
     }
 
     /// <summary>
-    /// Each call to Play overwrites currentIdAnimation, so with several ids only the last one stays
-    /// current for StopPlayCurrentAnimantion.
+    /// Each call to Play overwrites currentIdAnimation; each group hands its own id back to
+    /// StopPlayCurrentAnimantion when it ends.
     /// </summary>
     public void PlayVictoryAnimation()
     {
@@ -99,8 +99,9 @@ public class AnimationsController
     /// Called by AIMovements when the last target is reached; applies the end-of-sequence group
     /// visibility, then either chains or finishes.
     /// </summary>
-    public void StopPlayCurrentAnimantion()
+    public void StopPlayCurrentAnimantion(int idAnimation)
     {
+        currentIdAnimation = idAnimation;
         var action = allAnimation[currentIdAnimation];
         if (action.activeGroups != null)
         foreach (int item in action.activeGroups)
