@@ -306,6 +306,9 @@ namespace MemorySystem
 			if (States.Count > beginIndexState)
 			{
 				NextState = States.Pop();
+				// Id функции, которую отмена убрала, снова свободен (повтор вернёт функцию, AddFunction его пропустит).
+				foreach (int funcID in NextState.Functions.Keys)
+					if (!CurState.Functions.ContainsKey(funcID)) stackIDFunction.Push(funcID);
 
 				NextFlag = true;
 			}

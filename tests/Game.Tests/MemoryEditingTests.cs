@@ -80,6 +80,15 @@ public class MemoryEditingTests
         memory.AddFunction(2);
 
         Assert.Equal(";0();1();2();", memory.Show());
+
+        // An added function undone gives its id back: the 31 ids outlast as many adds and undos.
+        for (int i = 0; i < 31; i++)
+        {
+            memory.AddFunction(2);
+            memory.PopState();
+        }
+        memory.AddFunction(2);
+        Assert.Equal(";0();1();2();3();", memory.Show());
     }
 
     [Fact]
