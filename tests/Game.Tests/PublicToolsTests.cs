@@ -58,16 +58,19 @@ public class PublicToolsTests
     }
 
     /// <summary>
-    /// A carriage over the cells of "1(loop{1},2)", built as CarriageParser builds a loop: the header's extra
-    /// IncParams, then one for each body cell, and the function counts every cell after it.
+    /// A carriage over the cells of "1(loop{1},2)" (or "1(loop{1})" when the loop ends the program), built as
+    /// CarriageParser builds a loop: the header's extra IncParams, then one for each body cell, and the function
+    /// counts every cell after it.
     /// </summary>
-    private static Carriage CarriageWithLoop(NoQuantCell loop)
+    private static Carriage CarriageWithLoop(NoQuantCell loop, bool loopEndsTheProgram = false)
     {
         CellFunction function = new CellFunction(0, 1);
-        List<Cell> cells = new List<Cell> { function, loop, new CellСommand(Commands.cmdMoveForward, 2), new CellСommand(Commands.cmdTurnLeft, 3) };
+        List<Cell> cells = new List<Cell> { function, loop, new CellСommand(Commands.cmdMoveForward, 2) };
+        if (!loopEndsTheProgram)
+            cells.Add(new CellСommand(Commands.cmdTurnLeft, 3));
         loop.IncParams();
         loop.IncParams();
-        for (int i = 0; i < 3; i++)
+        for (int i = 1; i < cells.Count; i++)
             function.IncParams();
         Carriage carriage = new Carriage(0);
         typeof(Carriage).GetField("ArrayCell", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(carriage, cells);
@@ -107,16 +110,7 @@ public class PublicToolsTests
         Assert.Equal(new List<Commands> { Commands.cmdTurnLeft, Commands.cmdNone }, Next(carriage, 2));
 
         // Last in the program, a finished do-while ends the run.
-        CellDoWhile last = new CellDoWhile(1, "x>0") { Storage = storage };
-        CellFunction function = new CellFunction(0, 1);
-        List<Cell> cells = new List<Cell> { function, last, new CellСommand(Commands.cmdMoveForward, 2) };
-        last.IncParams();
-        last.IncParams();
-        function.IncParams();
-        function.IncParams();
-        carriage = new Carriage(0);
-        typeof(Carriage).GetField("ArrayCell", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(carriage, cells);
-        carriage.ResetPosition();
+        carriage = CarriageWithLoop(new CellDoWhile(1, "x>0") { Storage = storage }, true);
         System.Threading.Tasks.Task<List<Commands>> run = System.Threading.Tasks.Task.Run(() => Next(carriage, 2));
         Assert.True(run.Wait(5000));
         Assert.Equal(new List<Commands> { Commands.cmdMoveForward, Commands.cmdNone }, run.Result);
