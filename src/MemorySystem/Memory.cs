@@ -657,6 +657,11 @@ namespace MemorySystem
 				}
 			}
 
+			// Правка тела if сдвигает else: его номер ищется заново за телом if.
+			cellElseID = cellID + 1;
+			while (state.Functions[funcID].GetCell(cellElseID) != oldConstructElse)
+				cellElseID++;
+
 			int size3 = oldConstructElse.Size - sizeTwo;
 			if (size3 > 0)
 			{

@@ -153,6 +153,22 @@ public class MemoryEditingTests
     }
 
     [Fact]
+    public void IfShrunkWhileTheElseGrowsEditsTheElseWhereItMoved()
+    {
+        var memory = new Memory(10);
+        memory.AddFunctionInitial(8);
+        memory.AddIfElse(0, 0, "a<1", 2, 1, false);
+        memory.ChangeCellCommand(0, 1, "1", false);
+        memory.ChangeCellCommand(0, 4, "2", false);
+
+        memory.EditIfElse(0, 0, 3, "a<1", 1, 2);
+
+        Assert.Equal(";0([a<1'1'2]);", memory.Show());
+        Assert.Equal(1, memory.GetCell(0, 0).Size);
+        Assert.Equal(2, memory.GetCell(0, 2).Size);
+    }
+
+    [Fact]
     public void ElseShrunkPastANestedLoopIsRegrownToTheAskedSize()
     {
         var memory = new Memory(6);
