@@ -144,7 +144,7 @@ public class TDefender : TPlayer
 		}
 		Properties = new Dictionary<string, string>(StartProperties);
 		AccessCommand = new Dictionary<Commands, bool>(allCommands);
-		var array = Properties["AccessCommands"].Split(new[] { ',' });
+		var array = Properties["AccessCommands"].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 		foreach (var t in array)
 		{
 			AccessCommand[(Commands)int.Parse(t)] = true;

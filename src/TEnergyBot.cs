@@ -202,7 +202,7 @@ public class TEnergyBot : TPlayer
     Properties = new Dictionary<string, string>(StartProperties);
     // "AccessCommands" must exist and list integer command values separated by commas. Each one
     // listed is enabled, and the rest stay false.
-    foreach (string num in Properties["AccessCommands"].Split(','))
+    foreach (string num in Properties["AccessCommands"].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
     {
       AccessCommand[(Commands)int.Parse(num)] = true;
     }

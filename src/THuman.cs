@@ -124,11 +124,12 @@ public class THuman:TPlayer
         // copies back from.
         this.Properties = new Dictionary<string, string>(this.StartProperties);
         // Every command starts disabled from the static table and only the numbers listed in
-        // AccessCommands are enabled; a missing key or a non-number entry throws.
+        // AccessCommands are enabled (an empty list enables none); a missing key or a non-number
+        // entry throws.
         this.AccessCommand = new Dictionary<Commands, bool>(allCommands);
 
         //---Команды пользователя-----
-        foreach (string s in Properties["AccessCommands"].Split(','))
+        foreach (string s in Properties["AccessCommands"].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
         {
             AccessCommand[(Commands)Int32.Parse(s)] = true;
         }

@@ -423,10 +423,10 @@ public class TLevel
                     }
                     //Работаем с правами игрока
                     viewPlayer.typePlayers = player.Type;
-                    // AccessCommands must exist and hold comma-separated integers; an empty or
-                    // non-numeric entry throws. Ids not in the type's command set are ignored, so
-                    // only known commands are enabled.
-                    string[] masID = viewPlayer.property["AccessCommands"].Split(',');
+                    // AccessCommands must exist and hold comma-separated integers; an empty list
+                    // grants none, a non-numeric entry throws. Ids not in the type's command set
+                    // are ignored, so only known commands are enabled.
+                    string[] masID = viewPlayer.property["AccessCommands"].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                     for(int i = 0; i < masID.Length; i++)
                     {
                         Commands command = (Commands)(int.Parse(masID[i]));

@@ -126,8 +126,8 @@ public class TPicker : TPlayer
         AccessCommand = new Dictionary<Commands, bool>(allCommands);
 
         // "AccessCommands" is required and must be a comma-separated list of integer command ids,
-        // for example "0,1,4"; a missing key or an empty string throws.
-        foreach (string comand in StartProperties["AccessCommands"].Split(','))
+        // for example "0,1,4"; an empty string enables none, a missing key throws.
+        foreach (string comand in StartProperties["AccessCommands"].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
         {
             AccessCommand[(Commands)int.Parse(comand)] = true;
         }

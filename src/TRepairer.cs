@@ -73,7 +73,7 @@ public class TRepairer : TPlayer
 
         // "AccessCommands" and "Name" are required keys; a missing key, or a non-integer entry,
         // throws here. Commands not listed stay disabled, as allCommands starts them all false.
-        foreach (string access in Properties["AccessCommands"].Split(','))
+        foreach (string access in Properties["AccessCommands"].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
         {
             AccessCommand[(Commands)int.Parse(access)] = true;
         }

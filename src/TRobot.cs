@@ -106,10 +106,10 @@ public class TRobot : TPlayer
         // Properties is a copy, so a reset can restore the start values from StartProperties.
         Properties = new Dictionary<string, string>(StartProperties);
         // Every command starts disabled from allCommands and is then enabled from the
-        // "AccessCommands" list of integer command numbers. A missing key, an empty entry or a
-        // non-numeric entry throws here.
+        // "AccessCommands" list of integer command numbers; empty entries are skipped. A missing
+        // key or a non-numeric entry throws here.
         AccessCommand = new Dictionary<GalbeVia.Commands, bool>(allCommands);
-        var ArrayString = Properties["AccessCommands"].Split(',');
+        var ArrayString = Properties["AccessCommands"].Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries);
         foreach (var item in ArrayString)
             AccessCommand[((GalbeVia.Commands)(int.Parse(item)))] = true;
         Name = StartProperties["Name"];

@@ -62,8 +62,8 @@ public class TScout : TPlayer {
         InitialMemory();
 
         // "AccessCommands" is required and is a comma list of Commands values, such as "0,3,5". A
-        // missing key, an empty string or a non-number throws here.
-        foreach (string s in Properties["AccessCommands"].Split(',')) {
+        // missing key or a non-number throws here; an empty string enables none.
+        foreach (string s in Properties["AccessCommands"].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)) {
             AccessCommand[(Commands)int.Parse(s)] = true;
         }
         InitialSensors();

@@ -77,7 +77,7 @@ public class TTurret : TPlayer {
         }
         Countdown = int.MaxValue;
         Properties = new Dictionary<string, string>(StartProperties);
-        foreach (string s in Properties["AccessCommands"].Split(',')) {
+        foreach (string s in Properties["AccessCommands"].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)) {
             AccessCommand[(Commands)int.Parse(s)] = true;
         }
         InitialSensors();

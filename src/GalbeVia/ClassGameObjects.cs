@@ -80,7 +80,7 @@ public class TWarrior : TPlayer
         // Reset to the all-false template before enabling the listed ids, so only commands named
         // in the level data are usable.
         AccessCommand = new Dictionary<Commands, bool>(TWarrior.allCommands);
-        foreach (string number in Properties["AccessCommands"].Split(','))
+        foreach (string number in Properties["AccessCommands"].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
         {
             AccessCommand[(Commands)int.Parse(number)] = true;
         }

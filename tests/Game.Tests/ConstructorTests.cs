@@ -346,6 +346,26 @@ public class ConstructorTests : IDisposable
     }
 
     [Fact]
+    public void ARobotWithEveryCommandOffLoadsInTheGameWithNone()
+    {
+        Open();
+        PlaceAt(Cell);
+        Choose(false, (int)MainControllerConstructor.TypeObject.human);
+        Human human = (Human)PlaceAt(Above);
+        foreach (var row in Main.scroll.content.GetComponentsInChildren<ElementScrollController>().Where(row => row.model.key == "AccessCommands"))
+            row.toggle.isOn = false;
+        Choose(false, (int)MainControllerConstructor.TypeObject.targetFinish);
+        PlaceAt(Beside);
+        Main.ifNameLevel.text = "NoCommands";
+        Main.CreateLevel();
+
+        TLevel level = ReadLevel("NoCommands");
+
+        Assert.Equal(string.Empty, human.GetObject().StartProperties["AccessCommands"]);
+        Assert.DoesNotContain(true, level.viewLevel.playersState[level.controlsPlayers[0]].accessCommands.Values);
+    }
+
+    [Fact]
     public void HelpSlidesMadeInThePanelAreSavedWithTheLevel()
     {
         Open();
