@@ -162,9 +162,9 @@ namespace MemorySystem
 			state._Variables = new VariableStorage();
 			foreach (var ve in _Variables.GetDictionary())
 			{
-				// The same variable objects are added to the new storage, not copies, so changing
-				// one through a later state also shows in earlier states.
-				state._Variables.AddVariable(ve.Value);
+				// Each state gets its own copies, so changing a variable in a later state leaves
+				// earlier states (and undo) as they were.
+				state._Variables.AddVariable(ve.Value.Clone());
 			}
 
 			return state;

@@ -209,4 +209,17 @@ public class MemoryEditingTests
 
         Assert.EndsWith(";0({0'0,0,~ab'{1'~c<3'}});", memory.Show());
     }
+
+    [Fact]
+    public void UndoingAVariableValueChangeBringsTheOldValueBack()
+    {
+        var memory = NewMemory();
+        memory.AddVariable(new IntegerVariable("n", 3));
+
+        memory.UpdateVariable("n", "n", 5);
+        memory.PopState();
+
+        Assert.Equal(3, memory.GetVariableStorage().GetVariable("n").Value);
+        Assert.StartsWith("~n=3", memory.Show());
+    }
 }

@@ -9,6 +9,12 @@ namespace Assets.Scripts.Game_States.Game_Play.Model.Memory.Base.Variables
 		{
 		}
 
+		// Копия с тем же текущим и начальным значением (для нового состояния памяти).
+		public IntegerVariable Clone()
+		{
+			return (IntegerVariable)MemberwiseClone();
+		}
+
 		public void Increment()
 		{
 			Value++;
