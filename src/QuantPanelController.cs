@@ -143,7 +143,7 @@ public class QuantPanelController : MonoBehaviour
                                                 Color.white, false, //Специальные переключатели
                                                 panel, name: "GamePlay_QuantPanel_Player_InputField", fontSize: 25).GetComponent<InputField>();
         inputField.GetComponent<Image>().sprite = UIBuilder.getSpriteByName("cell_Background");
-        inputField.contentType = InputField.ContentType.IntegerNumber;
+        inputField.contentType = InputField.ContentType.Standard;
         // The field is stored under the player's name. Save reads the fields back through this
         // dictionary.
         quantsValue.Add(namPlayer, inputField);

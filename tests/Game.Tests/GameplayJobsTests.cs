@@ -163,9 +163,9 @@ public class GameplayJobsTests
     {
         EnterLevel("Команда роботов");
 
-        TestHost.Run("click GamePlay_QuantButton", "type GamePlay_QuantPanel_Player_InputField 3", "click GamePlay_QuantPanel_Button_Apply");
+        TestHost.Run("click GamePlay_QuantButton", "type GamePlay_QuantPanel_Player_InputField 3,5", "click GamePlay_QuantPanel_Button_Apply");
 
-        Assert.Equal(new[] { 3 }, ui.currentViewLevel.playersState["Robot2"].quants);
+        Assert.Equal(new[] { 3, 5 }, ui.currentViewLevel.playersState["Robot2"].quants);
         Assert.Equal(new[] { 1 }, ui.currentViewLevel.playersState["Robot"].quants);
         Assert.Empty(StandInPlayer.LoggedErrors);
     }
