@@ -727,9 +727,9 @@ public class UIGamePlay : MonoBehaviour, IView
                 .ApplyUVMap(MaterialsCube.GetUVMapperByName(model.CurMaterial));
 
             Renderer rend = BlockObject.GetComponentInChildren<Renderer>();
-            // sharedMaterial is the material shared by the prefab, so the tint reaches every
-            // renderer that uses it.
-            rend.sharedMaterial.color = color;
+            // material is this renderer's own copy, so each primitive keeps its own tint and the
+            // prefab's shared material is left as it is.
+            rend.material.color = color;
             // Direction steps are quarter turns. The model's X direction turns around Unity's Y
             // axis, and Y around Unity's X, following the same axis swizzle as positions.
             angleY = ((TPrimitive)model).CurDirX * 90;
@@ -764,7 +764,7 @@ public class UIGamePlay : MonoBehaviour, IView
                     }
                     
                     
-                    // North is 0°, East 90°, South 270° and West -90°. Top and bottom leave the
+                    // North is 0°, East 90°, South 180° and West -90°. Top and bottom leave the
                     // block unrotated.
                     switch (model.CurDir)
                     {
@@ -775,7 +775,7 @@ public class UIGamePlay : MonoBehaviour, IView
                             angleY = 90;
                             break;
                         case Directions.dirSouth:
-                            angleY = 270;
+                            angleY = 180;
                             break;
                         case Directions.dirWest:
                             angleY = -90;

@@ -493,6 +493,8 @@ public class ConstructorTests : IDisposable
     {
         Open();
         BuildSmallLevel("Play");
+        Choose(true, (int)MainControllerConstructor.TypeRelief.cubeVersatile);
+        PlaceAt(new Vector3(0.5f, 1.5f, 0.5f)).GetElement("Direction").IndexValue = 2;
         Main.OpenLevelToTORVILORBot();
         StandInPlayer.Frame();
         Assert.Equal("Constructor", SceneManager.GetActiveScene().name);
@@ -505,6 +507,9 @@ public class ConstructorTests : IDisposable
         Assert.Equal("Play", ExecutionController.currentLevel.nameLevel);
         Assert.Null(GameObject.Find("SelectionLevel_Main_Panel"));
         Assert.Equal(string.Empty, GameManager.loadLevelStartName);
+        // The cube set to 180° in the constructor faces south in the game too.
+        GRelief cube = GameObject.Find("Play").GetComponentsInChildren<GRelief>().Single(block => block.Model.CurDir == Directions.dirSouth);
+        Assert.Equal(180f, cube.transform.eulerAngles.y, 3);
     }
 
     // Faults once found on these paths
