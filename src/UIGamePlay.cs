@@ -515,6 +515,9 @@ public class UIGamePlay : MonoBehaviour, IView
                 middlePosition.z = minZ;
 
                 middlePositionGroup.Add(CurrentGroupObjectPosition.Key, middlePosition);
+                // An animated group leaves viewMap, which is static-batched at the end of loading,
+                // so its blocks and objects still move with it.
+                GroupObject[CurrentGroupObjectPosition.Key].transform.SetParent(GetLevelParent().transform);
                 // Model (x, y, z) maps to Unity (y, z, x), with the model z as height. This
                 // swizzle must match the one used for blocks and objects.
                 GroupObject[CurrentGroupObjectPosition.Key].transform.position =
