@@ -204,8 +204,8 @@ public class UIMainMenu : MonoBehaviour, IView {
             null, this.mainMenu_ChampionshipWindowPanel, UIBuilder.getColorRGB(1, 1, 1, 127), false,
             "MainMenu_Championship_BackgroundPanel");
 
-        var mainMenu_ChampionshipWindow_Frame = UIbuilder.DrawImage(0.45f, 0.95f,
-            0.05f, 0.95f, FonRamki, this.mainMenu_ChampionshipWindowPanel, Color.white, name: "mainMenu_ChampionshipWindowFrame");
+        var mainMenu_ChampionshipWindow_Frame = UIbuilder.DrawImage(0.05f, 0.45f,
+            0.95f, 0.95f, FonRamki, this.mainMenu_ChampionshipWindowPanel, Color.white, name: "mainMenu_ChampionshipWindowFrame");
 
         var mainMenu_ChampionshipWindow_BackGround = UIbuilder.DrawImage(0, 0, 1,
             1, BackgroundInputs, mainMenu_ChampionshipWindow_Frame.gameObject, UIBuilder.getColorRGB(127, 127, 127, 255),
@@ -230,7 +230,7 @@ public class UIMainMenu : MonoBehaviour, IView {
         this.tokenInput = UIbuilder.DrawInputField(0.05f, 0.82f, 0.95f, 0.92f, string.Empty, "Токен", Color.white,
             false, mainMenu_ChampionshipWindow, name: "MainMenu_ChampionshipTokenField");
 
-        var mainMenu_ChampionshipButton_Frame = UIbuilder.DrawImage(0.25f, 0.75f, 0.95f, 0.05f,
+        var mainMenu_ChampionshipButton_Frame = UIbuilder.DrawImage(0.25f, 0.05f, 0.95f, 0.75f,
             this.getSpriteByName("Frame_buttons"), mainMenu_ChampionshipWindow, Color.white, false, "MainMenu_ChampionshipButton_Frame");
 
         var mainMenu_ChampionshipButton = UIbuilder.DrawButton(0f, 0f, 1f, 1f,

@@ -116,8 +116,14 @@ public class MenuJobsTests : IDisposable
     {
         StartOnline();
 
-        TestHost.Run("click MainMenu_Button_Test_Case", "type MainMenu_ChampionshipTokenField CHAMP-7Q4K-2024",
-            "click mainMenu_Championship_Button");
+        TestHost.Run("click MainMenu_Button_Test_Case", "type MainMenu_ChampionshipTokenField CHAMP-7Q4K-2024");
+        // The field and the buttons' frame have a size, so the dialog can be seen and used.
+        foreach (string name in new[] { "MainMenu_ChampionshipTokenField", "MainMenu_ChampionshipButton_Frame" })
+        {
+            Rect rect = GameObject.Find(name).GetComponent<RectTransform>().rect;
+            Assert.True(rect.width > 0 && rect.height > 0, name);
+        }
+        TestHost.Run("click mainMenu_Championship_Button");
 
         Assert.True(Shows(Card("0 / 2", "Чемпионат")));
         Assert.True(UserData.GetInstance().IsChampionship);
