@@ -349,14 +349,10 @@ public class ConstructorTests : IDisposable
     public void ARobotWithEveryCommandOffLoadsInTheGameWithNone()
     {
         Open();
-        PlaceAt(Cell);
-        Choose(false, (int)MainControllerConstructor.TypeObject.human);
-        Human human = (Human)PlaceAt(Above);
-        foreach (var row in Main.scroll.content.GetComponentsInChildren<ElementScrollController>().Where(row => row.model.key == "AccessCommands"))
-            row.toggle.isOn = false;
-        Choose(false, (int)MainControllerConstructor.TypeObject.targetFinish);
-        PlaceAt(Beside);
-        Main.ifNameLevel.text = "NoCommands";
+        BuildSmallLevel("NoCommands");
+        ConstructObject human = MainControllerConstructor.GetObjects(-1)[Above];
+        foreach (var element in human.array.Where(element => element.key == "AccessCommands"))
+            element.IsOn = false;
         Main.CreateLevel();
 
         TLevel level = ReadLevel("NoCommands");
